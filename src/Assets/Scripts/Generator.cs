@@ -1,0 +1,21 @@
+using UnityEngine;
+
+[System.Serializable]
+public class Generator : Building
+{
+	public tk2dSprite lights;
+	private float rand; 
+    
+    public virtual void Start()
+    {
+    	rand = Random.Range(2f, 3f);
+    }
+
+	public override void Update()
+	{
+		float a = Mathf.Abs(Mathf.Sin(Time.time * rand) + Random.Range(0f, .3f));
+		Color color = lights.color;
+		color.a = a;
+		lights.color = color;
+	}
+}

@@ -1,0 +1,47 @@
+using UnityEngine;
+using UnityEngine.Cloud.Analytics;
+using System;
+
+[System.Serializable]
+public class UnityAnalyticsIntegration : MonoBehaviour
+{
+
+    
+    [NonSerialized]
+    public static  UnityAnalyticsIntegration main;
+    public new virtual void Awake()
+    {
+
+        if (Application.platform != RuntimePlatform.XboxOne)
+        {
+            if (main == null) 
+                main = this;
+            else if (main != this) 
+                GameObject.Destroy(gameObject);
+            
+            GameObject.DontDestroyOnLoad(gameObject);
+            string projectIdentifier = "YOUR_UNITY_ANALYTICS_PROJECT_ID";
+            UnityAnalytics.StartSDK(projectIdentifier);
+        } else
+        {
+            enabled = false;
+        }
+    }
+
+
+    public new virtual void OnApplicationQuit()
+    {
+        var eventData = new System.Collections.Generic.Dictionary<string, object>();
+
+
+        eventData.Add("sessionTime", Time.realtimeSinceStartup);
+
+        eventData.Add("sciencePoints", MyPlayerPrefs.GetInt("sciencePoints"));
+
+        Debug.Log(UnityAnalytics.CustomEvent("OnQuit", eventData));
+    }
+
+    public new virtual void Main()
+    {
+    }
+}

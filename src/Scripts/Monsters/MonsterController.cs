@@ -1,0 +1,108 @@
+using Boo.Lang.Runtime;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+[Serializable]
+public class MonsterController : MonoBehaviour
+{
+    [NonSerialized]
+    public static List<GameObject> liveMonsters;
+
+    private float spawnTimer;
+
+    [NonSerialized]
+    public static MonsterController main;
+
+    [NonSerialized]
+    public bool recountMonsters;
+
+    public void Awake()
+    {
+        liveMonsters = new List<GameObject>();
+        main = this;
+    }
+
+    public void Start()
+    {
+        GameObject[] array = GameObject.FindGameObjectsWithTag("Monster");
+        GameObject[] array2 = array;
+        for (int i = 0; i < array2.Length; i++)
+        {
+            GameObject item = array2[i];
+            liveMonsters.Add(item);
+        }
+    }
+
+    public void Update()
+    {
+        if (recountMonsters)
+        {
+            recountMonsters = false;
+            if (liveMonsters.Count <= 0 && Sequence.isDone && GameObject.FindGameObjectsWithTag("SpawnPoint").Length <= 0)
+            {
+                main.GameOver();
+            }
+        }
+    }
+
+    public void StuckMonsterCheck()
+    {
+        for (int i = 0; i < liveMonsters.Count; i++)
+        {
+            Monster monster = (Monster)liveMonsters[i].GetComponent(typeof(Monster));
+            if ((bool)monster)
+            {
+                StartCoroutine_Auto(monster.StuckCheck());
+            }
+        }
+    }
+
+    public static GameObject SpawnMonster(GameObject monster, Vector3 pos)
+    {
+        GameObject gameObject = CacheManager.Instantiate(monster, pos, Quaternion.identity);
+        liveMonsters.Add(gameObject);
+        return gameObject;
+    }
+
+    public static void RemoveMonster(GameObject obj, float delay)
+    {
+        DelayedMonsterData delayedMonsterData = new DelayedMonsterData(obj, delay);
+        if ((bool)main)
+        {
+            main.StartCoroutine("DelayedRemoveMonster", delayedMonsterData);
+        }
+    }
+
+    public static void RemoveMonster(GameObject obj)
+    {
+        liveMonsters.Remove(obj);
+        CacheManager.Cache(obj);
+        main.recountMonsters = true;
+    }
+
+    public IEnumerator DelayedRemoveMonster(DelayedMonsterData data)
+    {
+        liveMonsters.Remove(data.obj);
+        recountMonsters = true;
+        yield return new WaitForSeconds(data.delay);
+        CacheManager.Cache(data.obj);
+    }
+
+    public void GameOver()
+    {
+        StartCoroutine_Auto(ShowResults());
+    }
+
+    public IEnumerator ShowResults()
+    {
+        yield return new WaitForSeconds(4f);
+        GameController.gameOver = true;
+        Camera.main.BroadcastMessage("ShowResultsScreen", true);
+    }
+
+    public void Main()
+    {
+    }
+}
