@@ -34,7 +34,7 @@ public class Tentacle : BossZilla
 		burrowed = true;
 		StartCoroutine(EmergeAnim());
 	}
-	public override IEnumerator EmergeAnim()
+	public virtual IEnumerator EmergeAnim()
 	{
 		AudioManager.Play(diggingSound, transform.position);
 		rockParticles.enableEmission = true;
@@ -46,7 +46,7 @@ public class Tentacle : BossZilla
 			anim.AnimationCompleted = EmergeComplete;
 		}
 	}
-	public override void EmergeComplete(tk2dSpriteAnimator sprite, tk2dSpriteAnimationClip clip)
+	public virtual void EmergeComplete(tk2dSpriteAnimator sprite, tk2dSpriteAnimationClip clip)
 	{
 		StartCoroutine("AIUpdate");
 		rockParticles.enableEmission = false;
@@ -80,7 +80,7 @@ public class Tentacle : BossZilla
 			}
 		}
 	}
-	public override IEnumerator Attack(bool right)
+	public virtual IEnumerator Attack(bool right)
 	{
 		if(isAlive)
 		{
@@ -102,7 +102,7 @@ public class Tentacle : BossZilla
 			anim.Play("idle");
 		}
 	}
-	public override void AttackEffect(bool right)
+	public virtual void AttackEffect(bool right)
 	{
 		if(!isAlive) return;
 		Vector3 attackPos = new Vector3();
@@ -180,7 +180,7 @@ public class Tentacle : BossZilla
 		CacheManager.Instantiate(attackEffect, attackPos, Quaternion.identity);
 	}
 	public override void PlayWalkAnim(){}
-	public override void Escape()
+	public virtual void Escape()
 	{
 		if(!isAlive) return;
 		isAlive = false;
@@ -211,7 +211,7 @@ public class Tentacle : BossZilla
 		anim.AnimationCompleted = null;
 		MonsterController.RemoveMonster(gameObject);
 	}
-	public override void NoKillEscape(tk2dSpriteAnimator sprite, tk2dSpriteAnimationClip clip)
+	public virtual void NoKillEscape(tk2dSpriteAnimator sprite, tk2dSpriteAnimationClip clip)
 	{
 		StopAllCoroutines();
 		anim.AnimationCompleted = null;

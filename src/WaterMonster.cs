@@ -66,7 +66,7 @@ public class WaterMonster : Monster{
 		burnEffect.enableEmission = false;
 		yield break;
 	}
-	public override void PlaySplash()
+	public virtual void PlaySplash()
 	{
 		splashParticles.Play();
 	}

@@ -17,7 +17,7 @@ public class Barricade : Building
 	/// <summary>
 	/// Start me
 	/// </summary>
-	public override void Start()
+	public virtual void Start()
 	{
 		//Store upgrades
 		upgrade1 = MyPlayerPrefs.GetInt("turret" + id + "Upgrade1", -1);
@@ -46,7 +46,7 @@ public class Barricade : Building
 	/// <summary>
 	/// Update me
 	/// </summary>
-	public override void Update()
+	public virtual void Update()
 	{
 		//Repair if it is not damaged
 		if (Time.time - lastHit > 5 && health < maxHealth && upgrade4 == 1)

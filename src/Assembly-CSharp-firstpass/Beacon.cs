@@ -88,7 +88,7 @@ public class Beacon : SellableBuilding
 	/// <summary>
 	/// Update my stats instantly
 	/// </summary>
-	public override void UpdateStatsNow()
+	public virtual void UpdateStatsNow()
 	{
 		damage = TurretManager.turretData[id].damage;
 		reloadTime = TurretManager.turretData[id].reloadTime;

@@ -56,7 +56,7 @@ public class HQ : Building
 		StartCoroutine(this.PlayExplosions());
 	}
 	
-	public override IEnumerator BaseGotHit(float points)
+	public virtual IEnumerator BaseGotHit(float points)
 	{
 		this.health -= points;
 		if (this.health > 0)
@@ -81,7 +81,7 @@ public class HQ : Building
 		}
 	}
 	
-	public override IEnumerator PlayWarningMusic()
+	public virtual IEnumerator PlayWarningMusic()
 	{
 		if (this.health >= 3)
 		{
@@ -110,7 +110,7 @@ public class HQ : Building
 		}
 	}
 	
-	public override IEnumerator PlayExplosions()
+	public virtual IEnumerator PlayExplosions()
 	{
 		this.StartCoroutine("PlayBigExplosions");
 		this.StartCoroutine("PlaySmallExplosions");
@@ -134,7 +134,7 @@ public class HQ : Building
 		((UnityEngine.Component)this).gameObject.SetActive(false);
 	}
 	
-	public override IEnumerator PlayBigExplosions()
+	public virtual IEnumerator PlayBigExplosions()
 	{
 		while (true)
 		{
@@ -144,7 +144,7 @@ public class HQ : Building
 		}
 	}
 	
-	public override IEnumerator PlaySmallExplosions()
+	public virtual IEnumerator PlaySmallExplosions()
 	{
 		while (true)
 		{

@@ -79,7 +79,7 @@ public class Harvester : SellableBuilding
 	
 	public override void Update()
 	{
-		InControl.InputDevice device = this.CurrentXboxUser.GetActiveDevice();
+		InControl.InputDevice device = CurrentXboxUser.GetActiveDevice();
 		if (!Sequence.allowConstruction || ((InControl.InputControlBase)device.Action2).WasPressed)
 		{
 			this.HideSellMenu();
@@ -118,7 +118,7 @@ public class Harvester : SellableBuilding
 		}
 	}
 	
-	public override void LookForNearestCrystal()
+	public virtual void LookForNearestCrystal()
 	{
 		UnityEngine.Collider[] colliders = UnityEngine.Physics.OverlapSphere(((UnityEngine.Component)this).transform.position, Harvester.range + 1, this.crystalLayer);
 		if (((System.Array)colliders).Length > 0)
@@ -200,7 +200,7 @@ public class Harvester : SellableBuilding
 		yield break;
 	}
 	
-	public override void SlideUpPlusIcon()
+	public virtual void SlideUpPlusIcon()
 	{
 	}
 	

@@ -63,7 +63,7 @@ public class LRM : DirectionalTurret
 		yield return null;
 	}
 	
-	public override IEnumerator Fire(UnityEngine.Vector3 pos)
+	public virtual IEnumerator Fire(UnityEngine.Vector3 pos)
 	{
 		UnityEngine.Vector3 targetPos = pos;
 		UnityEngine.Vector3 flatPos = this.muzzlePoints[0].position;

@@ -147,6 +147,19 @@ public class GameController : UnityEngine.MonoBehaviour
             crystalsCollected += amount;
     }
 
+    // Commander.Kill() sends it: the Commander comes back at the HQ, at full health (People.OnEnable)
+    public virtual void RespawnCommander(int delay)
+    {
+        StartCoroutine(RespawnCommanderAfter(delay));
+    }
+
+    public virtual System.Collections.IEnumerator RespawnCommanderAfter(int delay)
+    {
+        yield return new UnityEngine.WaitForSeconds(delay);
+        Commander.main.transform.position = UnityEngine.GameObject.Find("HQ").transform.position;
+        Commander.main.gameObject.SetActive(true);
+    }
+
     public virtual void Pause()
     {
         paused = !paused;

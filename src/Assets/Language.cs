@@ -114,6 +114,8 @@ public class Language
         Francais,
         Italiano,
         Deutsch,
-        Espanol
+        Espanol,
+        Japanese,
+        Chinese_Simp
     }
 }

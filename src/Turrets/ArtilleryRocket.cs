@@ -20,7 +20,7 @@ public class ArtilleryRocket : Bullet {
 		this.data = data;
 		speed = data.vel.magnitude;
 		dir = data.vel.normalized;
-		rndLife = life * Random.Range(0.9f,  1.1f);
+		rndLife = life * UnityEngine.Random.Range(0.9f,  1.1f);
 		fireTime = Time.time;
 		if(model)model.enabled = true;
 		hitMonster.Clear();
@@ -37,7 +37,7 @@ public class ArtilleryRocket : Bullet {
 		yield return null;
 		if(trail)trail.enableEmission = true;
 	}
-	public override void  Start (){
+	public virtual void  Start (){
 		StopCoroutine("UpdateLoop");
 		StartCoroutine("UpdateLoop");
 	}
@@ -72,7 +72,7 @@ public class ArtilleryRocket : Bullet {
 		}
 	}
 
-	public override void  Explode (){
+	public virtual void  Explode (){
 		GameObject effect = CacheManager.Instantiate(monsterHit, transform.position, myTransform.rotation);
 
   		SplashDamage script = effect.GetComponent(typeof(SplashDamage)) as SplashDamage;

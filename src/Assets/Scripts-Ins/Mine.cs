@@ -52,7 +52,7 @@ public class Mine : Building
 		StartCoroutine(CheckForMonsters());
 	}
 	
-	public override IEnumerator CheckForMonsters()
+	public virtual IEnumerator CheckForMonsters()
 	{
 		while (true)
 		{
@@ -80,12 +80,12 @@ public class Mine : Building
 		}
 	}
 	
-	public override void Damage()
+	public virtual void Damage()
 	{
 		Explode();
 	}
 	
-	public override void Explode()
+	public virtual void Explode()
 	{
 		for (var i=0;i<MonsterController.liveMonsters.Count;i++)
 		{
@@ -113,7 +113,7 @@ public class Mine : Building
 		CacheManager.Cache(gameObject);
 	}
 	
-	public override IEnumerator Blinklight()
+	public virtual IEnumerator Blinklight()
 	{
 		while (true)
 		{

@@ -96,7 +96,7 @@ public class Missile : Bullet
 		}
 	}
 	
-	public override void LaunchSwarmMissile()
+	public virtual void LaunchSwarmMissile()
 	{
 		Vector3 randDir = Random.insideUnitSphere;
 		randDir.y=0;
@@ -130,7 +130,7 @@ public class Missile : Bullet
 			Debug.Log("Error: not a missile");
 	}
 	
-	public override void Explode()
+	public virtual void Explode()
 	{
 		GameObject splash = CacheManager.Instantiate(monsterHit, transform.position, myTransform.rotation);
 		SplashDamage splashData = splash.GetComponent<SplashDamage>();

@@ -26,7 +26,7 @@ public class MultiLaser : Turret
 		yield return null;
 	}	
 	
-	public override IEnumerator Fire(List<GameObject> targets)
+	public virtual IEnumerator Fire(List<GameObject> targets)
 	{
 		int targetIndex = 0;
 		float shortestDist=10000;

@@ -6,7 +6,7 @@ using UnityScript.Lang;
 public class AnimatedPeople : People {
 	public tk2dSpriteAnimator bodyAnim;
 
-	public override void Update() {
+	public virtual void Update() {
 		if (stun) {
 			bodyAnim.Stop();
 			return;

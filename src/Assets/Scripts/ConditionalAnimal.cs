@@ -33,13 +33,13 @@ public class ConditionalAnimal : AnimatedPeople {
 		}
 	}
 
-	public override void SetReqsComplete(bool b) { reqsCompleted = b; }
+	public virtual void SetReqsComplete(bool b) { reqsCompleted = b; }
 
-	public override IEnumerator ShowRequirement() {
+	public virtual IEnumerator ShowRequirement() {
 		requirementSpeechBubble.SetActive(true);
 		yield return new WaitForSeconds(2);
 		requirementSpeechBubble.SetActive(false);
 	}
 
-	public override void RandomHappySpeech() { SetSpeech("speech_pleased"); }
+	public virtual void RandomHappySpeech() { SetSpeech("speech_pleased"); }
 }

@@ -32,15 +32,15 @@ public class ConditionalPeople : People {
 		}
 	}
 
-	public override void SetReqsComplete(bool b) { reqsCompleted = b; }
+	public virtual void SetReqsComplete(bool b) { reqsCompleted = b; }
 	
-	public override IEnumerator ShowRequirement() {
+	public virtual IEnumerator ShowRequirement() {
 		requirementSpeechBubble.SetActive(true);
 		yield return new WaitForSeconds(2);
 		requirementSpeechBubble.SetActive(false);
 	}
 
-	public override void RandomHappySpeech() {
+	public virtual void RandomHappySpeech() {
 		var randomSpeech = Random.Range(0, 6);
 		switch(randomSpeech) {
 			case 0:

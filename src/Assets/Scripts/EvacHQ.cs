@@ -23,7 +23,7 @@ public class EvacHQ : HQ
 	private Commander commander;
 	public bool shipArrived = false; 
 
-	public override void Start()
+	public virtual void Start()
 	{
 		commander = (Commander)GameObject.FindGameObjectWithTag("Commander").GetComponent(typeof(Commander));	
 

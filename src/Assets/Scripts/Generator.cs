@@ -11,7 +11,7 @@ public class Generator : Building
     	rand = Random.Range(2f, 3f);
     }
 
-	public override void Update()
+	public virtual void Update()
 	{
 		float a = Mathf.Abs(Mathf.Sin(Time.time * rand) + Random.Range(0f, .3f));
 		Color color = lights.color;

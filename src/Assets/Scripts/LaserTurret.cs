@@ -18,7 +18,7 @@ public class LaserTurret : Turret3D
     private Monster targetMonster;
     public AudioSource laserSound;
     
-    public override void Update ()
+    public virtual void Update ()
     {
         if (Time.timeScale > 0)
         {
@@ -87,7 +87,7 @@ public class LaserTurret : Turret3D
         return new object[0].GetEnumerator();
     }
 
-    public override void Fire ()
+    public virtual void Fire ()
     {
         if (barrelAmmo > 0 && target && health > 0)
         {
@@ -172,7 +172,7 @@ public class LaserTurret : Turret3D
         }
     }
 
-    public override void LaserHit(RaycastHit hit)
+    public virtual void LaserHit(RaycastHit hit)
     {
         lineRend1.SetPosition(1, new Vector3(0, 0, hit.distance));
         Vector3 particlePos1 = hitParticles1.transform.localPosition;

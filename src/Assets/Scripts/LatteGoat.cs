@@ -19,7 +19,7 @@ public class LatteGoat : BossZilla
 		eatOutComplete = true;
 	}
 	
-	public override void Update()
+	public virtual void Update()
 	{
 		if(!isAlive)
 			return;
@@ -120,7 +120,7 @@ public class LatteGoat : BossZilla
 		}
 	}
 	
-	public override void EatInComplete()
+	public virtual void EatInComplete()
 	{
 		if(moveDirection.z > 0)
 			anim.Play("eat idle back");
@@ -130,7 +130,7 @@ public class LatteGoat : BossZilla
 		anim.AnimationCompleted = null;
 	}
 	
-	public override void EatOutComplete()
+	public virtual void EatOutComplete()
 	{
 		eatOutComplete = true;
 		anim.AnimationCompleted = null;

@@ -17,14 +17,14 @@ public class Louse : Monster
 		GetComponent<Collider>().enabled = true;
 	}
 	
-	public override void Burrow()
+	public virtual void Burrow()
 	{
 		burrowed = true;
 		sprite.GetComponent<Renderer>().enabled = false;
 		diggerParticles.enableEmission = true;
 	}
 	
-	public override void Unborrow()
+	public virtual void Unborrow()
 	{
 		burrowed = false;
 		sprite.GetComponent<Renderer>().enabled = true;

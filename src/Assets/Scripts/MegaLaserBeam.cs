@@ -22,7 +22,7 @@ public class MegaLaserBeam : Bullet
     public bool doFlames;
     public bool doExplosions;
     
-    public override IEnumerator Play ()
+    public virtual IEnumerator Play ()
     {
         Vector3 dir = transform.forward;
         dir.y = 0;

@@ -145,7 +145,7 @@ public class Turret : PlayerMadeBuilding
 		
 		HideRangeIndicator();
 	}
-	public override void SetPeopleIndicators(int i)
+	public virtual void SetPeopleIndicators(int i)
 	{
 		numberOfPeopleInside = i;
 		switch (i) 
@@ -205,7 +205,7 @@ public class Turret : PlayerMadeBuilding
 	}
 
 	// Firing loop
-	override public IEnumerator UpdateLoop() 
+	virtual public IEnumerator UpdateLoop() 
 	{  
 		while (true) 
 		{
@@ -213,7 +213,7 @@ public class Turret : PlayerMadeBuilding
 			yield return StartCoroutine( Attack() );
 		}
 	}
-	override public IEnumerator CheckRangeButton()
+	virtual public IEnumerator CheckRangeButton()
 	{
 		while (true) 
 		{
@@ -276,7 +276,7 @@ public class Turret : PlayerMadeBuilding
 	}
 
 	// Update stats
-	override public void UpdateStatsNow()
+	virtual public void UpdateStatsNow()
 	{	
 		damage = TurretManager.turretData[id].damage + TurretManager.turretData[id].damage*slottingMenu.damage;
 		reloadTime = TurretManager.turretData[id].reloadTime-TurretManager.turretData[id].reloadTime*slottingMenu.reloadRate;
@@ -309,19 +309,19 @@ public class Turret : PlayerMadeBuilding
 		barrelAmmo = Mathf.Clamp(barrelAmmo, 0, clipSize);
 	}
 	
-	override public void ShowRangeIndicator(float time) 
+	virtual public void ShowRangeIndicator(float time) 
 	{ 
 		StopCoroutine("ShowRangeCoroutine");
 		StartCoroutine("ShowRangeCoroutine", time);
 	}
 	
-	override public IEnumerator ShowRangeCoroutine(float time) 
+	virtual public IEnumerator ShowRangeCoroutine(float time) 
 	{ 
 		ShowRangeIndicator();
 		yield return new WaitForSeconds(time);
 		HideRangeIndicator();
 	}
-	override public void ShowRangeIndicator() 
+	virtual public void ShowRangeIndicator() 
 	{ 
 		float range = this.range*2;
 		Renderer renderer;
@@ -331,7 +331,7 @@ public class Turret : PlayerMadeBuilding
 		rangeIndicator.SetActive(true);
 		rangeIndicator.transform.localScale = new Vector3(range, range, range);
 	}
-	override public void HideRangeIndicator() 
+	virtual public void HideRangeIndicator() 
 	{ 
 		Renderer renderer;
 		renderer = rangeIndicator.GetComponent<Renderer>();
@@ -340,11 +340,11 @@ public class Turret : PlayerMadeBuilding
 		rangeIndicator.SetActive(false);
 	}
 
-	override public void FindNearSupports()
+	virtual public void FindNearSupports()
 	{
 	}
 	override public void UpdateTurretStats() { updateStats = true; }
-	override public IEnumerator FindTargets() 
+	virtual public IEnumerator FindTargets() 
 	{
 		targets.Clear();
 		targetDistances.Clear();
@@ -386,7 +386,7 @@ public class Turret : PlayerMadeBuilding
 		}
 		yield return null;
 	}
-	override public IEnumerator Attack() 
+	virtual public IEnumerator Attack() 
 	{
 		if (targets.Count == 0) yield break;
 	
@@ -416,7 +416,7 @@ public class Turret : PlayerMadeBuilding
 		yield return StartCoroutine( Fire(closestKaiju, closestBarrel) );
 		yield return null;
 	}
-	override public IEnumerator Fire(GameObject target, int muzzle) 
+	virtual public IEnumerator Fire(GameObject target, int muzzle) 
 	{
 		Vector3 targetPos;
 		targetPos = default(Vector3);
@@ -491,7 +491,7 @@ public class Turret : PlayerMadeBuilding
 	}
 
 	// Reload
-	override public IEnumerator ReloadLoop() 
+	virtual public IEnumerator ReloadLoop() 
 	{  
 		while (true) 
 		{
@@ -508,7 +508,7 @@ public class Turret : PlayerMadeBuilding
 		}
 	}
 
-	override public bool ToggleSlottingMenu()
+	virtual public bool ToggleSlottingMenu()
 	{
 		bool retVal;
 		if (slottingMenu && !underConstruction) 
@@ -522,7 +522,7 @@ public class Turret : PlayerMadeBuilding
 		else retVal = false;
 		return retVal;
 	}
-	override public bool ShowSlottingMenu()
+	virtual public bool ShowSlottingMenu()
 	{
 		bool retVal;
 		if (slottingMenu && !underConstruction && (slottingMenu.showSlottingMenu != true) && Sequence.allowConstruction) 
@@ -534,7 +534,7 @@ public class Turret : PlayerMadeBuilding
 		else retVal = false;
 		return retVal;
 	}
-	override public bool HideSlottingMenu()
+	virtual public bool HideSlottingMenu()
 	{
 		bool retVal;
 		if (slottingMenu && !underConstruction && (slottingMenu.showSlottingMenu == true)) 

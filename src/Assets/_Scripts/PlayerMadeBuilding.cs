@@ -33,7 +33,7 @@ public class PlayerMadeBuilding : Building
 	protected float upgrade3;
 	protected float upgrade4;
 	
-	public override void Start ()
+	public virtual void Start ()
 	{
 
 		upgrade1 = MyPlayerPrefs.GetInt("turret"+id+"Upgrade1", -1);
@@ -64,32 +64,32 @@ public class PlayerMadeBuilding : Building
 		StartCoroutine("RepairLoop");
 	}
 	
-	public override void SetBuildingID(int id)
+	public virtual void SetBuildingID(int id)
 	{
 		this.id = id;
 		SetTurretData();
 		GridManager.RegenerateMap(3);
 	}
 	
-	public override void SetTurretData ()
+	public virtual void SetTurretData ()
 	{
 	}
 	
-	public override void UpdateTurretStats ()
+	public virtual void UpdateTurretStats ()
 	{
 	}
 	
-	public override void BoostConstruction(float boost)
+	public virtual void BoostConstruction(float boost)
 	{
 		buildSpeedBoost = boost;
 	}
 	
-	public override void CancelConstructionBoost()
+	public virtual void CancelConstructionBoost()
 	{
 		buildSpeedBoost = 0;
 	}
 	
-	public override IEnumerator LaunchDropCrate()
+	public virtual IEnumerator LaunchDropCrate()
 	{
 		buildBar.gameObject.SetActive(false);
 		
@@ -149,11 +149,11 @@ public class PlayerMadeBuilding : Building
 		BuildingComplete();
 	}
 	
-	public override void BuildingComplete()
+	public virtual void BuildingComplete()
 	{
 	}
 	
-	public override void Sell()
+	public virtual void Sell()
 	{
 		GridManager.RegenerateMap(3);
 		GridManager.RegenerateMap(4);

@@ -11,7 +11,7 @@ public class PulseLaser : Bullet
 		yield break;
 	}
 	
-	public override void Update ()
+	public virtual void Update ()
 	{
 		if(data != null && !GameController.paused && isAlive)
 		{

@@ -57,7 +57,7 @@ public class ObjectivePentagram : Objective
         }
     }
 
-    public override void CheckDistance()
+    public virtual void CheckDistance()
     {
         for(int i = 0; i < pentagramsOff.Length; i++)
         {

@@ -50,7 +50,7 @@ public class ObjectiveRussianDolls : Objective
         }
     }
 
-    public override void CheckDistance()
+    public virtual void CheckDistance()
     {
         for(int i = 0; i < dolls.Length; i++)
         {

@@ -29,7 +29,7 @@ public override IEnumerator AIUpdate()
     }
 }
 
-public override void BulletHell()
+public virtual void BulletHell()
 {
     if (!(Time.time - lastShoot >= fireDelay))
     {

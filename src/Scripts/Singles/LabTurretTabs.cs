@@ -47,7 +47,7 @@ public class LabTurretTabs : MonoBehaviour
         text.color = outColour;
     }
 
-    void OnClick()
+    public void OnClick()
     {
         Camera.main.SendMessage(message);
     }

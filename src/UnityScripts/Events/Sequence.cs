@@ -16,7 +16,7 @@ public class Sequence : MonoBehaviour {
 	public static bool allowConstruction = true;
 	MoveCamera moveCam;
 	
-	public void  Awake (){
+	public virtual void  Awake (){
 		isDone = false;
 		for (int i = 0; i < sequence.Length; i++)
 			if (sequence[i].dialogue.Length > 0)

@@ -27,8 +27,10 @@ public class PathMap : MonoBehaviour {
 	}
 
 	void OnDisable (){
-		if (thread != null)
-			thread.Abort ();
+		Thread t = thread;
+		thread = null;
+		if (t != null)
+			t.Join ();
 		previousRepellerCount = 0;
 		repellerMap = null;
 		decoys = null;
@@ -88,9 +90,6 @@ public class PathMap : MonoBehaviour {
 
 		while (GridManager.terrain == null)
 			yield return null;
-
-		if (thread != null)
-			thread.Abort ();
 
 		switch (type) {
 
@@ -249,7 +248,8 @@ public class PathMap : MonoBehaviour {
 				newPathGrid[currentNode.x, currentNode.y].distance = smallestDistance + 1 + this.pathModifier[currentNode.x, currentNode.y];
 		}
 		
-		this.pathGrid = newPathGrid;
+		if (thread == Thread.CurrentThread)
+			this.pathGrid = newPathGrid;
 	}
 	
 	private void GenerateShortestPath() {
@@ -329,7 +329,8 @@ public class PathMap : MonoBehaviour {
 		
 		
 		
-		this.pathGrid = newPathGrid;
+		if (thread == Thread.CurrentThread)
+			this.pathGrid = newPathGrid;
 	}
 	private void GenerateNearestBuildingPath(List<Vector3> buildings) {
 		
@@ -398,7 +399,8 @@ public class PathMap : MonoBehaviour {
 		
 		
 		
-		this.pathGrid = newPathGrid;
+		if (thread == Thread.CurrentThread)
+			this.pathGrid = newPathGrid;
 	}
 	
 	private void GenerateNearestHarvesterPath(List<Vector3> buildings) {
@@ -496,7 +498,8 @@ public class PathMap : MonoBehaviour {
 		
 		
 		
-		this.pathGrid = newPathGrid;
+		if (thread == Thread.CurrentThread)
+			this.pathGrid = newPathGrid;
 	}
 	
 	
@@ -587,7 +590,8 @@ public class PathMap : MonoBehaviour {
 				newPathGrid[currentNode.x, currentNode.y].distance = smallestDistance + 1 + this.pathModifier[currentNode.x, currentNode.y];
 		}
 		
-		this.pathGrid = newPathGrid;
+		if (thread == Thread.CurrentThread)
+			this.pathGrid = newPathGrid;
 	}
 
 	
@@ -666,7 +670,8 @@ public class PathMap : MonoBehaviour {
 				newPathGrid[currentNode.x, currentNode.y].distance = smallestDistance + 1 + this.pathModifier[currentNode.x, currentNode.y] + this.deathsMap[currentNode.x, currentNode.y];
 		}
 		
-		this.pathGrid = newPathGrid;
+		if (thread == Thread.CurrentThread)
+			this.pathGrid = newPathGrid;
 	}
 	
 	private void GenerateWaterPath() {
@@ -748,13 +753,16 @@ public class PathMap : MonoBehaviour {
 				newPathGrid[currentNode.x, currentNode.y].distance = smallestDistance + 1 + this.pathModifier[currentNode.x, currentNode.y];
 		}
 		
-		this.pathGrid = newPathGrid;
+		if (thread == Thread.CurrentThread)
+			this.pathGrid = newPathGrid;
 	}
 	
 	
 	
 	
 	private List<PathGrid> GetNeighbors(bool open, int y, int x, List<PathGrid> closedList, List<PathGrid> openList, PathGrid[,] newPathGrid) {
+		if (thread != Thread.CurrentThread)
+			return new List<PathGrid>();
 		PathGrid upTile = null;
 		if (y > 0 && newPathGrid[x, y-1].distance != -3)
 			upTile = newPathGrid[x, y-1];

@@ -23,7 +23,7 @@ public class Sprinkler : Turret
 			yield return null;
 	}
 	
-	public override IEnumerator Fire()
+	public virtual IEnumerator Fire()
 	{
 		if (barrelAmmo == 0) yield break;
 		

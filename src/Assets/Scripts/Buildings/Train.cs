@@ -16,7 +16,7 @@ public class Train : Building
 		StartCoroutine("KillCoroutine"); 
 	}
 	
-	public override IEnumerator KillCoroutine()
+	public virtual IEnumerator KillCoroutine()
 	{
 		col.enabled = false;
 		

@@ -35,7 +35,7 @@ public class Digger : BossZilla
 		}
 	}
 	
-	public override void Update ()
+	public virtual void Update ()
 	{
 		// if emerging and the emerge anim has stopped, play it again
 		if (isEmerging && !anim.IsPlaying("emerge back") && !anim.IsPlaying("emerge"))
@@ -70,7 +70,7 @@ public class Digger : BossZilla
 		}
 	}
 	
-	public override void Burrow ()
+	public virtual void Burrow ()
 	{
 		accel = 1.7f;
 		
@@ -83,7 +83,7 @@ public class Digger : BossZilla
 		isEmerging = false;
 	}
 	
-	public override void Unborrow ()
+	public virtual void Unborrow ()
 	{
 		if (!burrowed) return;
 		
@@ -111,7 +111,7 @@ public class Digger : BossZilla
 		anim.AnimationCompleted = EmergeAnimCompleteDelegate;
 	}
 	
-	public override void EmergeAnimCompleteDelegate (tk2dSpriteAnimator sprite, tk2dSpriteAnimationClip clip)
+	public virtual void EmergeAnimCompleteDelegate (tk2dSpriteAnimator sprite, tk2dSpriteAnimationClip clip)
 	{
 		isEmerging = false;
 	}

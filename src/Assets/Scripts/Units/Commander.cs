@@ -58,7 +58,7 @@ public class Commander : People
  }
 
  // Update is called once per frame
- public override void Update()
+ public virtual void Update()
  {
   if(Time.timeScale == 0)
   return;
@@ -130,7 +130,7 @@ public class Commander : People
 // ======================================================================
 // gamepad input
 // ======================================================================
- public override void GamepadInput()
+ public virtual void GamepadInput()
  {
   InputDevice inputDevice = CurrentXboxUser.GetActiveDevice();
   
@@ -224,7 +224,7 @@ public class Commander : People
 // Shared input
 // ======================================================================
 
- public override void CheckNearestBuilding()
+ public virtual void CheckNearestBuilding()
  {
   if(nearestBuilding && !nearestBuilding.activeInHierarchy)
   nearestBuilding = null;
@@ -313,7 +313,7 @@ public class Commander : People
   }
  }
 
- public override void CheckRepairBuildings()
+ public virtual void CheckRepairBuildings()
  {
   if(PeopleController.livePeopleInGroup.Count <= 0)
   {
@@ -399,7 +399,7 @@ public class Commander : People
  }
  
  // called by CheckRepairBuildings()
- public override void RepairBuilding(GameObject building)
+ public virtual void RepairBuilding(GameObject building)
  {
   if(building)
   {
@@ -442,7 +442,7 @@ public class Commander : People
  }
 
  // called by CheckNearestBuilding()
- public override void BoostConstruction(PlayerMadeBuilding building)
+ public virtual void BoostConstruction(PlayerMadeBuilding building)
  {
   if(building)
   {
@@ -477,13 +477,13 @@ public class Commander : People
  }
 
  // called by CheckNearestBuilding()
- public override void HideBuildingHighlight()
+ public virtual void HideBuildingHighlight()
  {
   buildingHighlight.SetActive(false);
   nearestBuilding = null;
  }
 
- public override void MouseInput()
+ public virtual void MouseInput()
  {
  if(!InputUtility.gamepadMode)
  {
@@ -538,7 +538,7 @@ public class Commander : People
  }
  }
 
- public override void SetWalkPoint()
+ public virtual void SetWalkPoint()
  {
   // this is where the map is
   Ray ray = Camera.main.ScreenPointToRay (Input.mousePosition);
@@ -548,7 +548,7 @@ public class Commander : People
  }
 
  // called by FixedUpdate()
- public override void GatherPeople()
+ public virtual void GatherPeople()
  {
   if(!Sequence.allowConstruction)
   return;
@@ -582,7 +582,7 @@ public class Commander : People
   }
  }
 
- public override void Walk()
+ public virtual void Walk()
  {
   InputDevice inputDevice = CurrentXboxUser.GetActiveDevice();
 
@@ -617,7 +617,7 @@ public class Commander : People
  }
 
  // called by MouseInput()
- public override void SortCivs(bool scrollUp) // sort nextCiv by scrolling
+ public virtual void SortCivs(bool scrollUp) // sort nextCiv by scrolling
  {
   if(PeopleController.livePeopleInGroup.Count <= 0)
   return;
@@ -663,7 +663,7 @@ public class Commander : People
  }
  
  // called by GetNextCivilian()
- public override void GetNextCivSameType()
+ public virtual void GetNextCivSameType()
  {
   GameObject tempNextCiv = nextCiv;
   
@@ -742,7 +742,7 @@ public static GameObject GetAcid()
 }
 
  // called by mouse controls
- public override void GetNextAcid()
+ public virtual void GetNextAcid()
  {
   float bestScore = 0;
   int bestIndex = 0;
@@ -762,7 +762,7 @@ public static GameObject GetAcid()
  }
 
  // called by mouse controls
- public override void GetNextDamage()
+ public virtual void GetNextDamage()
  {
   float bestScore = 0;
   int bestIndex = 0;
@@ -783,7 +783,7 @@ public static GameObject GetAcid()
 
  
  // called by mouse controls
- public override void GetNextBalanced()
+ public virtual void GetNextBalanced()
  {
   float bestScore = 0;
   int bestIndex = 0;
@@ -825,7 +825,7 @@ public static GameObject GetAcid()
   }
  }
 
- public override void Damage()
+ public virtual void Damage()
  {
   if(!this.gameObject.activeInHierarchy)
       return;
@@ -862,7 +862,7 @@ public override void Panic(GameObject source)
 // ======================================================================
 // civ orders
 // ======================================================================
-public override void GetEvacCivs(GameObject pad)
+public virtual void GetEvacCivs(GameObject pad)
 {
   for(int i = 0; i < PeopleController.livePeopleInGroup.Count; i++)
   {

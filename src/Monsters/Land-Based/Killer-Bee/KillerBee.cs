@@ -26,7 +26,7 @@ public class KillerBee : FlyingMonster {
 	    return UnityRuntimeServices.EmptyEnumerator;
 	}
 	
-	public override void Update (  )  {
+	public virtual void Update (  )  {
 	    if (this.health > 0) {
 	        this.StartCoroutine(this.Attack());
 	        this.StartCoroutine(this.Move());
@@ -117,7 +117,7 @@ public class KillerBee : FlyingMonster {
 	    return UnityRuntimeServices.EmptyEnumerator;
 	}
 	
-	public override void SwarmUpdate (  )  {
+	public virtual void SwarmUpdate (  )  {
 	    if (this.health <= 0)
 	        this.swarmSize = -1;
 	    else if (this.attackTarget)
@@ -206,7 +206,7 @@ public class KillerBee : FlyingMonster {
 	    }
 	}
 	
-	public override void Damage ( float points  )  {
+	public virtual void Damage ( float points  )  {
 	    this.swarmSize = (int)Mathf.Clamp(this.swarmSize - Mathf.Clamp(points, 1.0F, 10.0F), -1.0F, this.swarm.Length - 1);
 	    points = Mathf.Clamp(points - (this.swarmSize + 1), 0.0F, 100000.0F);
 	    this.health -= points;
@@ -267,7 +267,7 @@ public class KillerBee : FlyingMonster {
 	    }
 	}
 	
-	public override IEnumerator DieYield (  )  {
+	public virtual IEnumerator DieYield (  )  {
 	    if (MyPlayerPrefs.GetInt(this.monsterID) < 1) MyPlayerPrefs.SetInt(this.monsterID, 1);
 	    this.attackTarget = null;
 	    CacheManager.Instantiate(this.deathGib, this.transform.position, Quaternion.identity);

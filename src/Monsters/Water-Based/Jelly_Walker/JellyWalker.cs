@@ -53,7 +53,7 @@ public class JellyWalker : WaterMonster {
 	    this.DieYield();
 	}
 	
-	public override void DieYield (  )  {
+	public virtual void DieYield (  )  {
 	    ((Collider)this.GetComponent(typeof(Collider))).enabled = false;
 	    ((Rigidbody)this.GetComponent(typeof(Rigidbody))).velocity = Vector3.zero;
 	    ((Renderer)this.sprite.GetComponent(typeof(Renderer))).enabled = false;

@@ -9,11 +9,11 @@ public class FlyingMonster : Monster {
 	public FlyingMonster(  ) {
 	}
 	
-	public override void Start (  )  {
+	public virtual void Start (  )  {
 	    this.GetNewTarget();
 	}
 	
-	public override void GetNewTarget (  )  {
+	public virtual void GetNewTarget (  )  {
 	    var targets = GameObject.FindGameObjectsWithTag("Decoy");
 	    if (targets.Length == 0) this.target = GameObject.Find("HQ"); else {
 	        float minDist = 10000000;

@@ -27,7 +27,7 @@ public class Bat : FlyingMonster {
 		}
 	}
 	
-	public override void BulletHell () {
+	public virtual void BulletHell () {
 		if(Time.time - lastShoot < fireDelay) return;
 
 		List<People> inRange = new List<People>();

@@ -61,7 +61,7 @@ public class BossSwampy : BossZilla {
 		yield break;
 	}
 	
-	public override void PlaySplash () {
+	public virtual void PlaySplash () {
 		splashParticles.Play();
 	}
 }

@@ -80,7 +80,7 @@ public class BossZilla : Monster {
 		anim.AnimationCompleted = DeathAnimComplete;		
 	}
 	
-	public override void DeathAnimComplete(tk2dSpriteAnimator sprite, tk2dSpriteAnimationClip clip) {
+	public virtual void DeathAnimComplete(tk2dSpriteAnimator sprite, tk2dSpriteAnimationClip clip) {
 		isAlive = false;
 		StopAllCoroutines();
 		anim.AnimationCompleted = null;
@@ -89,7 +89,7 @@ public class BossZilla : Monster {
 		StartCoroutine(DeathAnim(s));
 	}
 	
-	public override IEnumerator DeathAnim(tk2dBaseSprite s) {
+	public virtual IEnumerator DeathAnim(tk2dBaseSprite s) {
 		yield return new WaitForSeconds(2f);		
 		
 		while (s.color.a > 0){

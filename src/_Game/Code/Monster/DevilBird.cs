@@ -38,7 +38,7 @@ public class DevilBird : BossZilla {
 		}
 	}
 	
-	public override IEnumerator SpawnLoop() {
+	public virtual IEnumerator SpawnLoop() {
 		while(isAlive){
 			yield return new WaitForSeconds(spawnTime);
 			if(attackTarget) continue;
@@ -53,7 +53,7 @@ public class DevilBird : BossZilla {
 		}
 	}
 	
-	public override void LayCompleted () {
+	public virtual void LayCompleted () {
 		if(!isAlive) return;
 		
 		isLaying = false;

@@ -69,7 +69,7 @@ public class DevilChick : Monster {
 		}
 	}
 	
-    public override void Damage (float points) {
+    public virtual void Damage (float points) {
         health -= points;
 		if(damageNumber && Time.frameCount <= lastDamageFrame+5){
 			damageNumber.SetDamage(points + damageNumber.damage, new Color(1, 1, 1), transform.position);
@@ -148,7 +148,7 @@ public class DevilChick : Monster {
 		}		
     }
 	
-	public override void ShellBreakComplete () {
+	public virtual void ShellBreakComplete () {
 		isShellBreaking = false;
 		inShell = false;
 		armour = 0;

@@ -1,0 +1,5 @@
+public static class InputUtility
+{
+    public static bool gamepadMode;
+    public static bool disableInput;
+}

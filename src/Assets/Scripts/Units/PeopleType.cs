@@ -1,0 +1,7 @@
+[System.Serializable]
+public enum PeopleType
+{
+ Balanced,
+ Damage,
+ Acid
+}

@@ -1,0 +1,9 @@
+[System.Serializable]
+public enum HandColour {
+	None,
+	White,
+	Black,
+	Astronaut,
+	Green,
+	Mime
+}

@@ -1,0 +1,11 @@
+using System;
+
+[Serializable]
+public enum WarningPos
+{
+    Left,
+    Right,
+    Top,
+    Bottom,
+    Middle
+}

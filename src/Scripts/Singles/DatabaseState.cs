@@ -1,0 +1,7 @@
+[System.Serializable]
+public enum DatabaseState
+{
+    Locked,
+    New,
+    Seen
+}

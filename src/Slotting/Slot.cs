@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class Slot {
+	public GameObject person;
+	public PeopleStatBoost statBoost;
+}

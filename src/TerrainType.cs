@@ -1,0 +1,8 @@
+[System.Serializable]
+public enum TerrainType
+{
+	Road,
+	Mountain,
+	Water,
+	ShallowWater
+}

@@ -1,0 +1,7 @@
+[System.Serializable]
+public enum UpgradeState
+{
+    New,
+    Seen,
+    Bought
+}

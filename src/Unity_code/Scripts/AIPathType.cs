@@ -1,0 +1,12 @@
+[System.Serializable]
+public enum AIPathType {
+	QuickestPath,
+	ShortestPath,
+	NearestTurret,
+	NearestBuilding,
+	NearestHarvester,
+	AvoidTurrets,
+	AvoidDeaths,
+	WaterPath,
+	NearestCrystal
+}
