@@ -1,6 +1,7 @@
 [System.Serializable]
 public enum TerrainType
 {
+	Ground,
 	Road,
 	Mountain,
 	Water,

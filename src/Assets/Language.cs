@@ -82,7 +82,7 @@ public class Language
 
     public static void NextLanguage()
     {
-        int lang = MyPlayerPrefs.GetInt("language");
+        int lang = MyPlayerPrefs.GetInt("language", (int)language);
         lang = (lang + 1) % 5;
         language = (Language.TextLanguage)lang;
         MyPlayerPrefs.SetInt("language", (int)language);

@@ -31,7 +31,7 @@ public class ResultsPeople : MonoBehaviour {
 			resultsPlayers[i].SetSprite(person.resultsSprite);
 			resultsPlayers[i].SetName(person.personName);
 			resultsPlayers[i].SetHandColour(person.handColour);
-			if(MyPlayerPrefs.GetInt(PeopleController.peopleSaved[i].name) < 1)
+			if(MyPlayerPrefs.GetInt(PeopleController.peopleSaved[i].name) == 1)
 				resultsPlayers[i].newCiv = true;
 		}
 		

@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.Application, RuntimePlatform and SystemLanguage (Unity 5 engine, not available here):
-// a desktop player in English. LoadLevel sets loadedLevelName, destroys every object not kept by
-// DontDestroyOnLoad, then runs the scene builder the host registered for that name (Host.RegisterScene), if any.
-// Levels are numbered in the order their names were first registered or loaded.
+// a desktop player, in English unless the host says otherwise (Host.SetSystemLanguage). LoadLevel sets
+// loadedLevelName, destroys every object not kept by DontDestroyOnLoad, then runs the scene builder the host
+// registered for that name (Host.RegisterScene), if any. Levels are numbered in the order their names were
+// first registered or loaded.
 using System;
 using System.Collections.Generic;
 
@@ -31,7 +32,7 @@ namespace UnityEngine
         public static int loadedLevel { get; private set; }
         public static string loadedLevelName { get; internal set; } = "";
         public static RuntimePlatform platform => RuntimePlatform.WindowsPlayer;
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
+        public static SystemLanguage systemLanguage { get; internal set; } = SystemLanguage.English;
 
         public static void LoadLevel(int index)
         {
@@ -82,6 +83,7 @@ namespace UnityEngine
             levels.Clear();
             loadedLevel = 0;
             loadedLevelName = "";
+            systemLanguage = SystemLanguage.English;
         }
     }
 }

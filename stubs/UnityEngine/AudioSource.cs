@@ -9,9 +9,15 @@ namespace UnityEngine
         bool played;
         float startedAt;
         internal AudioClip lastOneShot;
+        float vol = 1f;
 
         public AudioClip clip { get; set; }
-        public float volume { get; set; } = 1f;
+        // As in the engine, 0..1.
+        public float volume
+        {
+            get { return vol; }
+            set { vol = Mathf.Clamp01(value); }
+        }
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public float dopplerLevel { get; set; } = 1f;

@@ -30,6 +30,14 @@ namespace UnityEngine
         internal static void Reset()
         {
             changes++;
+            // the scene is left first, as LoadLevel leaves it: OnDisable/OnDestroy stop threads and reset statics
+            foreach (GameObject go in objects.ToArray())
+            {
+                if (go.transform.parentT is null)
+                {
+                    DestroyNow(go);
+                }
+            }
             foreach (GameObject go in objects.ToArray())
             {
                 Drop(go);

@@ -34,6 +34,21 @@ namespace UnityEngine
             Engine.Frame(dt);
         }
 
+        // The player quits: OnApplicationQuit to every running MonoBehaviour.
+        public static void Quit()
+        {
+            foreach (GameObject go in Engine.objects.ToArray())
+            {
+                foreach (Component c in go.components.ToArray())
+                {
+                    if (c is MonoBehaviour mb && mb.isOn)
+                    {
+                        Engine.Call(mb, "OnApplicationQuit");
+                    }
+                }
+            }
+        }
+
         // Frames of dt until that many unscaled seconds have passed (a paused game still returns).
         public static void Run(float seconds, float dt = 1f / 60f)
         {

@@ -14,7 +14,7 @@ public class ObjectiveCollectSP : Objective
 	public override IEnumerator UpdateLoop()
 	{
 		int startingAmount = MyPlayerPrefs.GetInt("sciencePoints");
-		previous = startingAmount;
+		previous = 0;
 		text.text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(current, "/"), target);
 		while (true)
 		{

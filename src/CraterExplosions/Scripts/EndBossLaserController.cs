@@ -83,7 +83,7 @@ public class EndBossLaserController : MonoBehaviour
 		{
 			yield return null;
 
-			if ( !( ( bool ) ( ( UnityEngine.Object ) generator1 ) ) && !( ( bool ) ( ( UnityEngine.Object ) generator2 ) ) && !( ( bool ) ( ( UnityEngine.Object ) generator3 ) ) && !( ( bool ) ( ( UnityEngine.Object ) generator4 ) ) && !( ( bool ) ( ( UnityEngine.Object ) generator5 ) ) )
+			if ( !( ( bool ) ( ( UnityEngine.Object ) generator1 ) && ( ( Component )generator1 ).gameObject.activeInHierarchy ) && !( ( bool ) ( ( UnityEngine.Object ) generator2 ) && ( ( Component )generator2 ).gameObject.activeInHierarchy ) && !( ( bool ) ( ( UnityEngine.Object ) generator3 ) && ( ( Component )generator3 ).gameObject.activeInHierarchy ) && !( ( bool ) ( ( UnityEngine.Object ) generator4 ) && ( ( Component )generator4 ).gameObject.activeInHierarchy ) && !( ( bool ) ( ( UnityEngine.Object ) generator5 ) && ( ( Component )generator5 ).gameObject.activeInHierarchy ) )
 			{
 				hQ.health = 0;
 				hQ.Kill ();

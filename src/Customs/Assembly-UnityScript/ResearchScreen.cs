@@ -49,6 +49,7 @@ public class ResearchScreen : MonoBehaviour
 	public GameObject labPlayer;
 	
 	private bool windowOpen;
+	private GameObject highlightedButton;
 	
 	public virtual void Awake()
     {
@@ -191,6 +192,19 @@ public class ResearchScreen : MonoBehaviour
 				MyPlayerPrefs.SetInt("turret" + i + "Upgrade3", 0);
             }
 		}
+	}
+	
+	public virtual void HighlightButton(GameObject button)
+    {
+		UnhighlightAll();
+		highlightedButton = button;
+		button.SendMessage("Highlight");
+	}
+	
+	public virtual void UnhighlightAll()
+    {
+		if (highlightedButton)
+			highlightedButton.SendMessage("Unhighlight");
 	}
 	
 	public virtual void PurchaseEffect(Vector3 pos)

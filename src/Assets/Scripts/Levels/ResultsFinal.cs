@@ -29,7 +29,7 @@ public class ResultsFinal : MonoBehaviour
 		message.Commit();
 		
 		win = results.win;
-		percentageSaved = (results.peopleSaved+results.buildingsSaved)*50;
+		percentageSaved = (int)((results.peopleSaved/(float)results.totalPeople+results.buildingsSaved/(float)results.totalBuildings)*50);
 		
 		var currentPer = 0;
 		

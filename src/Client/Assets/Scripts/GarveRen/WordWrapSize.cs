@@ -21,7 +21,7 @@ public class WordWrapSize : MonoBehaviour
 		if (GetComponent(typeof(tk2dTextMesh))) text = (tk2dTextMesh)GetComponent(typeof(tk2dTextMesh));
 		
 		text.formatting = true;
-		text.font = Language.fontData;
+		text.font = Language.GetFont();
 		switch (Language.language)
 		{
 			case Language.TextLanguage.English:

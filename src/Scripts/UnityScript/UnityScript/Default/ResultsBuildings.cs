@@ -36,7 +36,7 @@ public class ResultsBuildings : UnityEngine.MonoBehaviour
         if (UnityEngine.GameObject.Find("HQ"))
         {
             ((UnityEngine.Component)this).SendMessageUpwards("SetWin", true);
-            MyPlayerPrefs.SetInt(UnityEngine.Application.loadedLevelName, 1);
+            MyPlayerPrefs.SetInt(UnityEngine.Application.loadedLevelName, Math.Max(1, MyPlayerPrefs.GetInt(UnityEngine.Application.loadedLevelName)));
         }
         else
         {
