@@ -79,6 +79,7 @@ public static class Program
         Level.Civilian("Volker", Level.Tile(7, 11));
         Level.Civilian("Edna", Level.Tile(9, 11));
         Level.GameController(300);
+        Level.InputUtility();
         Level.MonsterController();
         Level.PeopleController();
         Level.PickupController();

@@ -32,4 +32,24 @@ public class TurretDataTests
         MyPlayerPrefs.SetInt("cheaperbuildingsupgrade", 2);
         Assert.Equal(135, new TurretData(Row(0)).cost);
     }
+
+    [Fact]
+    public void TheLevelsTurretManagerLoadsEveryRowByIdAndUnlocksTheFreeOnes()
+    {
+        Host.Reset();
+        Level.MainCamera();
+        Level.Commander(Vector3.zero);
+        Level.GameController(300);
+        Host.Step();
+        Assert.Equal(21, TurretManager.turretData.Count);
+        for (int i = 0; i < 21; i++)
+        {
+            Assert.Equal(i, TurretManager.turretData[i].id);
+        }
+        Assert.Equal("Orbital Strike", TurretManager.turretData[19].name);
+        Assert.Equal(1, MyPlayerPrefs.GetInt("turretUnlock0"));
+        Assert.Equal(1, MyPlayerPrefs.GetInt("turretUnlock16"));
+        Assert.Equal(-1, MyPlayerPrefs.GetInt("turretUnlock1", -1));
+        Assert.Equal(0, MyPlayerPrefs.GetInt("turretUnlock19", -1));
+    }
 }

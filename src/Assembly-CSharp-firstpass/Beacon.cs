@@ -80,6 +80,7 @@ public class Beacon : SellableBuilding
 	{
 		UpdateStatsNow();
 		
+		underConstruction = true;
 		StartCoroutine(LaunchDropCrate());
 		
 		gameObject.tag = "Player";
@@ -107,6 +108,7 @@ public class Beacon : SellableBuilding
 	public override void BuildingComplete()
 	{
 		underConstruction = false;
+		StopCoroutine("RepairLoop");
 		StartCoroutine("RepairLoop");
 		
 		if (upgrade3 == 1 || upgrade4 == 1) StartCoroutine("UpdateLoop");

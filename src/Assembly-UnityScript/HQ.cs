@@ -52,6 +52,7 @@ public class HQ : Building
 			return;
 		}
 		this.isAlive = false;
+		GameController.gameOver = true;
 		((UnityEngine.Component)this).GetComponent<UnityEngine.Collider>().enabled = false;
 		StartCoroutine(this.PlayExplosions());
 	}

@@ -58,6 +58,7 @@ public class Harvester : SellableBuilding
 			obj.transform.parent = ((UnityEngine.Component)this).transform;
 			this.repairEffect = (UnityEngine.ParticleSystem)(object)obj.GetComponent(typeof(UnityEngine.ParticleSystem));
 		}
+		this.StopCoroutine("RepairLoop");
 		this.StartCoroutine("RepairLoop");
 	}
 	
@@ -71,6 +72,7 @@ public class Harvester : SellableBuilding
 		this.underConstruction = true;
 		this.sellMenu.SetActive(false);
 		((PlayerMadeBuilding)this).CancelConstructionBoost();
+		this.StartCoroutine("RepairLoop");
 		StartCoroutine(((PlayerMadeBuilding)this).LaunchDropCrate());
 	}
 	

@@ -12,7 +12,7 @@ public class SplashDamage : MonoBehaviour {
 	public void SetData (BulletData data){
 		if (data.damage > 0){
 			// Damage Monsters inside radius
-			for (int i=0;i<MonsterController.liveMonsters.Count;i++){
+			for (int i=MonsterController.liveMonsters.Count-1;i>=0;i--){
 				float d = Vector3.Distance(transform.position, MonsterController.liveMonsters[i].transform.position);
 				if (d <= data.splashRadius){
 					Monster m = MonsterController.liveMonsters[i].GetComponent<Monster>();

@@ -94,7 +94,7 @@ public class AcidGooBlob : Bullet
 		if(stopped) return;
 		stopped = true;
 		if(data != null){
-			for (int i = 0; i < MonsterController.liveMonsters.Count; i++){
+			for (int i = MonsterController.liveMonsters.Count - 1; i >= 0; i--){
 				float dist = Vector3.Distance(transform.position, MonsterController.liveMonsters[i].transform.position);
 				if(dist <= data.splashRadius){
 					Monster monster = MonsterController.liveMonsters[i].GetComponent(typeof(Monster)) as Monster;

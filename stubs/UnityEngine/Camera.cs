@@ -23,10 +23,11 @@ namespace UnityEngine
             }
         }
 
-        // A ray from the screen point (on the camera's plane) along the camera's forward.
+        // A ray from the screen point along the camera's forward, from the near clip plane: the level's camera sits at
+        // height 0 and sees the sprites and colliders that stand above it, so its near plane lies 1000 units behind it.
         public Ray ScreenPointToRay(Vector3 position)
         {
-            return new Ray(ScreenToWorldPoint(new Vector3(position.x, position.y, 0f)), transform.forward);
+            return new Ray(ScreenToWorldPoint(new Vector3(position.x, position.y, -1000f)), transform.forward);
         }
 
         // position.z is the distance in front of the camera.

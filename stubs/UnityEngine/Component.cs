@@ -117,6 +117,10 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
+            if (routine == null)
+            {
+                throw new NullReferenceException("routine is null");
+            }
             return Engine.StartRoutine(this, routine, null);
         }
 

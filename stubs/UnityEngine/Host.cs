@@ -25,6 +25,7 @@ namespace UnityEngine
             Time.Reset();
             Random.Seed(seed);
             InControl.InputManager.HostReset();
+            tk2dSpriteAnimator.looping.Clear();
             Cloud.Analytics.UnityAnalytics.calls.Clear();
         }
 
@@ -110,6 +111,12 @@ namespace UnityEngine
         public static void HoldMouse(int button, bool down)
         {
             Input.Hold("mouse " + button, down);
+        }
+
+        // The mouse wheel turns by delta (up > 0) for the next frame.
+        public static void ScrollMouse(float delta)
+        {
+            Input.wheel = delta;
         }
     }
 }

@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.Input, KeyCode and Screen (Unity 5 engine, not available here): nothing is pressed
 // unless the host says so (Host.PressKey / HoldKey / PressMouse / HoldMouse / SetMouse). Keys go by Unity's key
 // names ("space", "q", "1", "tab", "f1"; mouse buttons "mouse 0"...). A press is down for the next frame only;
-// a hold lasts until released. The mouse rests at the centre of the screen.
+// a hold lasts until released. The mouse rests at the centre of the screen; its wheel turns only when the host
+// scrolls it, for the next frame (the one axis: "Mouse ScrollWheel").
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -25,14 +26,14 @@ namespace UnityEngine
     {
         static readonly HashSet<string> held = new HashSet<string>(), pressed = new HashSet<string>();
         internal static Vector3 mouse = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+        internal static float wheel;
 
         public static Vector3 mousePosition => mouse;
         public static bool anyKeyDown => pressed.Count > 0;
 
-        // No axis is moved here (the host has no mouse wheel or analogue keys).
         public static float GetAxis(string axisName)
         {
-            return 0f;
+            return axisName == "Mouse ScrollWheel" ? wheel : 0f;
         }
 
         public static bool GetKey(KeyCode key)
@@ -91,10 +92,12 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             pressed.Clear();
+            wheel = 0f;
         }
 
         internal static void Reset()
         {
+            wheel = 0f;
             held.Clear();
             pressed.Clear();
             mouse = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);

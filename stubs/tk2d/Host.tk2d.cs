@@ -1,4 +1,4 @@
-// UnityEngine.Host (the stand-in engine's handle for the example and the tests, not a Unity API): 2D Toolkit input.
+// UnityEngine.Host (the stand-in engine's handle for the example and the tests, not a Unity API): 2D Toolkit input, looping clips.
 namespace UnityEngine
 {
     public static partial class Host
@@ -15,6 +15,12 @@ namespace UnityEngine
         public static bool Hover(tk2dUIItem item, bool over)
         {
             return item.Hover(over);
+        }
+
+        // The clips (by name) that the art sets to loop: they play until another clip is played, never completing.
+        public static void LoopClips(params string[] names)
+        {
+            tk2dSpriteAnimator.looping.UnionWith(names);
         }
     }
 }

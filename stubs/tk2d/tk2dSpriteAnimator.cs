@@ -1,11 +1,15 @@
 // Stand-in for tk2dSpriteAnimator (2D Toolkit, not available here): a played clip runs frames / fps seconds of
 // scaled time, counted by this component's Update (a clip with no frames, i.e. any clip when there is no art,
-// ends on the next frame); then it stops and AnimationCompleted is called once.
+// ends on the next frame); then it stops and AnimationCompleted is called once. A looping clip (its wrap mode is
+// art data: the host names them, Host.LoopClips) plays on and never completes.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 public class tk2dSpriteAnimator : MonoBehaviour
 {
+    internal static readonly HashSet<string> looping = new HashSet<string>();
+
     public Action<tk2dSpriteAnimator, tk2dSpriteAnimationClip> AnimationCompleted;
 
     tk2dSpriteAnimationClip clip;
@@ -54,7 +58,7 @@ public class tk2dSpriteAnimator : MonoBehaviour
             return;
         }
         framesDone += Time.deltaTime * ClipFps;
-        if (framesDone < clip.frames)
+        if (framesDone < clip.frames || looping.Contains(clip.name))
         {
             return;
         }

@@ -87,7 +87,7 @@ public class Mine : Building
 	
 	public virtual void Explode()
 	{
-		for (var i=0;i<MonsterController.liveMonsters.Count;i++)
+		for (var i=MonsterController.liveMonsters.Count-1;i>=0;i--)
 		{
 			if (MonsterController.liveMonsters[i].layer==flyingMonster.value)
 				continue;

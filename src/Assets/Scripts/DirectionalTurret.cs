@@ -34,6 +34,7 @@ public class DirectionalTurret : Turret
 
 	public virtual IEnumerator RotateTurret()
 	{
+		int paid = TurretManager.turretData[id].cost;
 		muzzlePoints[0].localPosition = muzzleStartPos;
 		muzzlePoints[0].localRotation = Quaternion.identity;
 
@@ -97,7 +98,8 @@ public class DirectionalTurret : Turret
 				isRotating = false;
 				Commander.SetRotatingTurret(false);
 		
-				var sellValue = TurretManager.turretData[id].cost;
+				var sellValue = paid;
+				TurretManager.turretTotals[id] -= 1;
 				GameController.AddResources(sellValue);
 				CacheManager.Cache(gameObject);
 				
@@ -108,7 +110,8 @@ public class DirectionalTurret : Turret
 				isRotating = false;
 				Commander.SetRotatingTurret(false);
 		
-				var resources = TurretManager.turretData[id].cost;
+				var resources = paid;
+				TurretManager.turretTotals[id] -= 1;
 				GameController.AddResources(resources);
 				CacheManager.Cache(gameObject);
 				

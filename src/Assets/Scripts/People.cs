@@ -225,7 +225,7 @@ public class People : MonoBehaviour
 			gameObject.SetActive(false);
 	}
 	
-	// comes back out beside the turret: b, back into the Commander's group, else left to be gathered again
+	// comes back out beside the turret: b, back into the Commander's group (every caller)
 	public virtual void Eject(bool b)
 	{
 		insideTurret = null;
@@ -233,8 +233,6 @@ public class People : MonoBehaviour
 		walkTarget = myTransform.position;
 		if(b)
 			CommanderRally();
-		else
-			(PeopleController.livePeople.Contains(gameObject) ? PeopleController.livePeopleNotInGroup : RescuedPeopleController.peopleFromPreviousZonesNotInGroup).Add(gameObject);
 	}
 	
 	// Commander.GetEvacCivs (which then clears the group) runs it: walks onto the landing pad and boards the ship

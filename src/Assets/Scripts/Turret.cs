@@ -304,6 +304,8 @@ public class Turret : PlayerMadeBuilding
 		bulletSpeed = TurretManager.turretData[id].bulletSpeed;
 		
 		targetsPunchThrough = TurretManager.turretData[id].targetsPunchThrough;
+		requiresLineOfSight = TurretManager.turretData[id].requiresLineOfSight;
+		homing = TurretManager.turretData[id].homing;
 		
 		sqrRange = range*range;
 		barrelAmmo = Mathf.Clamp(barrelAmmo, 0, clipSize);

@@ -61,6 +61,7 @@ public class PlayerMadeBuilding : Building
 			repairEffect = (ParticleSystem)newRepairEffect.GetComponent(typeof(ParticleSystem));
 		}
 		
+		StopCoroutine("RepairLoop");
 		StartCoroutine("RepairLoop");
 	}
 	

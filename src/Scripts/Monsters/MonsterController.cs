@@ -98,6 +98,10 @@ public class MonsterController : MonoBehaviour
     public IEnumerator ShowResults()
     {
         yield return new WaitForSeconds(4f);
+        if (GameController.gameOver)
+        {
+            yield break;
+        }
         GameController.gameOver = true;
         Camera.main.BroadcastMessage("ShowResultsScreen", true);
     }

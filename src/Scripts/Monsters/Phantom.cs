@@ -28,7 +28,7 @@ public class Phantom : FlyingMonster
         if (target == null)
         {
             GetNewTarget();
-            return null;
+            return UnityRuntimeServices.EmptyEnumerator;
         }
         else
         {

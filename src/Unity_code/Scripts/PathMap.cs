@@ -82,7 +82,7 @@ public class PathMap : MonoBehaviour {
 				}
 			}
 			
-			pathModifier = repellerMap;
+			pathModifier = (float[,])repellerMap.Clone();
 		}else
 			pathModifier = new float[GridManager.mapSizeX, GridManager.mapSizeY];
 		List<Vector3> buildings = null;

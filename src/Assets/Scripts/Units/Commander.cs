@@ -651,7 +651,7 @@ public class Commander : People
       if(previousCivIndex < 0)
       previousCivIndex = PeopleController.livePeopleInGroup.Count-1;
   
-      nextCiv = PeopleController.livePeopleInGroup[Mathf.Clamp(previousCivIndex,0,PeopleController.livePeopleInGroup.Count)] as GameObject;
+      nextCiv = PeopleController.livePeopleInGroup[Mathf.Clamp(previousCivIndex,0,PeopleController.livePeopleInGroup.Count-1)] as GameObject;
      }
     }
    }

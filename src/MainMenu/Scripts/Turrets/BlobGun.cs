@@ -56,6 +56,7 @@ public class BlobGun : Turret3D
 		if (!homing) target = null;
 		
 		var data = new BulletData(targetPos, vel, damage, fireDPS, fireDuration, slowAmount, slowDuration, armourPiercing, armourReduction, targetsPunchThrough, damageType);
+		data.splashRadius = splashRadius;
 		target = null;
 		
 		obj.SendMessage("SetData", data);

@@ -206,7 +206,7 @@ public class KillerBee : FlyingMonster {
 	    }
 	}
 	
-	public virtual void Damage ( float points  )  {
+	public override void Damage ( float points, bool showDamageNumbers )  {
 	    this.swarmSize = (int)Mathf.Clamp(this.swarmSize - Mathf.Clamp(points, 1.0F, 10.0F), -1.0F, this.swarm.Length - 1);
 	    points = Mathf.Clamp(points - (this.swarmSize + 1), 0.0F, 100000.0F);
 	    this.health -= points;

@@ -57,7 +57,7 @@ public class FlyingMonster : Monster {
 	        }
 	        return UnityRuntimeServices.EmptyEnumerator;
 	    }
-	    return null;
+	    return UnityRuntimeServices.EmptyEnumerator;
 	}
 	
 	public override IEnumerator Attack (  )  {

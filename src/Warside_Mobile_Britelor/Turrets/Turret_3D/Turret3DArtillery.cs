@@ -41,6 +41,7 @@ public class Turret3DArtillery : Turret3D {
 		if(!homing)
 			target = null;
 		BulletData data = new BulletData(targetPos, vel, damage, fireDPS, fireDuration, slowAmount, slowDuration, armourPiercing, armourReduction, targetsPunchThrough, damageType);
+		data.splashRadius = splashRadius;
 		target = null;
 		obj.SendMessage("SetData", data);
 		barrelAmmo -= 1;

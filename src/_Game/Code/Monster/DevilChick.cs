@@ -69,7 +69,7 @@ public class DevilChick : Monster {
 		}
 	}
 	
-    public virtual void Damage (float points) {
+    public override void Damage (float points, bool showDamageNumbers) {
         health -= points;
 		if(damageNumber && Time.frameCount <= lastDamageFrame+5){
 			damageNumber.SetDamage(points + damageNumber.damage, new Color(1, 1, 1), transform.position);

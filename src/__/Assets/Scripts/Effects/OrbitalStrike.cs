@@ -58,7 +58,7 @@ public class OrbitalStrike : MonoBehaviour
 	{
 		AudioManager.Play(sfx);
 		yield return new WaitForSeconds(2.0f);
-		for(int i = 0; i < MonsterController.liveMonsters.Count; i++ )
+		for(int i = MonsterController.liveMonsters.Count - 1; i >= 0; i-- )
 		{
 			float dist = Vector3.Distance(MonsterController.liveMonsters[i].transform.position,pos);
 			if(dist < 1) dist = 1;

@@ -71,6 +71,7 @@ public class BuildMenuItem : MonoBehaviour
 	public virtual void HoverOver ()
 	{
 		if (InputUtility.gamepadMode) return;
+		cost = TurretManager.turretData[id].cost;
 		buildGroup.HoverOver(this);
 	}
 	
