@@ -559,12 +559,12 @@ public static class Level
         return go;
     }
 
-    static T Add<T>(GameObject go) where T : Component
+    public static T Add<T>(GameObject go) where T : Component
     {
         return (T)go.AddComponent(typeof(T));
     }
 
-    static T Get<T>(GameObject go) where T : Component
+    public static T Get<T>(GameObject go) where T : Component
     {
         return (T)go.GetComponent(typeof(T));
     }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static Level;
 
 public class AchievementsTests
 {
@@ -12,11 +13,6 @@ public class AchievementsTests
             go.transform.parent = parent.transform;
         }
         return go;
-    }
-
-    static T Add<T>(GameObject go) where T : Component
-    {
-        return (T)go.AddComponent(typeof(T));
     }
 
     static GameObject Prefab(string name, System.Type component)

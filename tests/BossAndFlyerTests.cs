@@ -2,6 +2,7 @@ using System;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static Level;
 
 // The monsters that fly, swarm or are bosses, each built as its prefab would be and spawned as a wave would spawn it
 // on a small map: a mountain ridge between the east side, where they come from, and the HQ at tile (1, 2).
@@ -55,11 +56,6 @@ public class BossAndFlyerTests
             go.AddComponent(type);
         }
         return go;
-    }
-
-    static T Get<T>(GameObject go) where T : Component
-    {
-        return (T)go.GetComponent(typeof(T));
     }
 
     // An enemy bullet prefab (tag EnemyBullet) that hits what is on the Default layer, where civilians are.

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static Level;
 
 public class CommanderUpgradeTests
 {
@@ -93,11 +94,6 @@ public class CommanderUpgradeTests
             parent = go;
         }
         return parent;
-    }
-
-    static T Add<T>(GameObject go) where T : Component
-    {
-        return (T)go.AddComponent(typeof(T));
     }
 
     static T Building<T>(string name, GameObject level) where T : Building

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static Level;
 
 public class EffectsTests
 {
@@ -43,11 +44,6 @@ public class EffectsTests
             parent = go;
         }
         return parent;
-    }
-
-    static T Add<T>(GameObject go) where T : Component
-    {
-        return (T)go.AddComponent(typeof(T));
     }
 
     [Fact]

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static Level;
 
 public class EndBossLaserTests
 {
@@ -12,11 +13,6 @@ public class EndBossLaserTests
         {
             win = w;
         }
-    }
-
-    static T Add<T>(GameObject go) where T : Component
-    {
-        return (T)go.AddComponent(typeof(T));
     }
 
     static GameObject Child(GameObject parent, string name)

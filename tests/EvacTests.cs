@@ -1,14 +1,10 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Level;
 
 public class EvacTests
 {
-    static T Add<T>(GameObject go) where T : Component
-    {
-        return (T)go.AddComponent(typeof(T));
-    }
-
     static GameObject Part(GameObject parent, string name, float x, float z)
     {
         var go = new GameObject(name);

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static Level;
 
 public class HudHelperTests : IDisposable
 {
@@ -15,11 +16,6 @@ public class HudHelperTests : IDisposable
     {
         InputUtility.gamepadMode = false;
         InputUtility.disableInput = false;
-    }
-
-    static T Add<T>(GameObject go) where T : Component
-    {
-        return (T)go.AddComponent(typeof(T));
     }
 
     // An object made inactive, so that fields are set before its Awake as the inspector's would be.

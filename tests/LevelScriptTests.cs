@@ -1,14 +1,10 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static Level;
 
 public class LevelScriptTests
 {
-    static T Add<T>(GameObject go) where T : Component
-    {
-        return (T)go.AddComponent(typeof(T));
-    }
-
     static GameObject Child(GameObject parent, string name)
     {
         var go = new GameObject(name);

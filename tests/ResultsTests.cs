@@ -2,6 +2,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Audio;
 using Xunit;
+using static Level;
 
 public class ResultsTests
 {
@@ -14,11 +15,6 @@ public class ResultsTests
             go.transform.parent = parent.transform;
         }
         return go;
-    }
-
-    static T Add<T>(GameObject go) where T : Component
-    {
-        return (T)go.AddComponent(typeof(T));
     }
 
     static tk2dTextMesh Text(string name, GameObject parent)

@@ -1,14 +1,10 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Level;
 
 public class SceneFlowTests
 {
-    static T Add<T>(GameObject go) where T : Component
-    {
-        return (T)go.AddComponent(typeof(T));
-    }
-
     // A fresh start with the loading scene as the game has it (LoadingScreen with its text and streaming message) and
     // the named scenes, each holding one object of that name.
     static void Prepare(params string[] scenes)

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.Audio;
 using Xunit;
+using static Level;
 
 public class SequenceTests
 {
@@ -13,11 +14,6 @@ public class SequenceTests
         {
             shown = win;
         }
-    }
-
-    static T Add<T>(GameObject go) where T : Component
-    {
-        return (T)go.AddComponent(typeof(T));
     }
 
     static GameObject Child(GameObject parent, string name)
