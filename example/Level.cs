@@ -185,9 +185,12 @@ public static class Level
         return Single<PickupController>("PickupController");
     }
 
+    // With the platform's achievements service beside it (the stand-in that receives its OnGameStateChange).
     public static Achievements Achievements()
     {
-        return Single<Achievements>("Achievements");
+        Achievements achievements = Single<Achievements>("Achievements");
+        Add<PlatformStats>(achievements.gameObject);
+        return achievements;
     }
 
     public static BuildingController BuildingController()

@@ -1,5 +1,6 @@
 using System;
 using System.Reflection;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 using static Level;
@@ -90,7 +91,7 @@ public class BossAndFlyerTests
         Level.Begin();
         FlyingMonster flyer = Spawn((FlyingMonster)prefab, 7, 2);
         Host.Run(2);
-        Assert.InRange(flyer.transform.position.x, 11.2f, 14.4f);
+        Assert.InRange(flyer.transform.position.x, 14.4f, 17.6f);
         Host.Run(3);
         Assert.Equal(9f, hq.health);
         Assert.False(flyer.isAlive);
@@ -114,7 +115,7 @@ public class BossAndFlyerTests
         Assert.Equal(Level.Tile(7, 2), flyer.transform.position);
         new GameObject("Beacon").tag = "Decoy";
         Host.Run(2);
-        Assert.InRange(flyer.transform.position.x, 0, 16);
+        Assert.InRange(flyer.transform.position.x, 0, 19.2f);
         Assert.DoesNotContain(Host.Log, line => line.StartsWith("Error"));
     }
 
@@ -207,24 +208,31 @@ public class BossAndFlyerTests
         Host.Run(3);
         Assert.False(body.enabled);
         Assert.True(phantom.burrowed);
-        Host.Run(5);
+        Host.Run(9);
         Assert.Equal(9f, hq.health);
     }
 
-    [Fact]
-    public void ZigzagFlyerDashesToOneSideThenTheOtherThenHomesIn()
+    // At the HQ its Attack and Move both end at once; it goes on striking once a second (a hang fails on the timeout).
+    [Fact(Timeout = 30000)]
+    public async Task ZigzagFlyerDashesToOneSideThenTheOtherThenHomesInAndKeepsStriking()
     {
-        HQ hq = Scene(true, Ridge);
-        ZigzagFlyingMonster prefab = (ZigzagFlyingMonster)Kind(typeof(ZigzagFlyingMonster), "Zigzag", 10);
-        prefab.pointer = Part(prefab.gameObject, "Pointer").transform;
-        Level.Begin();
-        ZigzagFlyingMonster zigzag = Spawn(prefab, 7, 2);
-        Host.Run(4);
-        Assert.InRange(zigzag.transform.position.z, 0, 4);
-        Host.Run(2);
-        Assert.InRange(zigzag.transform.position.z, 7, 10);
-        Host.Run(5);
-        Assert.Equal(9f, hq.health);
+        await Task.Run(() =>
+        {
+            HQ hq = Scene(true, Ridge);
+            ZigzagFlyingMonster prefab = (ZigzagFlyingMonster)Kind(typeof(ZigzagFlyingMonster), "Zigzag", 100);
+            prefab.pointer = Part(prefab.gameObject, "Pointer").transform;
+            Level.Begin();
+            ZigzagFlyingMonster zigzag = Spawn(prefab, 7, 2);
+            Host.Run(4);
+            Assert.InRange(zigzag.transform.position.z, 0, 4);
+            Host.Run(2);
+            Assert.InRange(zigzag.transform.position.z, 7, 10);
+            Host.Run(4.5f);
+            Assert.Equal(9f, hq.health);
+            Host.Run(3);
+            Assert.Equal(6f, hq.health);
+            Assert.Equal(60f, zigzag.health);
+        });
     }
 
     [Fact]

@@ -53,7 +53,10 @@ public class HudTests
     {
         Host.Reset();
         GameController game = PlacementTests.Scene(100);
-        var button = (PauseResume)new GameObject("Resume Button").AddComponent(typeof(PauseResume));
+        var button = (tk2dUIItem)new GameObject("Resume Button").AddComponent(typeof(tk2dUIItem));
+        button.messageTarget = button.gameObject;
+        button.onClickMethodName = "Pause";
+        button.gameObject.AddComponent(typeof(PauseResume));
         GameObject screen = Camera.main.transform.Find("Unblured HUDCamera/Anchor (MiddleCenter)/Pause Screen").gameObject;
         Level.Begin();
         Host.PressPad("Menu");
@@ -63,7 +66,7 @@ public class HudTests
         Assert.Equal(time, Time.time);
         Assert.True(GameController.showingPauseMenu && screen.activeInHierarchy);
         Host.PressMouse(0);
-        button.Pause();
+        Host.Click(button);
         Host.Run(1);
         Assert.True(Time.time > time);
         Assert.False(GameController.showingPauseMenu || screen.activeInHierarchy);

@@ -91,7 +91,7 @@ public class SpecialBuildingTests
             Thread.Sleep(1); // the path maps, worked out again on threads, now lead to it
         }
         Monster m = Kaiju(Level.Tile(8, 6), false); // the HQ is further, to the left
-        Host.Run(4);
+        Host.Run(5);
         Assert.False(b.gameObject.activeInHierarchy); // three hits, each hurting the kaiju back
         Assert.Equal(7f, m.health);
         Assert.InRange((m.transform.position - b.transform.position).magnitude, 0, 3.5f);

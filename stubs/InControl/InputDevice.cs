@@ -1,6 +1,6 @@
 // Stand-in for InControl.InputDevice (InControl input library, not available here): a pad whose controls are
-// pressed only when the host's code says so. The controls are named as the properties ("Action1", "LeftStickX",
-// ...), plus "Menu" behind MenuWasPressed.
+// pressed only when the host's code says so, and whose left stick the keyboard's walk keys feed too. The controls
+// are named as the properties ("Action1", "LeftStickX", ...), plus "Menu" behind MenuWasPressed.
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -25,6 +25,11 @@ namespace InControl
                 controls[name] = new InputControl();
             }
             LeftStick = new TwoAxisInputControl(LeftStickX, LeftStickY);
+            // The keyboard profile: the arrow keys and W/A/S/D feed the left stick.
+            LeftStickX.plusKeys = new[] { "d", "right" };
+            LeftStickX.minusKeys = new[] { "a", "left" };
+            LeftStickY.plusKeys = new[] { "w", "up" };
+            LeftStickY.minusKeys = new[] { "s", "down" };
         }
 
         public bool MenuWasPressed => Control("Menu").WasPressed;

@@ -343,10 +343,6 @@ namespace UnityEngine
                     co.stack.Push(nested);
                     continue;
                 }
-                if (yielded is Coroutine other && other.done)
-                {
-                    continue;
-                }
                 co.wait = yielded;
                 co.frame = Time.frameCount;
                 co.fixedStep = fixedSteps;
@@ -356,7 +352,7 @@ namespace UnityEngine
         }
 
         // In a fixed step: those waiting for it. After Update: the others whose wait is over (not in the frame
-        // they yielded in).
+        // they yielded in, even when the coroutine they wait on had already finished).
         static void Resume(bool fixedStep)
         {
             foreach (Coroutine co in routines.ToArray())
@@ -367,7 +363,7 @@ namespace UnityEngine
                 }
                 bool ready = co.wait is WaitForFixedUpdate
                     ? fixedStep && co.fixedStep < fixedSteps
-                    : !fixedStep && (co.wait is Coroutine other ? other.done : co.frame < Time.frameCount && co.wakeTime <= Time.now);
+                    : !fixedStep && co.frame < Time.frameCount && (co.wait is Coroutine other ? other.done : co.wakeTime <= Time.now);
                 if (ready)
                 {
                     Advance(co);

@@ -66,7 +66,7 @@ namespace UnityEngine
             return key.ToString().ToLowerInvariant();
         }
 
-        static bool IsHeld(string name)
+        internal static bool IsHeld(string name)
         {
             return held.Contains(name) || pressed.Contains(name);
         }

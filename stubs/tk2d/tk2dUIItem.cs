@@ -1,5 +1,6 @@
 // Stand-in for tk2dUIItem (2D Toolkit, not available here): there is no pointer; the host's code clicks or hovers
-// an item (UnityEngine.Host.Click / Host.Hover) and the item raises its events as tk2d does.
+// an item (UnityEngine.Host.Click / Host.Hover) and the item raises its events as tk2d does. A click also sends the
+// on-click message that the scene set (method name) to the scene's message target, if it set one.
 using System;
 using UnityEngine;
 
@@ -13,6 +14,9 @@ public class tk2dUIItem : MonoBehaviour
     public event Action<tk2dUIItem> OnClickUIItem;
     public event Action<tk2dUIItem> OnHoverOverUIItem;
     public event Action<tk2dUIItem> OnHoverOutUIItem;
+
+    public GameObject messageTarget;
+    public string onClickMethodName = "";
 
     bool hovered;
 
@@ -29,6 +33,10 @@ public class tk2dUIItem : MonoBehaviour
         OnDownUIItem?.Invoke(this);
         OnClick?.Invoke();
         OnClickUIItem?.Invoke(this);
+        if (messageTarget != null && onClickMethodName != "")
+        {
+            messageTarget.SendMessage(onClickMethodName);
+        }
         return true;
     }
 
