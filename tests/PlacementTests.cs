@@ -42,6 +42,9 @@ public class PlacementTests
         Assert.Equal(695, game.resources);
         Assert.Equal(2, TurretManager.turretTotals[0]);
         Assert.Equal(165, TurretManager.turretData[0].cost);
+        MyPlayerPrefs.SetInt("turretUnlock1", 1);
+        Assert.True(Level.PlaceTurret(1, Level.Tile(2, 7)));
+        Assert.Equal(210, TurretManager.turretData[1].cost); // not 205: 1.05 is not exact in float
     }
 
     [Fact]

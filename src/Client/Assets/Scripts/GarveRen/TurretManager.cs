@@ -313,7 +313,7 @@ public class TurretManager : MonoBehaviour
 			placementSprite.SetSprite(turretData[currentTurret].sprite);
 			
 			if (turretTotals[currentTurret] < 0) turretTotals[currentTurret] = 0;
-			turretData[currentTurret].cost = (int)(Mathf.Floor(turretData[currentTurret].baseCost * (1 + turretTotals[currentTurret] * 0.05f) / 5f) * 5);
+			turretData[currentTurret].cost = turretData[currentTurret].baseCost * (20 + turretTotals[currentTurret]) / 100 * 5;
 		}
 		else
 		{
@@ -416,7 +416,7 @@ public class TurretManager : MonoBehaviour
 				
 				//each new turret of a type costs more
 				turretTotals[currentTurret] += 1;
-				turretData[currentTurret].cost = (int)(Mathf.Floor(turretData[currentTurret].baseCost * (1 + turretTotals[currentTurret] * 0.05f) / 5f) * 5);
+				turretData[currentTurret].cost = turretData[currentTurret].baseCost * (20 + turretTotals[currentTurret]) / 100 * 5;
 			}
 			else
 			{
