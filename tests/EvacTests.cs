@@ -95,7 +95,8 @@ public class EvacTests
         Assert.False(results.screen1.gameObject.activeInHierarchy);
         Host.Run(0.5f);
         Assert.True(results.screen1.gameObject.activeInHierarchy);
-        Assert.Equal(2, PeopleController.peopleSaved.Count);
+        Assert.Equal(new[] { "Brian" }, PeopleController.peopleSaved.ConvertAll(p => p.name)); // Ada was saved before
+        Assert.Equal((1, 2), (results.peopleSaved, results.totalPeople));
     }
 
     // What falls into a kill trigger (a moving body: kinematic) dies: people, the Commander, the HQ, a monster.

@@ -105,12 +105,15 @@ public class SlottingTests
         Assert.Equal(1, menu.NumberOfPeopleSlotted());
         Press("DPadDown");
         Assert.Equal(0, menu.NumberOfPeopleSlotted());
+        Assert.Equal("Add", menu.slotTexts[0].text);
         Press("DPadLeft");
         Press("Action2");
         InputUtility.gamepadMode = false;
         Assert.False(menu.showSlottingMenu);
         Host.Run(2);
+        Assert.Equal("Remove", menu.slotTexts[0].text);
         turret.Kill();
+        Assert.Equal("Add", menu.slotTexts[0].text);
         People brian = PeopleTests.Person("Brian");
         Assert.True(brian.isInCommanderGroup);
         Assert.Single(PeopleController.livePeopleInGroup);

@@ -599,6 +599,8 @@ public class SlottingMenu : MonoBehaviour {
 				slots[i].person = null;
 				slots[i].statBoost = null;
 				slotSprites[i].GetComponent<Renderer>().enabled = false;
+				slotTexts[i].text = "Add";
+				slotTexts[i].Commit();
 			}
 		}
 		UpdateStatsBoosts();
@@ -619,6 +621,8 @@ public class SlottingMenu : MonoBehaviour {
 				slots[i].person = null;
 				slots[i].statBoost = null;
 				slotSprites[i].GetComponent<Renderer>().enabled = false;
+				slotTexts[i].text = "Add";
+				slotTexts[i].Commit();
 			}
 		}
 		UpdateStatsBoosts();

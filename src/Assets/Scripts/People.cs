@@ -87,6 +87,8 @@ public class People : MonoBehaviour
 	
 	public virtual void Damage(GameObject source)
 	{
+		if(!this.gameObject.activeInHierarchy) // inside a turret or gone on the ship
+			return;
 		if(stun || knockedOver)
 			return;
 		
@@ -219,8 +221,12 @@ public class People : MonoBehaviour
 		isInCommanderGroup = false;
 		insideTurret = turret;
 		walkTarget = turret.transform.position;
-		while(insideTurret == turret && (walkTarget - myTransform.position).sqrMagnitude > 4)
+		while(insideTurret == turret && (turret.transform.position - myTransform.position).sqrMagnitude > 4)
+		{
+			if(Time.time > panicTime) // back on its way after a fright
+				walkTarget = turret.transform.position;
 			yield return null;
+		}
 		if(insideTurret == turret) // not ejected or killed on the way
 			gameObject.SetActive(false);
 	}
@@ -240,8 +246,12 @@ public class People : MonoBehaviour
 	{
 		isInCommanderGroup = false;
 		walkTarget = pad.transform.position;
-		while(gameObject.activeInHierarchy && (walkTarget - myTransform.position).sqrMagnitude > 4)
+		while(gameObject.activeInHierarchy && (pad.transform.position - myTransform.position).sqrMagnitude > 4)
+		{
+			if(Time.time > panicTime)
+				walkTarget = pad.transform.position;
 			yield return null;
+		}
 		if(!gameObject.activeInHierarchy) // killed on the way
 			yield break;
 		

@@ -40,7 +40,7 @@ public class PeopleController : MonoBehaviour
   RescuedPeopleController.peopleFromPreviousZonesNotInGroup.Remove(person);
   livePeopleInGroup.Add(person);
   
-  if(!peopleSaved.Contains(person))
+  if(livePeople.Contains(person) && !peopleSaved.Contains(person))
   peopleSaved.Add(person);
  }
 
