@@ -1,20 +1,10 @@
 using UnityEngine;
 using Xunit;
 using static Level;
+using static TestLevel;
 
 public class AchievementsTests
 {
-    static GameObject Obj(string name, GameObject parent = null, bool active = true)
-    {
-        var go = new GameObject(name);
-        go.SetActive(active);
-        if (parent != null)
-        {
-            go.transform.parent = parent.transform;
-        }
-        return go;
-    }
-
     static GameObject Prefab(string name, System.Type component)
     {
         var p = Host.Prefab(name);

@@ -47,18 +47,6 @@ public class BossAndFlyerTests
         return (T)MonsterController.SpawnMonster(prefab.gameObject, Level.Tile(x, y)).GetComponent(typeof(T));
     }
 
-    static GameObject Part(GameObject parent, string name, params Type[] components)
-    {
-        var go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        go.transform.localPosition = Vector3.zero;
-        foreach (Type type in components)
-        {
-            go.AddComponent(type);
-        }
-        return go;
-    }
-
     // An enemy bullet prefab (tag EnemyBullet) that hits what is on the Default layer, where civilians are.
     static GameObject Bullet(string name)
     {

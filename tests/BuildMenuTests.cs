@@ -13,7 +13,7 @@ public class BuildMenuTests
     {
         Host.Reset();
         PlacementTests.Scene(1000);
-        BuildMenuGroup bar = Level.BuildBar(0, 1);
+        BuildMenuGroup bar = TestLevel.BuildBar(0, 1);
         Level.Begin();
         var tabs = (BuildMenuController)GameObject.Find("Build Menu Controller").GetComponent(typeof(BuildMenuController));
         Host.Hover(tabs.menuItem1, true);
@@ -37,7 +37,7 @@ public class BuildMenuTests
     {
         Host.Reset();
         PlacementTests.Scene(1000);
-        QuickMenuBase menu = Level.QuickMenu(new[] { 0, 1 }, new[] { 16 });
+        QuickMenuBase menu = TestLevel.QuickMenu(new[] { 0, 1 }, new[] { 16 });
         Level.Begin();
         Host.PressPad("RightBumper");
         Host.SetPadAxis("LeftStickY", 1);
@@ -86,7 +86,7 @@ public class BuildMenuTests
     {
         Host.Reset();
         PlacementTests.Scene(1000);
-        BuildMenuGroup bar = Level.BuildBar(1);
+        BuildMenuGroup bar = TestLevel.BuildBar(1);
         Level.Begin();
         bar.gameObject.SetActive(true);
         Host.Click(Item(bar, "Turret 1"));

@@ -13,8 +13,8 @@ public class BuildingTests
         Application.LoadLevel(level);
         Level.RepairSmoke();
         Level.QuadCannon();
-        Level.Beacon();
-        Level.Harvester();
+        TestLevel.Beacon();
+        TestLevel.Harvester();
         GameObject kaiju = Level.Monster("RedBall1", 5, 1, null);
         ((Rigidbody)kaiju.GetComponent(typeof(Rigidbody))).isKinematic = true;
         Level.MainCamera();
@@ -22,7 +22,7 @@ public class BuildingTests
         Level.Grid();
         Level.HQ(Level.Tile(1, 1));
         Level.Commander(Level.Tile(5, 2));
-        Level.CrystalNode(Level.Tile(5, 4), 1000);
+        TestLevel.CrystalNode(Level.Tile(5, 4), 1000);
         Level.GameController(1000);
         Level.MonsterController();
         Level.PeopleController();

@@ -53,7 +53,7 @@ public class CommanderTests
         PeopleTests.Scene(null, () =>
         {
             MyPlayerPrefs.SetInt("turretUnlock15", 1);
-            Level.Beacon();
+            TestLevel.Beacon();
         });
         Assert.True(Level.PlaceTurret(15, Level.Tile(3, 2)));
         var beacon = (Beacon)GameObject.Find("Beacon").GetComponent(typeof(Beacon));

@@ -1,6 +1,7 @@
 using UnityEngine;
 using Xunit;
 using static Level;
+using static TestLevel;
 
 public class CommanderUpgradeTests
 {
@@ -19,11 +20,6 @@ public class CommanderUpgradeTests
         var category = (CategoryNew)lab.upgradeCommander.AddComponent(typeof(CategoryNew));
         category.newIcon = lab.wartableNew;
         return category;
-    }
-
-    static tk2dUIItem Button(Component c)
-    {
-        return (tk2dUIItem)c.GetComponent(typeof(tk2dUIItem));
     }
 
     [Fact]
@@ -85,22 +81,11 @@ public class CommanderUpgradeTests
         }
     }
 
-    static GameObject Obj(string path, GameObject parent = null)
-    {
-        foreach (string name in path.Split('/'))
-        {
-            var go = new GameObject(name);
-            go.transform.parent = parent ? parent.transform : null;
-            parent = go;
-        }
-        return parent;
-    }
-
     static T Building<T>(string name, GameObject level) where T : Building
     {
-        var go = Obj(name, level);
+        var go = Child(level, name);
         var building = Add<T>(go);
-        building.spriteTransform = Obj("Sprite", go).transform;
+        building.spriteTransform = Child(go, "Sprite").transform;
         return building;
     }
 
@@ -118,32 +103,32 @@ public class CommanderUpgradeTests
         }
         var level = new GameObject("Level");
         level.SetActive(false);
-        var hud = Obj("MainCamera");
+        var hud = Child(null, "MainCamera");
         hud.tag = "MainCamera";
         Add<Camera>(hud);
         var smoke = Host.Prefab("RepairSmoke");
         Add<ParticleSystem>(smoke);
         Host.RegisterPrefab("Particles/RepairSmoke", smoke);
-        Add<tk2dTextMesh>(Obj("HUDCamera/HUD/Anchor (UpperLeft)/Resources/Resources Text", hud));
-        Obj("Unblured HUDCamera/Anchor (MiddleCenter)/Pause Screen", hud);
+        Add<tk2dTextMesh>(Child(hud, "HUDCamera/HUD/Anchor (UpperLeft)/Resources/Resources Text"));
+        Child(hud, "Unblured HUDCamera/Anchor (MiddleCenter)/Pause Screen");
         Add<PeopleController>(level);
-        var commander = Add<Commander>(Obj("Commander", level));
-        commander.buildingHighlight = Obj("Highlight", level);
-        var swap = Add<BuildRangeIndicatorTextureSwap>(Obj("Build Range", commander.gameObject));
+        var commander = Add<Commander>(Child(level, "Commander"));
+        commander.buildingHighlight = Child(level, "Highlight");
+        var swap = Add<BuildRangeIndicatorTextureSwap>(Child(commander.gameObject, "Build Range"));
         Add<tk2dSprite>(swap.gameObject);
         swap.smallSprite = "range_small";
         swap.largeSprite = "range_large";
-        var go = Obj("GameController", level);
+        var go = Child(level, "GameController");
         var game = Add<GameController>(go);
         game.resources = 500;
-        game.rangeIndicator = Obj("Range", go);
+        game.rangeIndicator = Child(go, "Range");
         Add<tk2dSprite>(game.rangeIndicator);
         Add<Renderer>(game.rangeIndicator);
-        game.quadRangeIndicator = Add<QuadRangeIndicator>(Obj("Quad Range", go));
+        game.quadRangeIndicator = Add<QuadRangeIndicator>(Child(go, "Quad Range"));
         var turrets = Add<TurretManager>(go);
         turrets.turretStats = (TextAsset)Resources.Load("TurretStats", typeof(TextAsset));
         turrets.validPlacementTileTypes = new TerrainType[0];
-        turrets.placementIcon = Obj("Placement", go);
+        turrets.placementIcon = Child(go, "Placement");
         turrets.placementSprite = Add<tk2dSprite>(turrets.placementIcon);
         Add<Renderer>(turrets.placementIcon);
         turrets.commanderBuildRange = 10;

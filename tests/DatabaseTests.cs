@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static TestLevel;
 
 public class DatabaseTests
 {
@@ -21,11 +22,6 @@ public class DatabaseTests
         civ.sex = "Sex.Male";
         ResearchLabTests.Fill(civ).idCard.AddComponent(typeof(IDCard));
         return civ;
-    }
-
-    static tk2dUIItem Button(Component c)
-    {
-        return (tk2dUIItem)c.GetComponent(typeof(tk2dUIItem));
     }
 
     [Fact]

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 using static Level;
+using static TestLevel;
 
 public class EffectsTests
 {
@@ -30,22 +31,6 @@ public class EffectsTests
         go.SetActive(true);
         return gc;
     }
-
-    // Nested objects by path under parent; the last one.
-    internal static GameObject Child(GameObject parent, string path)
-    {
-        foreach (string name in path.Split('/'))
-        {
-            var go = new GameObject(name);
-            if (parent)
-            {
-                go.transform.parent = parent.transform;
-            }
-            parent = go;
-        }
-        return parent;
-    }
-
     [Fact]
     public void DamageNumbersRiseFadeAndReturnToThePool()
     {

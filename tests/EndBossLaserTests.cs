@@ -1,6 +1,7 @@
 using UnityEngine;
 using Xunit;
 using static Level;
+using static TestLevel;
 
 public class EndBossLaserTests
 {
@@ -13,20 +14,6 @@ public class EndBossLaserTests
         {
             win = w;
         }
-    }
-
-    static GameObject Child(GameObject parent, string name)
-    {
-        var go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        return go;
-    }
-
-    static GameObject Off(string name)
-    {
-        var go = new GameObject(name);
-        go.SetActive(false);
-        return go;
     }
 
     static void Set(object o, string field, object value)

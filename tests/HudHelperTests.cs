@@ -82,12 +82,12 @@ public class HudHelperTests : IDisposable
         EffectsTests.Level();
         var commander = new GameObject("Commander");
         commander.tag = "Commander";
-        Add<Renderer>(EffectsTests.Child(commander, "Body"));
+        Add<Renderer>(TestLevel.Child(commander, "Body"));
         commander.transform.position = new Vector3(30, 0, 0);
         var go = Inactive("CommanderArrow");
         var arrow = Add<IndicatorArrow>(go);
         arrow.pointAtCommander = true;
-        arrow.model = EffectsTests.Child(go, "Model");
+        arrow.model = TestLevel.Child(go, "Model");
         go.SetActive(true);
 
         Host.Step();
@@ -140,7 +140,7 @@ public class HudHelperTests : IDisposable
         Add<BoxCollider>(go);
         var bar = Add<tk2dUIProgressBar>(go);
         var slider = Add<SliderBar>(go);
-        slider.text = Add<tk2dTextMesh>(EffectsTests.Child(go, "Label"));
+        slider.text = Add<tk2dTextMesh>(TestLevel.Child(go, "Label"));
         go.SetActive(true);
 
         float pixelsPerUnit = Screen.height / (2 * Camera.main.orthographicSize);
@@ -170,7 +170,7 @@ public class HudHelperTests : IDisposable
     public void ALongTurretDescriptionScrollsAcrossAndStartsAgain()
     {
         var panel = new GameObject("Description");
-        var text = Add<tk2dTextMesh>(EffectsTests.Child(panel, "Text"));
+        var text = Add<tk2dTextMesh>(TestLevel.Child(panel, "Text"));
         text.text = "Fires four shells";
         var scroll = Add<TurretDescScrolling>(panel);
         scroll.descriptionText = text;

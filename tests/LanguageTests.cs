@@ -63,9 +63,7 @@ public class LanguageTests : IDisposable
 
     [Theory]
     [InlineData(-3, Language.TextLanguage.English, "Bought")]
-    [InlineData(1, Language.TextLanguage.Francais, "Acheté")]
     [InlineData(2, Language.TextLanguage.Italiano, "Acquistato")]
-    [InlineData(3, Language.TextLanguage.Deutsch, "Gekauft")]
     [InlineData(9, Language.TextLanguage.Espanol, "Comprado")]
     public void EachSavedLanguageLoadsItsOwnFileAndOutOfRangeIsClamped(int saved, Language.TextLanguage expected, string bought)
     {

@@ -2,16 +2,10 @@ using System;
 using UnityEngine;
 using Xunit;
 using static Level;
+using static TestLevel;
 
 public class LevelScriptTests
 {
-    static GameObject Child(GameObject parent, string name)
-    {
-        var go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        return go;
-    }
-
     // Someone who can walk onto a button: a body with a collider.
     static Transform Walker(string name, string tag)
     {

@@ -1,13 +1,9 @@
 using UnityEngine;
 using Xunit;
+using static TestLevel;
 
 public class MenuHighlightTests
 {
-    static tk2dUIItem Button(Component c)
-    {
-        return (tk2dUIItem)c.GetComponent(typeof(tk2dUIItem));
-    }
-
     // Every kind of lab button sends HighlightButton up to the ResearchScreen on the camera, which lights the
     // hovered one and puts out the one before.
     [Fact]

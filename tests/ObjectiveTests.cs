@@ -2,23 +2,10 @@ using System;
 using UnityEngine;
 using Xunit;
 using static Level;
+using static TestLevel;
 
 public class ObjectiveTests
 {
-    static GameObject Child(GameObject parent, string name)
-    {
-        var go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        return go;
-    }
-
-    static GameObject Off(string name)
-    {
-        var go = new GameObject(name);
-        go.SetActive(false);
-        return go;
-    }
-
     // The main camera with the HUD anchor the panel moves under, and the objectives panel, left inactive
     // so that the objectives can be added under it (Objective<T>) before it is switched on.
     static ObjectivesController Panel()

@@ -10,7 +10,7 @@ public class PlacementTests
         InputUtility.gamepadMode = false;
         Level.RepairSmoke();
         Level.QuadCannon();
-        Level.Turret<AutoCannon>("Auto Cannon", 1, null);
+        TestLevel.Turret<AutoCannon>("Auto Cannon", 1, null);
         Level.MainCamera();
         Level.TileMap("..........", "..........", "..........", "..........", "......^...",
             "..........", "..........", "..........", "..........", "..........");

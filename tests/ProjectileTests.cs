@@ -23,11 +23,11 @@ public class ProjectileTests
         Monster[] m = TurretFireTests.Scene(0.5f, 0, Vector3.zero, Vector3.right, Vector3.left, Vector3.forward * 4);
         if (blob)
         {
-            Fire(Level.Shot<AcidGooBlob>("Goo", null).gameObject, Vector3.zero, Data(1, 3));
+            Fire(TestLevel.Shot<AcidGooBlob>("Goo", null).gameObject, Vector3.zero, Data(1, 3));
         }
         else
         {
-            Fire(Level.Explosion("Explosion"), Vector3.zero, Data(1, 3));
+            Fire(TestLevel.Explosion("Explosion"), Vector3.zero, Data(1, 3));
         }
         Host.Step();
         Assert.Equal(new[] { false, false, false, true }, System.Array.ConvertAll(m, x => x.isAlive));
@@ -38,8 +38,8 @@ public class ProjectileTests
     public void EachBombletOfAClusterBurstsIntoAnExplosionWithTheShotsData(System.Type type)
     {
         Monster[] m = TurretFireTests.Scene(50, 0, Vector3.zero);
-        GameObject explosion = Level.Explosion("Explosion");
-        GameObject bomb = type == typeof(ClusterBomb) ? Level.Cluster<ClusterBomb>(4, explosion) : Level.Cluster<QuadCannonCluster>(4, explosion);
+        GameObject explosion = TestLevel.Explosion("Explosion");
+        GameObject bomb = type == typeof(ClusterBomb) ? TestLevel.Cluster<ClusterBomb>(4, explosion) : TestLevel.Cluster<QuadCannonCluster>(4, explosion);
         Fire(bomb, Vector3.zero, Data(1, 10));
         Host.Run(3);
         Assert.Equal(46, m[0].health);
@@ -50,7 +50,7 @@ public class ProjectileTests
     {
         Monster[] m = TurretFireTests.Scene(50, 1, Vector3.forward * 6);
         var data = new BulletData(null, Vector3.forward * 20, 0.1f, 1, 2, 0.5f, 1, 1, 0.5f, 0, TurretData.DamageType.Acid);
-        Fire(Level.Shot<Bullet>("Shell", null).gameObject, Vector3.zero, data);
+        Fire(TestLevel.Shot<Bullet>("Shell", null).gameObject, Vector3.zero, data);
         Host.Run(0.5f);
         Assert.Equal(0.5f, m[0].armour);
         Assert.Equal(0.5f, m[0].speedMultiplier);
@@ -64,7 +64,7 @@ public class ProjectileTests
     {
         Monster[] m = TurretFireTests.Scene(50, 1, Vector3.forward * 6);
         var data = new BulletData(null, Vector3.forward * 20, 0.5f, 0, 0, 0, 0, 0, 0, 0, TurretData.DamageType.Physical);
-        Fire(Level.Shot<Bullet>("Shell", null).gameObject, Vector3.zero, data);
+        Fire(TestLevel.Shot<Bullet>("Shell", null).gameObject, Vector3.zero, data);
         Host.Run(0.5f);
         Assert.Equal(50, m[0].health);
         Assert.True(data.vel.z < 0);
@@ -86,7 +86,7 @@ public class ProjectileTests
     public void FlamesOnTheGroundBurnTheMonsterStandingInThem()
     {
         Monster[] m = TurretFireTests.Scene(50, 0, Vector3.zero);
-        CacheManager.Instantiate(Level.Flames(), Vector3.zero, Quaternion.identity);
+        CacheManager.Instantiate(TestLevel.Flames(), Vector3.zero, Quaternion.identity);
         Host.Run(1);
         Assert.Equal(49, m[0].health, 1);
     }

@@ -3,20 +3,10 @@ using UnityEngine;
 using UnityEngine.Audio;
 using Xunit;
 using static Level;
+using static TestLevel;
 
 public class ResultsTests
 {
-    static GameObject Obj(string name, GameObject parent = null, bool active = true)
-    {
-        var go = new GameObject(name);
-        go.SetActive(active);
-        if (parent != null)
-        {
-            go.transform.parent = parent.transform;
-        }
-        return go;
-    }
-
     static tk2dTextMesh Text(string name, GameObject parent)
     {
         var go = Obj(name, parent);

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.Audio;
 using Xunit;
 using static Level;
+using static TestLevel;
 
 public class SequenceTests
 {
@@ -14,13 +15,6 @@ public class SequenceTests
         {
             shown = win;
         }
-    }
-
-    static GameObject Child(GameObject parent, string name)
-    {
-        var go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        return go;
     }
 
     // What the level scene holds for a sequence: the audio manager, the main camera with MoveCamera, the

@@ -17,7 +17,7 @@ public class SpecialBuildingTests
         MyPlayerPrefs.SetInt("orbitalstrikeupgrade", 2);
         Level.RepairSmoke();
         kaiju = Level.Monster("RedBall1", 10, 1, Level.Crystal());
-        foreach (System.Func<GameObject> prefab in new System.Func<GameObject>[] { Level.Harvester, Level.Beacon, Level.Barricade, Level.Mine, Level.OrbitalStrike })
+        foreach (System.Func<GameObject> prefab in new System.Func<GameObject>[] { TestLevel.Harvester, TestLevel.Beacon, TestLevel.Barricade, TestLevel.Mine, TestLevel.OrbitalStrike })
         {
             prefab();
         }
@@ -55,7 +55,7 @@ public class SpecialBuildingTests
     {
         Scene();
         MyPlayerPrefs.SetInt("turret16Upgrade4", upgrade4);
-        Crystal near = Level.CrystalNode(Level.Tile(5, 4), 20), far = Level.CrystalNode(Level.Tile(6, 6), 10);
+        Crystal near = TestLevel.CrystalNode(Level.Tile(5, 4), 20), far = TestLevel.CrystalNode(Level.Tile(6, 6), 10);
         Level.Begin();
         ((TurretManager)GameObject.Find("GameController").GetComponent(typeof(TurretManager))).SetTurret(16);
         Host.Step();
@@ -183,7 +183,7 @@ public class SpecialBuildingTests
     {
         Host.Reset();
         Level.RepairSmoke();
-        Generator g = Level.Generator(Vector3.zero);
+        Generator g = TestLevel.Generator(Vector3.zero);
         var seen = new System.Collections.Generic.HashSet<float>();
         for (int i = 0; i < 30; i++)
         {

@@ -34,33 +34,33 @@ public class TurretFireTests
 
     static GameObject Shot<T>() where T : Bullet
     {
-        return Level.Shot<T>(typeof(T).Name, Level.Explosion("Explosion")).gameObject;
+        return TestLevel.Shot<T>(typeof(T).Name, TestLevel.Explosion("Explosion")).gameObject;
     }
 
     // The kind's prefab (15: AcidSprayTurret, not in the table, on the Quad Acid's row) placed at At as TurretManager
     // places it (instantiated, sent its id; a directional turret confirmed with a click), left to build.
     internal static Turret Kind(int id, bool build = true)
     {
-        Bullet shell = Level.Shot<Bullet>("Shell", Level.Explosion("Explosion"));
-        shell.cluster = Level.Cluster<QuadCannonCluster>(4, shell.monsterHit);
+        Bullet shell = TestLevel.Shot<Bullet>("Shell", TestLevel.Explosion("Explosion"));
+        shell.cluster = TestLevel.Cluster<QuadCannonCluster>(4, shell.monsterHit);
         switch (id)
         {
-            case 0: Level.Turret<QuadCannon>("Quad Cannon", 4, shell.gameObject); break;
-            case 1: Level.Turret<AutoCannon>("Auto Cannon", 1, Shot<Bullet>()); break;
-            case 2: Level.Turret<SniperCannon>("Sniper Cannon", 1, Shot<Bullet>()); break;
-            case 3: Level.Turret<Turret3D>("Gatling Gun", 1, Shot<Bullet>()); break;
-            case 4: Level.Turret<LaserTurret>("Laser Turret", 1, null); break;
-            case 5: Level.Turret<MultiLaser>("Multi Laser", 1, Shot<Bullet>()); break;
-            case 6: Level.Turret<MegaLaser>("Mega Laser", 1, Shot<MegaLaserBeam>()); break;
-            case 7: Level.Turret<Turret>("Pulse Laser", 1, Shot<PulseLaser>()); break;
-            case 8: Level.Turret<QuadAcid>("Quad Acid", 4, Shot<Bullet>()); break;
-            case 9: Level.Turret<AcidJet>("Acid Jet", 1, Shot<AcidJetBlob>()); break;
-            case 10: Level.Turret<BlobGun>("Blob Gun", 1, Level.Shot<ArtilleryShell>("Blob", Level.Explosion("Explosion", true)).gameObject); break;
-            case 11: Level.Turret<Sprinkler>("Acid Sprinkler", 4, Shot<AcidGooBlob>()); break;
-            case 12: Level.Turret<Turret>("Swarm Missiles", 1, Shot<Missile>()); break;
-            case 13: Level.Turret<Turret3DArtillery>("Artillery", 1, Shot<ArtilleryShell>()); break;
-            case 14: Level.Turret<LRM>("LRM", 1, Shot<ArtilleryRocket>()); break;
-            default: Level.Turret<AcidSprayTurret>("Quad Acid", 4, Shot<AcidSpray>()); id = 8; break;
+            case 0: TestLevel.Turret<QuadCannon>("Quad Cannon", 4, shell.gameObject); break;
+            case 1: TestLevel.Turret<AutoCannon>("Auto Cannon", 1, Shot<Bullet>()); break;
+            case 2: TestLevel.Turret<SniperCannon>("Sniper Cannon", 1, Shot<Bullet>()); break;
+            case 3: TestLevel.Turret<Turret3D>("Gatling Gun", 1, Shot<Bullet>()); break;
+            case 4: TestLevel.Turret<LaserTurret>("Laser Turret", 1, null); break;
+            case 5: TestLevel.Turret<MultiLaser>("Multi Laser", 1, Shot<Bullet>()); break;
+            case 6: TestLevel.Turret<MegaLaser>("Mega Laser", 1, Shot<MegaLaserBeam>()); break;
+            case 7: TestLevel.Turret<Turret>("Pulse Laser", 1, Shot<PulseLaser>()); break;
+            case 8: TestLevel.Turret<QuadAcid>("Quad Acid", 4, Shot<Bullet>()); break;
+            case 9: TestLevel.Turret<AcidJet>("Acid Jet", 1, Shot<AcidJetBlob>()); break;
+            case 10: TestLevel.Turret<BlobGun>("Blob Gun", 1, TestLevel.Shot<ArtilleryShell>("Blob", TestLevel.Explosion("Explosion", true)).gameObject); break;
+            case 11: TestLevel.Turret<Sprinkler>("Acid Sprinkler", 4, Shot<AcidGooBlob>()); break;
+            case 12: TestLevel.Turret<Turret>("Swarm Missiles", 1, Shot<Missile>()); break;
+            case 13: TestLevel.Turret<Turret3DArtillery>("Artillery", 1, Shot<ArtilleryShell>()); break;
+            case 14: TestLevel.Turret<LRM>("LRM", 1, Shot<ArtilleryRocket>()); break;
+            default: TestLevel.Turret<AcidSprayTurret>("Quad Acid", 4, Shot<AcidSpray>()); id = 8; break;
         }
         GameObject go = CacheManager.Instantiate((GameObject)Resources.Load(TurretManager.turretData[id].prefab, typeof(GameObject)), At, Quaternion.identity);
         go.SendMessage("SetBuildingID", id);

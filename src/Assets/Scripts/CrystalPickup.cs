@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 // A crystal lying on the ground (PickupController.SpawnCrystals, a Harvester's crystalChunk, boss and objective drops):
-// pops out a little way, and adds its value to the resources when the Commander walks into it (trigger collider).
+// adds its value to the resources when the Commander walks into it (trigger collider).
 [System.Serializable]
 public class CrystalPickup : MonoBehaviour
 {
@@ -11,7 +11,6 @@ public class CrystalPickup : MonoBehaviour
 	public virtual void OnEnable()
 	{
 		PickupController.crystals.Add(this);
-		StartCoroutine("PopOut");
 	}
 	
 	public virtual void OnDisable()
@@ -22,18 +21,6 @@ public class CrystalPickup : MonoBehaviour
 	public virtual void SetValue(float amount)
 	{
 		value = amount;
-	}
-	
-	public virtual IEnumerator PopOut()
-	{
-		yield return null; // placed by now
-		Vector2 offset = Random.insideUnitCircle * 2;
-		Vector3 target = transform.position + new Vector3(offset.x, 0, offset.y);
-		while(transform.position != target)
-		{
-			transform.position = Vector3.MoveTowards(transform.position, target, 8 * Time.deltaTime);
-			yield return null;
-		}
 	}
 	
 	public virtual void OnTriggerEnter(Collider other)

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 // A player-made building that is not a turret (Harvester, Beacon): the Commander opens its sell menu instead of a slotting menu.
+// Each of them has its own update and sell menu; here are only the declarations they override.
 [System.Serializable]
 public class SellableBuilding : PlayerMadeBuilding
 {
@@ -21,24 +22,16 @@ public class SellableBuilding : PlayerMadeBuilding
 	// all three return whether the menu was there to open or close and did
 	public virtual bool ToggleSellMenu()
 	{
-		return HideSellMenu() || ShowSellMenu();
+		return false;
 	}
 	
 	public virtual bool ShowSellMenu()
 	{
-		if(!sellMenu || underConstruction || sellMenu.activeInHierarchy || !Sequence.allowConstruction)
-			return false;
-		sellMenu.SetActive(true);
-		showMenuTime = Time.frameCount;
-		return true;
+		return false;
 	}
 	
 	public virtual bool HideSellMenu()
 	{
-		if(!sellMenu || underConstruction || !sellMenu.activeInHierarchy)
-			return false;
-		sellMenu.SetActive(false);
-		showMenuTime = Time.frameCount;
-		return true;
+		return false;
 	}
 }
