@@ -463,6 +463,11 @@ public static class Level
         return Get<tk2dUIProgressBar>(Part(parent, name, typeof(tk2dUIProgressBar)));
     }
 
+    public static ParticleSystem Particles(GameObject parent, string name)
+    {
+        return Get<ParticleSystem>(Part(parent, name, typeof(ParticleSystem)));
+    }
+
     // A walker's body: Rigidbody (drag keeps its pace) and collider.
     static GameObject Walker(string name, Vector3 position, float drag)
     {
@@ -557,7 +562,7 @@ public static class Level
         turret.spriteTransform = Part(go, "Sprite", typeof(tk2dSprite), typeof(Renderer)).transform;
         turret.healthBar = Bar(go, "Health Bar");
         turret.buildBar = Bar(go, "Build Bar");
-        turret.constructionEffect = Get<ParticleSystem>(Part(go, "Construction Dust", typeof(ParticleSystem)));
+        turret.constructionEffect = Particles(go, "Construction Dust");
         turret.rangeIndicator = Part(go, "Range", typeof(tk2dSprite), typeof(Renderer));
         GameObject indicators = Part(go, "People Indicators");
         turret.peopleIndicator1 = Get<Renderer>(Part(indicators, "1", typeof(Renderer)));

@@ -144,11 +144,6 @@ public static class TestLevel
         return go;
     }
 
-    static ParticleSystem Particles(GameObject parent, string name)
-    {
-        return Get<ParticleSystem>(Part(parent, name, typeof(ParticleSystem)));
-    }
-
     // The mouse build bar on the HUD (lower left): five category tabs (BuildMenuController) and the first tab's panel
     // (a BuildMenuGroup, hidden until its tab shows it) with a button for each turret id and the name and cost texts.
     public static BuildMenuGroup BuildBar(params int[] ids)
