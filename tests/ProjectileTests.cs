@@ -70,6 +70,36 @@ public class ProjectileTests
         Assert.True(data.vel.z < 0);
     }
 
+    // Fired from over a mountain, a shell flies on over it to the monster beyond.
+    [Fact]
+    public void AShellFiredFromOverAMountainFliesOnToTheMonster()
+    {
+        Monster[] m = TurretFireTests.Scene(50, 0, Vector3.forward * 6);
+        var rock = new GameObject("Mountain") { layer = LayerMask.NameToLayer("Terrain") };
+        ((BoxCollider)rock.AddComponent(typeof(BoxCollider))).size = new Vector3(2, 1, 2);
+        var data = new BulletData(null, Vector3.forward * 20, 1, 0, 0, 0, 0, 0, 0, 0, TurretData.DamageType.Physical);
+        Fire(TestLevel.Shot<Bullet>("Shell", null).gameObject, Vector3.zero, data);
+        Host.Run(0.5f);
+        Assert.Equal(49, m[0].health);
+    }
+
+    // Its mark 10 ahead: it comes beside the monster in the frame it gets there, or is fired beside it. Either way
+    // the monster takes its hit and one splash.
+    [Theory]
+    [InlineData(-10, -1, 2.9f), InlineData(0, 1, 0)]
+    public void ARocketExplodesOnceBesideAMonster(float from, float x, float z)
+    {
+        Monster[] m = TurretFireTests.Scene(50, 0, new Vector3(x, 0, z));
+        var rocket = TestLevel.Shot<ArtilleryRocket>("Rocket", TestLevel.Explosion("Explosion"));
+        rocket.targetPos = new Vector3(from + 10, 0, 0);
+        rocket.bulletHit = null; // it bursts only into its monster hit
+        BulletData data = Data(1, 4);
+        data.vel = Vector3.right * 120;
+        Fire(rocket.gameObject, new Vector3(from, 0, 0), data);
+        Host.Run(0.5f);
+        Assert.Equal(48, m[0].health);
+    }
+
     [Fact]
     public void AMegaLaserBeamChargesThenHitsEveryMonsterAlongItsLine()
     {

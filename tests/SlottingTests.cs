@@ -121,6 +121,23 @@ public class SlottingTests
         Assert.True(Vector3.Distance(brian.transform.position, turret.transform.position) > 4);
     }
 
+    // Each of the pad's fills seats Brian, then stops at Edna, too far: Brian's boost is in the turret's stats.
+    [Theory]
+    [InlineData("DPadUp"), InlineData("DPadLeft"), InlineData("DPadRight")]
+    public void AFillThatStopsAtACivilianTooFarStillCountsThoseSeated(string pad)
+    {
+        PeopleTests.Scene();
+        Turret turret = Built(3);
+        SlottingMenu menu = Menu(turret);
+        PeopleTests.Person("Edna").CommanderRally();
+        InputUtility.gamepadMode = true;
+        Press("Action1");
+        Press(pad);
+        Assert.Equal(1, menu.NumberOfPeopleSlotted());
+        Assert.Equal(0.55f, turret.damage, 4);
+        Assert.True(turret.peopleIndicator1.enabled);
+    }
+
     [Fact]
     public void SellingATurretPaysBackCrystalPickupsThatAreCollected()
     {

@@ -18,6 +18,7 @@ public static class TestLevel
         {
             turning.turretPivot = pivot;
             turning.turnSpeed = 90; // degrees a second
+            turning.minRange = 3; // it holds its fire at a monster nearer than that
             pivot.localRotation = Quaternion.Euler(-90, 0, 0);
             turret.muzzlePoints[0].rotation = Quaternion.identity;
             turret.muzzlePoints[0].position = Vector3.forward * 1.5f;

@@ -195,6 +195,38 @@ public class TurretFireTests
         Assert.Equal(upgrade > 0, m[1].health < 50);
     }
 
+    // The nearest dies of the burst's first bolt: the burst ends there, and the next one goes at the other monster.
+    [Fact]
+    public void AMultiLaserStopsFiringAtAMonsterThatHasDied()
+    {
+        Monster[] m = Scene(50, 0, Ahead(6), Ahead(6, 4));
+        m[0].health = 0.1f;
+        Kind(5);
+        Host.Run(1);
+        Assert.False(m[0].isAlive);
+        Assert.True(m[1].health < 50);
+    }
+
+    // Destroyed, a laser turret with no laser sound of its own goes back to the cache all the same.
+    [Fact]
+    public void ALaserTurretWithoutItsSoundIsClearedAwayWhenDestroyed()
+    {
+        Scene(50, 0);
+        var laser = (LaserTurret)Kind(4);
+        laser.laserSound = null;
+        laser.Damage(laser.health);
+        Assert.False(laser.gameObject.activeInHierarchy);
+    }
+
+    [Fact]
+    public void ATurret3DHoldsItsFireAtAMonsterWithinItsMinimumRange()
+    {
+        Monster[] m = Scene(50, 0, Ahead(2.5f));
+        Kind(3);
+        Host.Run(2);
+        Assert.Equal(50, m[0].health);
+    }
+
     [Fact]
     public void ATurret3DTurnsToAMonsterAtItsSideBeforeFiringAndTheSniperUpgradeTurnsItFaster()
     {

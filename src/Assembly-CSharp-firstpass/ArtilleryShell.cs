@@ -91,10 +91,7 @@ public class ArtilleryShell : Bullet
 				//Bounce into monster if we have one near
 				if (i > -1)
 				{
-					Vector3 direction = new Vector3();
-					direction.x = -data.vel.x;
-					direction.z = -data.vel.z;
-					direction = direction + Random.insideUnitSphere * data.vel.magnitude;
+					Vector3 direction = MonsterController.liveMonsters[i].transform.position - myTransform.position;
 					direction.y = 0;
 					direction = direction.normalized * data.vel.magnitude;
 					data.vel = direction;

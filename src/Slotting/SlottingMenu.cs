@@ -209,12 +209,12 @@ public class SlottingMenu : MonoBehaviour {
 				
 				if (Vector3.Distance(civ.transform.position, turret.transform.position) > 15){
 					StartCoroutine(FlashRed(s, civ));
-					return;
+					break;
 				}
 				
 				if (Physics.Linecast(civ.transform.position, turret.transform.position, obstacleCheck)){
 					StartCoroutine(FlashRed(s, civ));
-					return;
+					break;
 				}
 				
 				Commander.RemoveCiv(civ);
@@ -266,12 +266,12 @@ public class SlottingMenu : MonoBehaviour {
 
 				if (Vector3.Distance(civ.transform.position, turret.transform.position) > 15){
 					StartCoroutine(FlashRed(i, civ));
-					return;
+					break;
 				}
 				
 				if (Physics.Linecast(civ.transform.position, turret.transform.position, obstacleCheck)){
 					StartCoroutine(FlashRed(i, civ));
-					return;
+					break;
 				}
 				
 				Commander.RemoveCiv(civ);
@@ -323,12 +323,12 @@ public class SlottingMenu : MonoBehaviour {
 				
 				if (Vector3.Distance(civ.transform.position, turret.transform.position) > 15){
 					StartCoroutine(FlashRed(i, civ));
-					return;
+					break;
 				}
 				
 				if (Physics.Linecast(civ.transform.position, turret.transform.position, obstacleCheck)){
 					StartCoroutine(FlashRed(i, civ));
-					return;
+					break;
 				}
 				
 				Commander.RemoveCiv(civ);
@@ -456,7 +456,7 @@ public class SlottingMenu : MonoBehaviour {
 		showSlottingMenu = false;
 		mainTab.SetActive(false);
 		
-		turret.HideRangeIndicator();
+		if (turret) turret.HideRangeIndicator();
 		
 		Camera.main.BroadcastMessage("HideAutoFillPrompt");
 	}

@@ -30,7 +30,7 @@ public class ArtilleryRocket : Bullet {
 
 		if(shootEffect) CacheManager.Instantiate(shootEffect, myTransform.position, myTransform.rotation);
 
-		if(Physics.Linecast(myTransform.position + Vector3.up, myTransform.position - Vector3.up, 0)) startOverMountains = true;
+		if(Physics.Linecast(myTransform.position + Vector3.up, myTransform.position - Vector3.up, layerMask)) startOverMountains = true;
 		StopCoroutine("UpdateLoop");
 		StartCoroutine("UpdateLoop");
 		StartCoroutine("Init");
@@ -43,7 +43,7 @@ public class ArtilleryRocket : Bullet {
 	}
 	public override IEnumerator UpdateLoop (){
 		var b = true;
-		while(true){
+		while(isAlive){
 			while(GameController.paused == b) yield return null;
 				TestCollision();
 				Move();
@@ -73,6 +73,7 @@ public class ArtilleryRocket : Bullet {
 	}
 
 	public virtual void  Explode (){
+		if(!isAlive) return;
 		GameObject effect = CacheManager.Instantiate(monsterHit, transform.position, myTransform.rotation);
 
   		SplashDamage script = effect.GetComponent(typeof(SplashDamage)) as SplashDamage;

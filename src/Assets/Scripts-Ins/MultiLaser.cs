@@ -52,6 +52,8 @@ public class MultiLaser : Turret
 				if (targetIndex>=targets.Count) targetIndex=0;
 				target=targets[targetIndex];
 			}
+			if (!target || !target.activeInHierarchy || !((Monster)target.GetComponent(typeof(Monster))).isAlive)
+				break;
 			
 			Vector3 targetPos;
 			if (target.GetComponent<Collider>())

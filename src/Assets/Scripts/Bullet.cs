@@ -65,7 +65,7 @@ public class Bullet : MonoBehaviour
 		myTransform.LookAt(newPos);
 		if (shootEffect) CacheManager.Instantiate(shootEffect, myTransform.position, myTransform.rotation);
 		
-		if (Physics.Linecast(myTransform.position + Vector3.up, myTransform.position - Vector3.up, 0)) startOverMountains = true;
+		if (Physics.Linecast(myTransform.position + Vector3.up, myTransform.position - Vector3.up, layerMask)) startOverMountains = true;
 		StartCoroutine("UpdateLoop");
 		StartCoroutine("Init");
 		yield return null;

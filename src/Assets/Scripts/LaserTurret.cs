@@ -309,7 +309,8 @@ public class LaserTurret : Turret3D
         hitParticles1.enableEmission = false;
         hitParticles2.enableEmission = false;
         fireTimer = 0;
-        laserSound.Stop();
+        if(laserSound)
+            laserSound.Stop();
         StopAllCoroutines();
         CacheManager.Cache(gameObject);
     }

@@ -148,6 +148,7 @@ public class Turret : PlayerMadeBuilding
 	public virtual void SetPeopleIndicators(int i)
 	{
 		numberOfPeopleInside = i;
+		if (!peopleIndicator1) return;
 		switch (i) 
 		{
 		case 0:
@@ -250,6 +251,7 @@ public class Turret : PlayerMadeBuilding
 				{
 					// hide healthbar
 					healthBar.gameObject.SetActive(false);
+					if (!peopleIndicatorRoot) continue;
 					float z;
 					z = peopleIndicatorRootOffset-0.5f;
 					Vector3 localPosition;
@@ -264,6 +266,7 @@ public class Turret : PlayerMadeBuilding
 				{
 					// show healthbar
 					healthBar.gameObject.SetActive(true);
+					if (!peopleIndicatorRoot) continue;
 					float z2;
 					z2 = peopleIndicatorRootOffset;
 					Vector3 localPosition2;

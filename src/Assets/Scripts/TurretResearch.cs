@@ -528,7 +528,7 @@ public class TurretResearch : MonoBehaviour
 	
 	public void Purchase(int index)
 	{
-		int sciencePoints = MyPlayerPrefs.GetInt("sciencePoints", 250);
+		int sciencePoints = MyPlayerPrefs.GetInt("sciencePoints", 0);
 		switch(index)
 		{
 			case -1:

@@ -19,7 +19,7 @@ public class Turret3D : Turret {
 				if(monster.burrowed) { continue; }
 				if(!monster.isAlive) { continue; }
 				float dist = (myTransform.position - MonsterController.liveMonsters[i].transform.position).sqrMagnitude;
-				if(dist >= sqrRange || shortestDist <= dist || dist <= minRange) { continue; }
+				if(dist >= sqrRange || shortestDist <= dist || dist <= minRange * minRange) { continue; }
 				shortestDist = dist;
 				target = MonsterController.liveMonsters[i];
 			}
@@ -40,6 +40,7 @@ public class Turret3D : Turret {
 		UnityEngine.Vector3 targetPos;
 		targetPos = new UnityEngine.Vector3();
 		if( target.GetComponent<UnityEngine.Collider>() ) targetPos = target.GetComponent<UnityEngine.Collider>().bounds.center; else targetPos = target.transform.position;
+		UnityEngine.Vector3 centre = targetPos;
 		targetPos.y = 0;
 		
 		UnityEngine.Vector3 referenceForward = flatMuzzleDir;
@@ -55,11 +56,11 @@ public class Turret3D : Turret {
 		if(UnityEngine.Time.time - lastFireTime < fireDelay || barrelAmmo <= 0) { yield break; }
 		// stop if we need line of sight and can't see target
 		if(requiresLineOfSight)
-			if(UnityEngine.Physics.Linecast(myTransform.position, target.GetComponent<UnityEngine.Collider>().bounds.center, terrainLayer))
+			if(UnityEngine.Physics.Linecast(myTransform.position, centre, terrainLayer))
 				yield break;
 		
 		// create a velocity vector to easily move our bullet in 3d space
-		UnityEngine.Vector3 vel = target.GetComponent<UnityEngine.Collider>().bounds.center - muzzlePoints[0].position;
+		UnityEngine.Vector3 vel = centre - muzzlePoints[0].position;
 		vel.y = 0;
         vel.Normalize();
         vel *= bulletSpeed;

@@ -27,6 +27,7 @@ public class OrbitalStrike : MonoBehaviour
 			subLasers[i].transform.localPosition = newlocalPosition;
 			subLasers[i].SetActive(false);
 		}
+		mainLaser.SetActive(false);
 		
 		//Report achievement
 		Achievements.ReportOrbitalStrike();
