@@ -94,11 +94,12 @@ public class AudioTests
         Assert.Equal(0f, am.musicSource.volume);
 
         AudioManager.PlayMusic(Host.Clip("Theme", 60));
+        Assert.Equal(1f, am.musicSource.volume);
         AudioManager.FadeOutMusic();
+        Host.Run(0.2f);
         AudioSource sting = AudioManager.PlayMusicOneShot(Host.Clip("Win", 2));
-        float volume = sting.volume;
         Host.Run(1);
-        Assert.Equal(volume, sting.volume);
+        Assert.Equal(1f, sting.volume);
         Assert.True(sting.isPlaying && !sting.loop);
         Host.Run(1.1f);
         Assert.False(sting.isPlaying);

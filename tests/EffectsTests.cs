@@ -207,7 +207,7 @@ public class EffectsTests
         Assert.Equal(Mathf.Sin(t * 2), bob.transform.localPosition.z, 3);
         Assert.Equal(Mathf.Sin(t * 4) * 0.5f, wobble.transform.localPosition.x, 3);
         Assert.Equal(5 + Mathf.Abs(Mathf.Sin(t * 3)), arrow.transform.localPosition.y, 3);
-        Assert.Equal(Mathf.Sin(3f) * 0.5f + 0.5f, pulse.GetComponent<tk2dSprite>().color.r, 3);
+        Assert.Equal(Mathf.Sin(t * 4) * 0.5f + 0.5f, pulse.GetComponent<tk2dSprite>().color.r, 3);
         Assert.InRange(flicker.GetComponent<tk2dSprite>().color.a, 0.4f, 0.6f);
         tk2dSprite ring = grow.GetComponent<tk2dSprite>();
         Assert.InRange(ring.scale.x, 0f, 2f);

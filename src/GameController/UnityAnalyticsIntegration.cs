@@ -17,7 +17,10 @@ public class UnityAnalyticsIntegration : MonoBehaviour
             if (main == null) 
                 main = this;
             else if (main != this) 
+            {
                 GameObject.Destroy(gameObject);
+                return;
+            }
             
             GameObject.DontDestroyOnLoad(gameObject);
             string projectIdentifier = "YOUR_UNITY_ANALYTICS_PROJECT_ID";

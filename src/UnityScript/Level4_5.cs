@@ -55,9 +55,9 @@ public virtual System.Collections.IEnumerator Start()
 		speed = Mathf.MoveTowards(speed, maxSpeed, accel * Time.deltaTime);
 		{
 			Int32 i = 0;
+			Boolean nearASwitch = false;
 			while (i < switches.Length)
 			{
-				Boolean nearASwitch = false;
 				if (!(Mathf.Abs(train.position.z - switches[i].transform.position.z) >= 2))
 				{
 					nearASwitch = true;
@@ -80,11 +80,11 @@ public virtual System.Collections.IEnumerator Start()
 						isBraking = false;
 					}
 				}
-				if (!nearASwitch)
-				{
-					isBraking = false;
-				}
 				i += 1;
+			}
+			if (!nearASwitch)
+			{
+				isBraking = false;
 			}
 		}
 		trainAudio.pitch = Mathf.Clamp(0.5f * (speed / maxSpeed) + 0.5f, 0.5f, 1);

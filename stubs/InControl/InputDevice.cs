@@ -61,6 +61,10 @@ namespace InControl
             return control;
         }
 
+        // One of the pad's buttons (not a stick, trigger or D-pad axis) went down this frame.
+        internal bool ButtonWasPressed => Array.Exists(new[] { "Action1", "Action2", "Action3", "Action4", "LeftBumper",
+            "RightBumper", "Menu" }, name => controls[name].WasPressed);
+
         internal void EndFrame()
         {
             foreach (InputControl control in controls.Values)

@@ -2,7 +2,8 @@
 // unless the host says so (Host.PressKey / HoldKey / PressMouse / HoldMouse / SetMouse). Keys go by Unity's key
 // names ("space", "q", "1", "tab", "f1"; mouse buttons "mouse 0"...). A press is down for the next frame only;
 // a hold lasts until released. The mouse rests at the centre of the screen; its wheel turns only when the host
-// scrolls it, for the next frame (the one axis: "Mouse ScrollWheel").
+// scrolls it, for the next frame (the one axis: "Mouse ScrollWheel"). As in Unity, a button pressed on the pad
+// (its joystick buttons: face buttons, bumpers, Menu) is a key down too.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -29,7 +30,7 @@ namespace UnityEngine
         internal static float wheel;
 
         public static Vector3 mousePosition => mouse;
-        public static bool anyKeyDown => pressed.Count > 0;
+        public static bool anyKeyDown => pressed.Count > 0 || InControl.InputManager.ActiveDevice.ButtonWasPressed;
 
         public static float GetAxis(string axisName)
         {

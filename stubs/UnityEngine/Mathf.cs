@@ -13,6 +13,7 @@ namespace UnityEngine
         // Halves go to the even number, as in the engine.
         public static float Round(float f) => (float)Math.Round(f);
         public static float Sin(float f) => (float)Math.Sin(f);
+        public static float Log10(float f) => (float)Math.Log10(f);
 
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
         public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;

@@ -39,7 +39,7 @@ public class ObjectivesController : MonoBehaviour
         buttonUI.OnHoverOut += HoverOut;
     }
 
-    public void OnDisale()
+    public void OnDisable()
     {
         buttonUI.OnHoverOver -= HoverOver;
         buttonUI.OnHoverOut -= HoverOut;

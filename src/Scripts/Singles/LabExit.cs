@@ -12,7 +12,7 @@ public class LabExit : MonoBehaviour
         if (InputUtility.disableInput) return;
         InputDevice device = CurrentXboxUser.GetActiveDevice();
        
-            if (InputManager.ActiveDevice.Action1.WasPressed && triggerActive)
+            if (device.Action1.WasPressed && triggerActive)
             {
                 LoadingScreen.LoadLevel("Map");
             }

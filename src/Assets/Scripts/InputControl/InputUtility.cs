@@ -18,6 +18,9 @@ public class InputUtility : MonoBehaviour
     public virtual void Update()
     {
         InputDevice pad = InputManager.ActiveDevice;
+        // Unity counts the pad's buttons as keys too: those are not the keyboard.
+        bool padButton = pad.MenuWasPressed || pad.Action1.WasPressed || pad.Action2.WasPressed || pad.Action3.WasPressed
+            || pad.Action4.WasPressed || pad.LeftBumper.WasPressed || pad.RightBumper.WasPressed;
         foreach (OneAxisInputControl control in new OneAxisInputControl[] { pad.Action1, pad.Action2, pad.Action3, pad.Action4,
             pad.DPadUp, pad.DPadDown, pad.DPadLeft, pad.DPadRight, pad.LeftBumper, pad.RightBumper, pad.LeftTrigger,
             pad.RightTrigger, pad.LeftStickX, pad.LeftStickY, pad.RightStickX, pad.RightStickY })
@@ -27,7 +30,7 @@ public class InputUtility : MonoBehaviour
         }
         if (pad.MenuWasPressed)
             gamepadMode = true;
-        if (Input.anyKeyDown || Input.mousePosition != lastMouse)
+        if ((Input.anyKeyDown && !padButton) || Input.mousePosition != lastMouse)
             gamepadMode = false;
         lastMouse = Input.mousePosition;
     }

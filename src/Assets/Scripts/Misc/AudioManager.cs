@@ -62,9 +62,9 @@ public class AudioManager : MonoBehaviour {
         MyPlayerPrefs.SetFloat("musicVolume", musicVolume);
         MyPlayerPrefs.SetFloat("sfxVolume", sfxVolume);
 
-        main.masterMixer.SetFloat("masterVol", Mathf.Clamp(1 - (1.0f / masterVolume), -80, 0));
-        main.masterMixer.SetFloat("musicVol", Mathf.Clamp(1 - (1.0f / musicVolume), -80, 0));
-        main.masterMixer.SetFloat("sfxVol", Mathf.Clamp(1 - (1.0f / sfxVolume), -80, 0));
+        main.masterMixer.SetFloat("masterVol", Mathf.Clamp(Mathf.Log10(masterVolume) * 20, -80, 0));
+        main.masterMixer.SetFloat("musicVol", Mathf.Clamp(Mathf.Log10(musicVolume) * 20, -80, 0));
+        main.masterMixer.SetFloat("sfxVol", Mathf.Clamp(Mathf.Log10(sfxVolume) * 20, -80, 0));
 
     }
 
@@ -148,7 +148,7 @@ public class AudioManager : MonoBehaviour {
         Time.timeScale = oldScale;
 
         if (!loop)
-            Destroy(go, clip.length);
+            Destroy(go, clip.length / pitch);
         return source;
     }
 
@@ -161,6 +161,7 @@ public class AudioManager : MonoBehaviour {
 		
         main.musicSource.clip = clip;
         main.musicSource.loop = true;
+        main.musicSource.volume = 1;
         main.musicSource.Play();
     }
 
@@ -197,6 +198,7 @@ public class AudioManager : MonoBehaviour {
 		
         main.musicSource.clip = clip;
         main.musicSource.loop = false;
+        main.musicSource.volume = 1;
         main.musicSource.Play();
 
         return main.musicSource;

@@ -560,6 +560,7 @@ public class Commander : People
    {
     Debug.Log("Error: person destroyed");
     PeopleController.livePeopleNotInGroup.RemoveAt(i);
+    i--;
    }
    else if((myTransform.position - PeopleController.livePeopleNotInGroup[i].transform.position).sqrMagnitude < sqrGatherRange)
    {

@@ -14,7 +14,7 @@ public class PulseColour : MonoBehaviour
 	
 	public void Update()
 	{
-		timer += 0.1f;
+		timer += Time.deltaTime * speed;
 		float colour = (Mathf.Sin(timer) * 0.5f) + 0.5f;
 		sprite.color = new Color(colour, colour, colour, colour);
 	}

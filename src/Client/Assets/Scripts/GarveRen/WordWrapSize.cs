@@ -28,8 +28,10 @@ public class WordWrapSize : MonoBehaviour
 				text.wordWrapWidth = wrapSizeEnglish;
 				break;
 			case Language.TextLanguage.Japanese:
+				text.wordWrapWidth = wrapSizeJapanese;
 				break;
 			case Language.TextLanguage.Chinese_Simp:
+				text.wordWrapWidth = wrapSizeChinese;
 				break;
 		}
 	}
