@@ -124,10 +124,9 @@ public class BossAndFlyerTests
         Assert.Equal(9f, hq.health);
     }
 
-    [Fact]
-    public void KillerBeeSwarmGrowsTakesTheBlowsAndTheBeeIsGoneTwoSecondsAfterDying()
+    // A bee whose swarm grows a member each half second, up to three.
+    static KillerBee Bee()
     {
-        Scene(true, Ridge);
         KillerBee prefab = (KillerBee)Kind(typeof(KillerBee), "Bee", 10);
         prefab.spawnTime = 0.5f;
         prefab.swarm = new GameObject[3];
@@ -139,6 +138,14 @@ public class BossAndFlyerTests
             prefab.swarmSprite[i] = Get<tk2dSprite>(prefab.swarm[i]);
             prefab.swarm[i].SetActive(false);
         }
+        return prefab;
+    }
+
+    [Fact]
+    public void KillerBeeSwarmGrowsTakesTheBlowsAndTheBeeIsGoneTwoSecondsAfterDying()
+    {
+        Scene(true, Ridge);
+        KillerBee prefab = Bee();
         Level.Begin();
         KillerBee bee = Spawn(prefab, 7, 2);
         Host.Run(2);
@@ -155,6 +162,22 @@ public class BossAndFlyerTests
         Assert.Equal(1, MyPlayerPrefs.GetInt("Bee"));
         Host.Run(2.1f);
         Assert.Empty(MonsterController.liveMonsters);
+    }
+
+    // With no Commander in the level, the bee's swarm stings the building it hovers by.
+    [Fact]
+    public void KillerBeeStingsTheBuildingItIsBesideWithNoCommanderAbout()
+    {
+        Scene(true, Ridge);
+        UnityEngine.Object.Destroy(Commander.main.gameObject);
+        KillerBee prefab = Bee();
+        prefab.accel = 0;
+        Level.Begin();
+        GameObject wall = CacheManager.Instantiate(TestLevel.Barricade(), Level.Tile(7, 2) + new Vector3(0, 0, 2.5f), Quaternion.identity);
+        wall.SendMessage("SetBuildingID", 17);
+        Spawn(prefab, 7, 2);
+        Host.Run(8);
+        Assert.True(((Building)wall.GetComponent(typeof(Building))).health < 3);
     }
 
     [Fact]
@@ -196,7 +219,13 @@ public class BossAndFlyerTests
         Host.Run(3);
         Assert.False(body.enabled);
         Assert.True(phantom.burrowed);
-        Host.Run(9);
+        Host.Run(5.75f);
+        var decoy = new GameObject("Beacon") { tag = "Decoy" }; // far off, it does not show the phantom near the HQ
+        decoy.transform.position = Level.Tile(7, 20);
+        Host.Run(0.1f);
+        Assert.True(phantom.burrowed);
+        UnityEngine.Object.Destroy(decoy);
+        Host.Run(3.25f);
         Assert.Equal(9f, hq.health);
     }
 
@@ -281,6 +310,23 @@ public class BossAndFlyerTests
         Assert.Equal("Devil Chick", MonsterController.liveMonsters[1].name);
         Host.Run(1);
         Assert.Equal(3, MonsterController.liveMonsters.Count);
+    }
+
+    // Killed, it goes back to the cache with its body stopped; spawned again from there, it walks again.
+    [Fact]
+    public void ADevilBirdSpawnedAgainFromTheCacheWalks()
+    {
+        Scene(true, Ridge);
+        DevilBird prefab = (DevilBird)Kind(typeof(DevilBird), "Devil Bird", 100);
+        prefab.accel = 10;
+        Level.Begin();
+        DevilBird first = Spawn(prefab, 7, 2);
+        first.Damage(100, false);
+        Host.Run(3.5f); // dies, fades and is cached
+        DevilBird bird = Spawn(prefab, 7, 2);
+        Assert.Same(first, bird);
+        Host.Run(2);
+        Assert.True(bird.transform.position.x < Level.Tile(7, 2).x - 0.5f);
     }
 
     [Fact]

@@ -82,7 +82,7 @@ public class PathMapTests
         Put(name, tag, 5, 2);
         PathGrid[,] grid = Regen(map);
         Assert.Equal(goal, grid[5, 2].distance == 0);
-        Assert.Equal(map == 4 && !goal, grid[3, 2].distance == 0); // the harvester map falls back on the HQ
+        Assert.Equal(!goal, grid[3, 2].distance == 0); // with no goal of its kind, a map falls back on the HQ
     }
 
     [Theory]

@@ -44,6 +44,16 @@ public class WaveTests
     }
 
     [Fact]
+    public void ASpawnerWithNoWarningIconSendsItsWaveAllTheSame()
+    {
+        Scene();
+        Level.Spawner(Level.Tile(10, 2), Level.Wave(1, red, 1, 0.5f)).warningIcon = null;
+        Level.Begin();
+        Host.Run(1.5f);
+        Assert.Single(MonsterController.liveMonsters);
+    }
+
+    [Fact]
     public void SpawnerSendsEachGroupAtItsTimeThenRemovesItself()
     {
         Scene();

@@ -28,10 +28,9 @@ private Vector3 startPos;
 
 public void Start()
 {
-    if (!warningIcon)
+    liveGroups = waves.Length;
+    if ((bool)warningIcon)
     {
-        return;
-    }
     switch (pos)
     {
     case WarningPos.Left:
@@ -60,7 +59,6 @@ public void Start()
         warningIconArrow.transform.localEulerAngles = new Vector3(90f, -90f, 0f);
         break;
     }
-    liveGroups = waves.Length;
     startPos = warningIcon.transform.localPosition;
     GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(indicatorPrefab, Camera.main.transform.position, Quaternion.identity);
     gameObject.transform.parent = Camera.main.transform;
@@ -72,6 +70,7 @@ public void Start()
         {
             indicatorArrow.SetTarget(renderer);
         }
+    }
     }
     SetSprite(waves[0].monsterType.name);
     StartCoroutine("UpdateLoop");

@@ -47,7 +47,7 @@ public class Phantom : FlyingMonster
                 GameObject[] array = GameObject.FindGameObjectsWithTag("Decoy");
                 for (int i = 0; i < array.Length; i = checked(i + 1))
                 {
-                    if (!(sqrMagnitude < 200f))
+                    if (!((array[i].transform.position - myTransform.position).sqrMagnitude < 200f))
                     {
                         continue;
                     }

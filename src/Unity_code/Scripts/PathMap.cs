@@ -364,6 +364,8 @@ public class PathMap : MonoBehaviour {
 			openList.Add(newPathGrid[(int)xPos, (int)yPos]);
 			newPathGrid[(int)xPos, (int)yPos].distance = 0;
 		}
+		if (buildings.Count == 0)
+			openList.Add(newPathGrid[GridManager.hqTileX, GridManager.hqTileY]);
 		
 		while (openList.Count > 0){
 			PathGrid currentNode = openList[0];

@@ -112,7 +112,7 @@ public class KillerBee : FlyingMonster {
 	            }
 	        }
 	    }
-	    if (!this.attackTarget && !people && !commander)
+	    if (!this.attackTarget && !target && !people && !commander)
 	        this.attackTimer = 0;
 	    return UnityRuntimeServices.EmptyEnumerator;
 	}
@@ -234,7 +234,7 @@ public class KillerBee : FlyingMonster {
 	    else
 	        this.damageNumber = GameController.ShowDamageNumbers(trueDamage, Color.white, this.transform.position);
 	    this.lastDamageFrame = Time.frameCount;
-	    for (var i = 0; i < this.swarmSize; i++) {
+	    for (var i = 0; i <= this.swarmSize; i++) {
 	        var diff = (this.swarm[i].transform.position - this.swarmTarget) * 1000;
 	        this.swarmVel[i].x = diff.x;
 	        this.swarmVel[i].y = diff.z;

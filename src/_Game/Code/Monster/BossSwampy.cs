@@ -14,6 +14,7 @@ public class BossSwampy : BossZilla {
 	
 	public override void PlayWalkAnim () {
 		if(anim){
+			if(currentTerrainType != TerrainType.Water) wasInWater = false;
 			if(moveDirection.z <= 0){
 				if(currentTerrainType == TerrainType.Water){
 					if(!wasInWater) PlaySplash();
@@ -35,8 +36,8 @@ public class BossSwampy : BossZilla {
 				}
 			}else{
 				if(currentTerrainType == TerrainType.Water){
-					if(wasInWater) PlaySplash();
-					wasInWater = false;
+					if(!wasInWater) PlaySplash();
+					wasInWater = true;
 					if(!anim.IsPlaying("submerged back")){
 						anim.Play("submerged back");
 						anim.AnimationCompleted = null;

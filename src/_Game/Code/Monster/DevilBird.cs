@@ -24,6 +24,8 @@ public class DevilBird : BossZilla {
 		myshieldBreakEffect.transform.position = shieldBreakPosition;
 		
 		isAlive = true;
+		Rigidbody r = (Rigidbody)GetComponent(typeof(Rigidbody));
+		if(r) r.isKinematic = false;
 		StopCoroutine("SpawnLoop");
 		StartCoroutine("SpawnLoop");
 	}
