@@ -72,7 +72,7 @@ public class ArtilleryShell : Bullet
 			//bounce
 			if (canBounce)
 			{
-				int i = -1;
+				int nearestIndex = -1;
 				float shortestDist = 500;
 
 				for (int e = 0; e < MonsterController.liveMonsters.Count; ++e)
@@ -83,15 +83,15 @@ public class ArtilleryShell : Bullet
 					float dist = Vector3.Distance(myTransform.position, MonsterController.liveMonsters[e].transform.position);
 					if (dist < shortestDist)
 					{
-						i = e;
+						nearestIndex = e;
 						shortestDist = dist;
 					}
 				}
 				
 				//Bounce into monster if we have one near
-				if (i > -1)
+				if (nearestIndex > -1)
 				{
-					Vector3 direction = MonsterController.liveMonsters[i].transform.position - myTransform.position;
+					Vector3 direction = MonsterController.liveMonsters[nearestIndex].transform.position - myTransform.position;
 					direction.y = 0;
 					direction = direction.normalized * data.vel.magnitude;
 					data.vel = direction;
@@ -151,7 +151,7 @@ public class ArtilleryShell : Bullet
 					if (canPushBack)
 					{
 						//Bosses are not pushed back
-						if (!(BossZilla)col.GetComponent(typeof(BossZilla)))
+						if (!col.GetComponent(typeof(BossZilla)))
 						{
 							//Push the monster back
 							monster.transform.position = monster.transform.position + (monster.accel * myTransform.forward * 0.1f);

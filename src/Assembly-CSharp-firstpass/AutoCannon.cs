@@ -47,7 +47,7 @@ public class AutoCannon : DirectionalTurret
 		//Repair effect
 		if (!repairEffect)
 		{
-			GameObject fx = (GameObject)Instantiate((GameObject)Resources.Load("Particles/RepairSmoke", typeof(GameObject)), transform.position, Quaternion.identity);
+			GameObject fx = (GameObject)Instantiate(Resources.Load("Particles/RepairSmoke", typeof(GameObject)), transform.position, Quaternion.identity);
 			fx.transform.parent = transform;
 			repairEffect = (ParticleSystem)fx.GetComponent(typeof(ParticleSystem));
 		}

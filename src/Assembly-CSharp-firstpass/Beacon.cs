@@ -63,7 +63,7 @@ public class Beacon : SellableBuilding
 		//Repair effect
 		if (!repairEffect)
 		{
-			GameObject fx = (GameObject)Instantiate((GameObject)Resources.Load("Particles/RepairSmoke", typeof(GameObject)), transform.position, Quaternion.identity);
+			GameObject fx = (GameObject)Instantiate(Resources.Load("Particles/RepairSmoke", typeof(GameObject)), transform.position, Quaternion.identity);
 			fx.transform.parent = transform;
 			repairEffect = (ParticleSystem)fx.GetComponent(typeof(ParticleSystem));
 		}
@@ -149,7 +149,7 @@ public class Beacon : SellableBuilding
 	        //Default stuff if no upgrades
 	        float dist;
 	        float shortestDist = sqrRange + 100;
-	        int e = -1;
+	        int nearestIndex = -1;
 	        float size;
 	        SphereCollider col;
 	        liveMonsters = MonsterController.liveMonsters;
@@ -169,16 +169,16 @@ public class Beacon : SellableBuilding
 				if (dist < shortestDist)
 				{
 					shortestDist = dist;
-					e = i;
+					nearestIndex = i;
 				}
 			}
 					
 			//Get him!
-			if (e > -1)
+			if (nearestIndex > -1)
 			{
 				AudioManager.Play(fireSound, myTransform.position);
 				
-				monster = liveMonsters[e];
+				monster = liveMonsters[nearestIndex];
 				monstersHit.Add(monster);
 				((Monster)monster.GetComponent(typeof(Monster))).Damage(damage, true);
 				
@@ -186,9 +186,9 @@ public class Beacon : SellableBuilding
     			bolts[0].transform.localPosition = Vector3.zero;
 	         	bolts[0].transform.LookAt(monster.transform.position);
 	        	float distHit = Vector3.Distance(bolts[0].transform.position, monster.transform.position);
-	         	Vector3 _tempScale = bolts[0].transform.localScale;
-	         	_tempScale.z = distHit;
-	         	bolts[0].transform.localScale = _tempScale;
+	         	Vector3 boltScale = bolts[0].transform.localScale;
+	         	boltScale.z = distHit;
+	         	bolts[0].transform.localScale = boltScale;
 
 	        	if (upgrade4 == 1)
 	        	{
@@ -199,7 +199,7 @@ public class Beacon : SellableBuilding
 	        		{
 						//Default stuff if no upgrades
 				        shortestDist = sqrRange + 100;
-				        e = -1;
+				        nearestIndex = -1;
 				        for (i = 0; i < liveMonsters.Count; ++i)
 						{
 							//Check for active
@@ -222,14 +222,14 @@ public class Beacon : SellableBuilding
 							if (dist < shortestDist)
 							{
 								shortestDist = dist;
-								e = i;
+								nearestIndex = i;
 							}
 						}
 						
 						//Chain!
-						if (e > -1)
+						if (nearestIndex > -1)
 						{
-							monster = liveMonsters[e];
+							monster = liveMonsters[nearestIndex];
 							monstersHit.Add(monster);
 							((Monster)monster.GetComponent(typeof(Monster))).Damage(damage, true);
 							
@@ -237,9 +237,9 @@ public class Beacon : SellableBuilding
 			    			bolts[chainIndex].transform.position = previousHit;
 				         	bolts[chainIndex].transform.LookAt(monster.transform.position);
 				        	distHit = Vector3.Distance(previousHit, monster.transform.position);
-				         	_tempScale = bolts[chainIndex].transform.localScale;
-				         	_tempScale.z = distHit;
-				         	bolts[chainIndex].transform.localScale = _tempScale;
+				         	boltScale = bolts[chainIndex].transform.localScale;
+				         	boltScale.z = distHit;
+				         	bolts[chainIndex].transform.localScale = boltScale;
 
 				         	chainIndex += 1;
 						}

@@ -35,13 +35,13 @@ public class ResultsScreen : MonoBehaviour {
 	private bool finished;
 	public AudioClip selectSound;
 	
-	public virtual void ShowResultsScreen ( bool w  ){
+	public virtual void ShowResultsScreen ( bool won  ){
 		if(finished)
 			return;
 		finished = true;
 		GameController.gameOver = true;
 		
-		win = w;
+		win = won;
 		AudioManager.FadeOutMusic();
 		StartCoroutine("Darken");
 		
@@ -271,17 +271,17 @@ public class ResultsScreen : MonoBehaviour {
 	}
 	
 	public virtual void ShowEvacResultsScreen () {
-		List<GameObject> peopleToRemove = new List<GameObject> ();
+		List<GameObject> evacuatedPeople = new List<GameObject> ();
 		for(int i = 0; i < PeopleController.peopleSaved.Count; i++)
 			if(PeopleController.peopleEvaced.Contains(PeopleController.peopleSaved[i]))
-				peopleToRemove.Add(PeopleController.peopleSaved[i]);
+				evacuatedPeople.Add(PeopleController.peopleSaved[i]);
 		
-		PeopleController.peopleSaved = peopleToRemove;
+		PeopleController.peopleSaved = evacuatedPeople;
 		ShowResultsScreen(true);
 		
 		// custom event
 		Dictionary<string, object> eventData = new Dictionary<string, object> ();
-		eventData.Add("peopleSaved", peopleToRemove.Count);
+		eventData.Add("peopleSaved", evacuatedPeople.Count);
 		eventData.Add("levelName", Application.loadedLevelName);
 		Debug.Log(UnityAnalytics.CustomEvent ("OnPeopleEvac", eventData));
 	}

@@ -20,7 +20,7 @@ public class SplashDamage : MonoBehaviour {
 				}
 			}
 			
-			// Flag for bataus destruct
+			// Destroy destructable objects in the splash
 			Collider[] hitColliders = Physics.OverlapSphere(transform.position, data.splashRadius, hitMask);
 			for (int i=0; i<hitColliders.Length;i++){
 				DestructableObject o = hitColliders[i].GetComponent<DestructableObject>();

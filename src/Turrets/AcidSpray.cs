@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using tk2dRuntime;
 
 [System.Serializable]
 public class AcidSpray : Bullet {
@@ -10,7 +9,7 @@ public class AcidSpray : Bullet {
 	public Vector3 targetScale = new Vector3(0.3f, 0.3f,1);
 	public float xGrowth = 0.1f;
 	public float yGrowth = 0.2f;
-	public new float spread = 2;
+	public float spread = 2;
 	public float armourReduction;
 	public override void  Init (){
 		sprite.color = new Color(Random.Range(colourA.r, colourB.r), Random.Range(colourA.g, colourB.g), Random.Range(colourA.b, colourB.b));

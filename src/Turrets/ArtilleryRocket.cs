@@ -42,9 +42,8 @@ public class ArtilleryRocket : Bullet {
 		StartCoroutine("UpdateLoop");
 	}
 	public override IEnumerator UpdateLoop (){
-		var b = true;
 		while(isAlive){
-			while(GameController.paused == b) yield return null;
+			while(GameController.paused) yield return null;
 				TestCollision();
 				Move();
 			yield return null;

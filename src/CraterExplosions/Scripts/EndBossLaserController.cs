@@ -5,9 +5,6 @@ using UnityEngine;
 using Boo.Lang.Runtime;
 
 
-#pragma warning disable 219
-
-
 [System.Serializable]
 public class EndBossLaserController : MonoBehaviour
 {
@@ -54,12 +51,9 @@ public class EndBossLaserController : MonoBehaviour
 	public  virtual void Start ()
 	{
 		slideInPos = hudTransform.localPosition;
-		var _0 = -5;
-		var _1 = hudTransform.localPosition;
-		float _2;
-		_1.x = _2 = _0;
-		Vector3 _3;
-		hudTransform.localPosition = _3 = _1;
+		Vector3 hudPosition = hudTransform.localPosition;
+		hudPosition.x = -5;
+		hudTransform.localPosition = hudPosition;
 		StartCoroutine ( "UpdateLoop" );
 	}
 
@@ -79,22 +73,21 @@ public class EndBossLaserController : MonoBehaviour
 	{
 		while ( !( didSlideOut ) ) yield return null;
 
-		while ( hQ.health > ( int ) 0 )
+		while ( hQ.health > 0 )
 		{
 			yield return null;
 
-			if ( !( ( bool ) ( ( UnityEngine.Object ) generator1 ) && ( ( Component )generator1 ).gameObject.activeInHierarchy ) && !( ( bool ) ( ( UnityEngine.Object ) generator2 ) && ( ( Component )generator2 ).gameObject.activeInHierarchy ) && !( ( bool ) ( ( UnityEngine.Object ) generator3 ) && ( ( Component )generator3 ).gameObject.activeInHierarchy ) && !( ( bool ) ( ( UnityEngine.Object ) generator4 ) && ( ( Component )generator4 ).gameObject.activeInHierarchy ) && !( ( bool ) ( ( UnityEngine.Object ) generator5 ) && ( ( Component )generator5 ).gameObject.activeInHierarchy ) )
+			if ( !( generator1 && generator1.gameObject.activeInHierarchy ) && !( generator2 && generator2.gameObject.activeInHierarchy ) && !( generator3 && generator3.gameObject.activeInHierarchy ) && !( generator4 && generator4.gameObject.activeInHierarchy ) && !( generator5 && generator5.gameObject.activeInHierarchy ) )
 			{
 				hQ.health = 0;
 				hQ.Kill ();
 			}
 
-			float chargingAmount;
-			chargingAmount = 0f;
+			float chargingAmount = 0f;
 
-			if ( ( ( bool ) ( ( UnityEngine.Object ) generator1 ) ) )
+			if ( generator1 )
 			{
-				generator1Bar.Value = ( float )( generator1.health / generator1.maxHealth );
+				generator1Bar.Value = generator1.health / generator1.maxHealth;
 				chargingAmount += generator1Bar.Value;
 				if ( !( generator1.health > 0 ) ) destroyedBar1.SetActive ( true );
 			}
@@ -104,9 +97,9 @@ public class EndBossLaserController : MonoBehaviour
 				destroyedBar1.SetActive ( true );
 			}
 
-			if ( ( ( bool ) ( ( UnityEngine.Object ) generator2 ) ) )
+			if ( generator2 )
 			{
-				generator2Bar.Value = ( float )( generator2.health / generator2.maxHealth );
+				generator2Bar.Value = generator2.health / generator2.maxHealth;
 				chargingAmount += generator2Bar.Value;
 				if ( !( generator2.health > 0 ) ) destroyedBar2.SetActive ( true );
 			}
@@ -116,9 +109,9 @@ public class EndBossLaserController : MonoBehaviour
 				destroyedBar2.SetActive ( true );
 			}
 
-			if ( ( ( bool ) ( ( UnityEngine.Object ) generator3 ) ) )
+			if ( generator3 )
 			{
-				generator3Bar.Value = ( float )( generator3.health / generator3.maxHealth );
+				generator3Bar.Value = generator3.health / generator3.maxHealth;
 				chargingAmount += generator3Bar.Value;
 				if ( !( generator3.health > 0 ) ) destroyedBar3.SetActive ( true );
 			}
@@ -128,9 +121,9 @@ public class EndBossLaserController : MonoBehaviour
 				destroyedBar3.SetActive ( true );
 			}
 
-			if ( ( ( bool ) ( ( UnityEngine.Object ) generator4 ) ) )
+			if ( generator4 )
 			{
-				generator4Bar.Value = ( float )( generator4.health / generator4.maxHealth );
+				generator4Bar.Value = generator4.health / generator4.maxHealth;
 				chargingAmount += generator4Bar.Value;
 				if ( !( generator4.health > 0 ) ) destroyedBar4.SetActive ( true );
 			}
@@ -140,9 +133,9 @@ public class EndBossLaserController : MonoBehaviour
 				destroyedBar4.SetActive ( true );
 			}
 
-			if ( ( ( bool ) ( ( UnityEngine.Object ) generator5 ) ) )
+			if ( generator5 )
 			{
-				generator5Bar.Value = ( float )( generator5.health / generator5.maxHealth );
+				generator5Bar.Value = generator5.health / generator5.maxHealth;
 				chargingAmount += generator5Bar.Value;
 				if ( !( generator5.health > 0 ) ) destroyedBar5.SetActive ( true );
 			}
@@ -152,35 +145,25 @@ public class EndBossLaserController : MonoBehaviour
 				destroyedBar5.SetActive ( true );
 			}
 
-			float _0;
-			float _1 = _0 = Mathf.Abs ( Mathf.Sin ( Time.time * 2 ) ) * chargeBar.Value * 0.3f + chargeBar.Value * 0.7f;
-			Color _2;
-			Color _3 = _2 = turretGlow.color;
-			float _4;
-			_3.a = _4 = _1;
-			Color _5;
-			turretGlow.color = _5 = _3;
-			if ( !( chargeBar.Value >= ( int ) 1 ) ) chargeBar.Value = chargeBar.Value + Time.deltaTime * chargeAmount * chargingAmount;
+			Color glow = turretGlow.color;
+			glow.a = Mathf.Abs ( Mathf.Sin ( Time.time * 2 ) ) * chargeBar.Value * 0.3f + chargeBar.Value * 0.7f;
+			turretGlow.color = glow;
+			if ( !( chargeBar.Value >= 1 ) ) chargeBar.Value = chargeBar.Value + Time.deltaTime * chargeAmount * chargingAmount;
 			chargePercent.text = RuntimeServices.op_Addition ( ( chargeBar.Value * 100 ).ToString ( "f0" ) , "%" );
 
-			if ( !( chargeBar.Value < ( int ) 1 ) && buttonTrigger.on )
+			if ( !( chargeBar.Value < 1 ) && buttonTrigger.on )
 			{
-				( ( Component )this ).GetComponent < AudioSource > ().Play ();
-				int _6;
-				int _7 = _6 = 1;
-				Color _8;
-				Color _9 = _8 = turretGlow.color;
-				float _10;
-				_9.a = _10 = _7;
-				Color _11;
-				turretGlow.color = _11 = _9;
-				( ( Component )Camera.main ).SendMessage ( "FocusOnTarget" , bossObject.transform );
+				GetComponent < AudioSource > ().Play ();
+				glow = turretGlow.color;
+				glow.a = 1;
+				turretGlow.color = glow;
+				Camera.main.SendMessage ( "FocusOnTarget" , bossObject.transform );
 				laserObject.SetActive ( true );
 
 				while ( chargeBar.Value > 0.5f )
 				{
 					chargeBar.Value = chargeBar.Value - Time.deltaTime * 0.6f;
-					( ( Component )Camera.main ).SendMessage ( "FocusOnTarget" , bossObject.transform );
+					Camera.main.SendMessage ( "FocusOnTarget" , bossObject.transform );
 					yield return null;
 				}
 
@@ -188,33 +171,33 @@ public class EndBossLaserController : MonoBehaviour
 				{
 					crystalShell.SetActive ( false );
 					bossObject.SetActive ( true );
-					( ( Component )this ).GetComponent < AudioSource > ().PlayOneShot ( crystalDomeShatterFX );
+					GetComponent < AudioSource > ().PlayOneShot ( crystalDomeShatterFX );
 				}
 				else
 				{
 					endBoss.Hit ();
-					if ( endBoss.health <= ( int ) 0 ) break;
+					if ( endBoss.health <= 0 ) break;
 				}
 
-				while ( chargeBar.Value > ( int ) 0 )
+				while ( chargeBar.Value > 0 )
 				{
 					chargeBar.Value = chargeBar.Value - Time.deltaTime * 0.6f;
-					( ( Component )Camera.main ).SendMessage ( "FocusOnTarget" , bossObject.transform );
+					Camera.main.SendMessage ( "FocusOnTarget" , bossObject.transform );
 					yield return null;
 				}
 
 				laserObject.SetActive ( false );
-				if ( ( bool ) ( ( UnityEngine.Object ) generator1 ) && ( ( Component )generator1 ).gameObject.activeInHierarchy && !( generator1.health <= 0 ) ) generator1.health = generator1.maxHealth * 0.1f;
-				if ( ( bool ) ( ( UnityEngine.Object ) generator2 ) && ( ( Component )generator2 ).gameObject.activeInHierarchy && !( generator2.health <= 0 ) ) generator2.health = generator2.maxHealth * 0.1f;
-				if ( ( bool ) ( ( UnityEngine.Object ) generator3 ) && ( ( Component )generator3 ).gameObject.activeInHierarchy && !( generator3.health <= 0 ) ) generator3.health = generator3.maxHealth * 0.1f;
-				if ( ( bool ) ( ( UnityEngine.Object ) generator4 ) && ( ( Component )generator4 ).gameObject.activeInHierarchy && !( generator4.health <= 0 ) ) generator4.health = generator4.maxHealth * 0.1f;
-				if ( ( bool ) ( ( UnityEngine.Object ) generator5 ) && ( ( Component )generator5 ).gameObject.activeInHierarchy && !( generator5.health <= 0 ) ) generator5.health = generator5.maxHealth * 0.1f;
+				if ( generator1 && generator1.gameObject.activeInHierarchy && !( generator1.health <= 0 ) ) generator1.health = generator1.maxHealth * 0.1f;
+				if ( generator2 && generator2.gameObject.activeInHierarchy && !( generator2.health <= 0 ) ) generator2.health = generator2.maxHealth * 0.1f;
+				if ( generator3 && generator3.gameObject.activeInHierarchy && !( generator3.health <= 0 ) ) generator3.health = generator3.maxHealth * 0.1f;
+				if ( generator4 && generator4.gameObject.activeInHierarchy && !( generator4.health <= 0 ) ) generator4.health = generator4.maxHealth * 0.1f;
+				if ( generator5 && generator5.gameObject.activeInHierarchy && !( generator5.health <= 0 ) ) generator5.health = generator5.maxHealth * 0.1f;
 			}
 
 		}
 
 		laserObject.SetActive ( false );
-		( ( Component )turretGlow ).gameObject.SetActive ( false );
+		turretGlow.gameObject.SetActive ( false );
 	}
 
 }

@@ -12,7 +12,7 @@ public class FixedRotation : MonoBehaviour
 	public  virtual void Start ()
 	{
 		myTransform = this.transform;
-		rot = Quaternion.Euler ( ( float ) ( ( int ) 90 ) , ( float ) ( ( int ) 0 ) , ( float ) ( ( int ) 0 ) );
+		rot = Quaternion.Euler ( 90 , 0 , 0 );
 	}
 
 	public  virtual void LateUpdate ()

@@ -36,7 +36,6 @@ public class KillerBee : FlyingMonster {
 	
 	public override IEnumerator Move (  )  {
 	    if (this.target != null && this.target.gameObject.activeInHierarchy) {
-	        var distTarget = (this.target.transform.position + Vector3.forward * 2 - this.myTransform.position).sqrMagnitude;
 	        var moveAmount = this.accel * Time.deltaTime;
 	        var goalPos = this.target.transform.position + Vector3.forward * 2;
 	        this.transform.position = Vector3.MoveTowards(this.myTransform.position, goalPos, moveAmount);
@@ -56,30 +55,30 @@ public class KillerBee : FlyingMonster {
 	}
 	
 	public override IEnumerator Attack (  )  {
-	    Building target = null;
+	    Building building = null;
 	    var pos = this.transform.position;
 	    GameObject[] goList = GameObject.FindGameObjectsWithTag("Player");
 	    var i = 0;
 	    while (i < goList.Length) {
 	        if ((pos - goList[i].transform.position).sqrMagnitude < 10) {
-	            target = (Building)goList[i].GetComponent(typeof(Building));
+	            building = (Building)goList[i].GetComponent(typeof(Building));
 	            this.attackTimer += Time.deltaTime * (this.swarmSize + 1);
 	            if (this.attackTimer > 15) {
 	                this.attackTimer = 0;
-	                if (target) target.Damage(this);
+	                if (building) building.Damage(this);
 	            }
 	        }
 	        i++;
 	    }
-	    if (BuildingController.buildings != null && !target) {
+	    if (BuildingController.buildings != null && !building) {
 	        i = 0;
 	        while (i < BuildingController.buildings.Length) {
 	            if ((pos - BuildingController.buildings[i].transform.position).sqrMagnitude < 10) {
-	                target = (Building)BuildingController.buildings[i].GetComponent(typeof(Building));
+	                building = (Building)BuildingController.buildings[i].GetComponent(typeof(Building));
 	                this.attackTimer += Time.deltaTime * (this.swarmSize + 1);
 	                if (this.attackTimer > 15) {
 	                    this.attackTimer = 0;
-	                    if (target) target.Damage(this);
+	                    if (building) building.Damage(this);
 	                }
 	            }
 	            i++;
@@ -101,7 +100,7 @@ public class KillerBee : FlyingMonster {
 	        }
 	    }
 	    GameObject commander = null;
-	    if (!target && !people) {
+	    if (!building && !people) {
 	        commander = GameObject.FindGameObjectWithTag("Commander");
 	        if (commander) if ((pos - commander.transform.position).sqrMagnitude < 10) {
 	            this.attackTimer += Time.deltaTime * (this.swarmSize + 1);
@@ -112,7 +111,7 @@ public class KillerBee : FlyingMonster {
 	            }
 	        }
 	    }
-	    if (!this.attackTarget && !target && !people && !commander)
+	    if (!this.attackTarget && !building && !people && !commander)
 	        this.attackTimer = 0;
 	    return UnityRuntimeServices.EmptyEnumerator;
 	}
@@ -143,11 +142,11 @@ public class KillerBee : FlyingMonster {
 	                this.swarm[i].transform.localRotation = Quaternion.identity;
 	            }
 	            var toGo = this.swarmTarget - this.swarm[i].transform.position;
-	            float dist2;
+	            float clampThreshold;
 	            if (!this.attackTarget) {
 	                dist = toGo.sqrMagnitude;
-	                dist2 = 30;
-	            } else dist2 = 10;
+	                clampThreshold = 30;
+	            } else clampThreshold = 10;
 	            for (j = 0; j < this.swarm.Length; j++) {
 	                if (i == j)
 	                    continue;
@@ -158,7 +157,7 @@ public class KillerBee : FlyingMonster {
 	                this.swarmVel[i].x += diff.x;
 	                this.swarmVel[i].y += diff.z;
 	            }
-	            if (dist > dist2) {
+	            if (dist > clampThreshold) {
 	                if (toGo.x > 0)
 	                    this.swarmVel[i].x = Mathf.Clamp(this.swarmVel[i].x, 0.0F, 100.0F);
 	                else
@@ -222,9 +221,9 @@ public class KillerBee : FlyingMonster {
 	public override void Damage ( BulletData bulletData  )  {
 	    if (this.armour < 0) this.armour = 0;
 	    if (bulletData.armourPiercing < 0) bulletData.armourPiercing = 0;
-	    float armourPiercingAmount = this.armour - bulletData.armourPiercing;
-	    if (armourPiercingAmount < 0) armourPiercingAmount = 0;
-	    float trueDamage = bulletData.damage - armourPiercingAmount;
+	    float damageReduction = this.armour - bulletData.armourPiercing;
+	    if (damageReduction < 0) damageReduction = 0;
+	    float trueDamage = bulletData.damage - damageReduction;
 	    if (trueDamage < 0) trueDamage = 0;
 	    this.swarmSize = (int)Mathf.Clamp(this.swarmSize - Mathf.Clamp(trueDamage, 1.0F, 10.0F), -1.0F, this.swarm.Length - 1);
 	    trueDamage = Mathf.Clamp(trueDamage - (this.swarmSize + 1), 0.0F, 100000.0F);
