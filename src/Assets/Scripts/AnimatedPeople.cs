@@ -14,26 +14,22 @@ public class AnimatedPeople : People {
 		var agentVelMag = GetComponent<Rigidbody>().velocity.magnitude;
 		//body flip code
 		tk2dBaseSprite bodySprite = bodyAnim.Sprite;
-		var v = 999.9f - body.position.z;
 		var localPosition = body.localPosition;
-		localPosition.y = v;
+		localPosition.y = 999.9f - body.position.z;
 		body.localPosition = localPosition;
-		var z = smoothDir.z;
-		if (z < 0) {
+		if (smoothDir.z < 0) {
 			if (smoothDir.x > 0) {
 				if (bodySprite.scale.x != -spriteXScale) {
-					var x = -spriteXScale;
 					var scale = bodySprite.scale;
-					scale.x = x;
+					scale.x = -spriteXScale;
 					bodySprite.scale = scale;
 				}
 			}
 			else {
 				if (smoothDir.x < 0) {
 					if (bodySprite.scale.x != spriteXScale) {
-						var x = spriteXScale;
 						var scale = bodySprite.scale;
-						scale.x = x;
+						scale.x = spriteXScale;
 						bodySprite.scale = scale;
 					}
 				}
@@ -42,18 +38,16 @@ public class AnimatedPeople : People {
 		else {
 			if (smoothDir.x > 0) {
 				if (bodySprite.scale.x != spriteXScale) {
-					var x = spriteXScale;
 					var scale = bodySprite.scale;
-					scale.x = x;
+					scale.x = spriteXScale;
 					bodySprite.scale = scale;
 				}
 			}
 			else {
 				if (smoothDir.x < 0) {
 					if (!(bodySprite.scale.x == -spriteXScale)) {
-						var x = -spriteXScale;
 						var scale = bodySprite.scale;
-						scale.x = x;
+						scale.x = -spriteXScale;
 						bodySprite.scale = scale;
 					}
 				}

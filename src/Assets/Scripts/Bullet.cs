@@ -166,26 +166,26 @@ public class Bullet : MonoBehaviour
 						data.vel = newVel;
 						monster.Damage(this.data);
 					}else{
-						var newsVel = new Vector3();
-						newsVel.x = -data.vel.x;
-						newsVel.z = -data.vel.z;
-						newsVel+= Random.insideUnitSphere * data.vel.magnitude;
-						newsVel.y = 0;
-						newsVel = newsVel.normalized * data.vel.magnitude;
-						data.vel = newsVel;
+						var bounceVel = new Vector3();
+						bounceVel.x = -data.vel.x;
+						bounceVel.z = -data.vel.z;
+						bounceVel+= Random.insideUnitSphere * data.vel.magnitude;
+						bounceVel.y = 0;
+						bounceVel = bounceVel.normalized * data.vel.magnitude;
+						data.vel = bounceVel;
 						monster.Damage(this.data);
 					}
 
 					if (data.targetsPunchThrough < 0) StartCoroutine(CleanUp());
 				}else if (monster.armour - this.data.armourPiercing > this.data.damage  && canDeflect)
 				{
-					var newVelnew = new Vector3();
-					newVelnew.x = -data.vel.x;
-					newVelnew.z = -data.vel.z;
-					newVelnew+= Random.insideUnitSphere * data.vel.magnitude;
-					newVelnew.y = 0;
-					newVelnew = newVelnew.normalized * data.vel.magnitude;
-					data.vel = newVelnew;
+					var deflectVel = new Vector3();
+					deflectVel.x = -data.vel.x;
+					deflectVel.z = -data.vel.z;
+					deflectVel+= Random.insideUnitSphere * data.vel.magnitude;
+					deflectVel.y = 0;
+					deflectVel = deflectVel.normalized * data.vel.magnitude;
+					data.vel = deflectVel;
 					monster.Damage(this.data);
 				}else
 				{
@@ -220,19 +220,19 @@ public class Bullet : MonoBehaviour
 		isAlive = false;
 		
 		if (bulletHit && !didMonsterHit) {
-			var e1 = CacheManager.Instantiate(bulletHit, myTransform.position, myTransform.rotation);
+			var hitEffect = CacheManager.Instantiate(bulletHit, myTransform.position, myTransform.rotation);
 			if ( data.splashRadius > 0  )
 			{
-				var splash2 = e1.GetComponent(typeof(SplashDamage)) as SplashDamage;
+				var splash = hitEffect.GetComponent(typeof(SplashDamage)) as SplashDamage;
 				
-				if ( splash2 ) splash2.SetData( data );
+				if ( splash ) splash.SetData( data );
 			}				
 		}
 		if (hasCluster && cluster) {
-			var clust = CacheManager.Instantiate(cluster, myTransform.position, Quaternion.identity).GetComponent(typeof(QuadCannonCluster)) as QuadCannonCluster;
+			var clusterBullet = CacheManager.Instantiate(cluster, myTransform.position, Quaternion.identity).GetComponent(typeof(QuadCannonCluster)) as QuadCannonCluster;
 			data.damage *= 0.25f;
 			data.splashRadius *= 0.5f;
-			clust.SetData(data);
+			clusterBullet.SetData(data);
 		}
 		
 		StopCoroutine("UpdateLoop");

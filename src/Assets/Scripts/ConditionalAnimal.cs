@@ -33,7 +33,7 @@ public class ConditionalAnimal : AnimatedPeople {
 		}
 	}
 
-	public virtual void SetReqsComplete(bool b) { reqsCompleted = b; }
+	public virtual void SetReqsComplete(bool complete) { reqsCompleted = complete; }
 
 	public virtual IEnumerator ShowRequirement() {
 		requirementSpeechBubble.SetActive(true);

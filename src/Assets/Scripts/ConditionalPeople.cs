@@ -32,7 +32,7 @@ public class ConditionalPeople : People {
 		}
 	}
 
-	public virtual void SetReqsComplete(bool b) { reqsCompleted = b; }
+	public virtual void SetReqsComplete(bool complete) { reqsCompleted = complete; }
 	
 	public virtual IEnumerator ShowRequirement() {
 		requirementSpeechBubble.SetActive(true);

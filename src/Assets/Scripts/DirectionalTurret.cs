@@ -52,9 +52,8 @@ public class DirectionalTurret : Turret
 
 		for (var i = 0; i < models.Length; i ++)
 		{
-			float y = 0.0f;
 			var pos = models[i].transform.position;
-			pos.y = y;
+			pos.y = 0;
 			models[i].transform.position = pos;
 			models[i].SetActive(true);
 		}
@@ -98,9 +97,8 @@ public class DirectionalTurret : Turret
 				isRotating = false;
 				Commander.SetRotatingTurret(false);
 		
-				var sellValue = paid;
 				TurretManager.turretTotals[id] -= 1;
-				GameController.AddResources(sellValue);
+				GameController.AddResources(paid);
 				CacheManager.Cache(gameObject);
 				
 				yield break;
@@ -110,9 +108,8 @@ public class DirectionalTurret : Turret
 				isRotating = false;
 				Commander.SetRotatingTurret(false);
 		
-				var resources = paid;
 				TurretManager.turretTotals[id] -= 1;
-				GameController.AddResources(resources);
+				GameController.AddResources(paid);
 				CacheManager.Cache(gameObject);
 				
 				yield break;
@@ -126,7 +123,7 @@ public class DirectionalTurret : Turret
 		
 		for (var i = 0; i < models.Length; i ++)
 		{
-			models[i].gameObject.SetActive(false);
+			models[i].SetActive(false);
 		}
 		isRotating = false;
 		Commander.SetRotatingTurret(false);
@@ -137,10 +134,9 @@ public class DirectionalTurret : Turret
 	
 		for (var i = 0; i < models.Length; i ++)
 		{
-			models[i].gameObject.SetActive(true);
-			float prog = 998.5f - models[i].transform.position.z; 
+			models[i].SetActive(true);
 			var pos = models[i].transform.position;
-			pos.y = prog;
+			pos.y = 998.5f - models[i].transform.position.z;
 			models[i].transform.position = pos;
 		}
 		for (var i = 0; i < rends.Length; i ++)

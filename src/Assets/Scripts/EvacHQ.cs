@@ -41,7 +41,7 @@ public class EvacHQ : HQ
 		yield return new WaitForSeconds(time - 5); 
 
 		Vector3 vel = Vector3.zero;
-		float fadeStrength = 0.1f; 
+		float pull = 0.1f; 
 		float damp = 0.935f;
 
 
@@ -58,21 +58,19 @@ public class EvacHQ : HQ
 			Vector3 dir = landingSpot.localPosition - ship.transform.localPosition;
 			dir.y = 0;
 			
-			vel += dir * fadeStrength;
+			vel += dir * pull;
 			vel *= damp;
 			ship.transform.localPosition = ship.transform.localPosition + vel * Time.deltaTime;
 			
-			float y = 0;
 			var pos = ship.transform.position;
-			pos.y = y;
+			pos.y = 0;
 			ship.transform.position = pos; 
 			yield return null;
 		}
 
 		ship.transform.localPosition = landingSpot.localPosition; 
-		float landY = 0;
 		var landPos = ship.transform.position;
-		landPos.y = landY;
+		landPos.y = 0;
 		ship.transform.position = landPos;  
 		shipAnim.Play("landing");
 		shipAnim.AnimationCompleted = LandingComplete; 
@@ -137,8 +135,7 @@ public class EvacHQ : HQ
 		shipAnim.Play("idle"); 
 		yield return new WaitForSeconds(2); 
 		Color color = shipSprite.color;
-		var alpha = 1;
-		color.a = alpha;
+		color.a = 1;
 		shipSprite.color = color;
 		Vector3 vel = Vector3.zero;
 		var startTime = Time.time;
@@ -146,30 +143,27 @@ public class EvacHQ : HQ
 		{
 			vel += new Vector3(-3, 0, 1) * .3f;
 			ship.transform.localPosition = ship.transform.localPosition + vel * Time.deltaTime;
-			float _y = 0;
-			var _pos = ship.transform.position;
-			_pos.y = _y;
-			ship.transform.position = _pos; 
+			var pos = ship.transform.position;
+			pos.y = 0;
+			ship.transform.position = pos; 
 			yield return null;
 		}
 		while (Time.time - startTime < 3)
 		{
-			float _alpha = 3 - (Time.time - startTime);
-			Color _color = shipSprite.color;
-			_color.a = _alpha;
-			shipSprite.color = _color;
+			float alpha = 3 - (Time.time - startTime);
+			Color fadeColor = shipSprite.color;
+			fadeColor.a = alpha;
+			shipSprite.color = fadeColor;
 			vel += new Vector3(-3, 0, 1);
 			ship.transform.localPosition = ship.transform.localPosition + vel * Time.deltaTime;
-			float __y = 0;
-			var __pos = ship.transform.position;
-			__pos.y = __y;
-			ship.transform.position = __pos; 
+			var pos = ship.transform.position;
+			pos.y = 0;
+			ship.transform.position = pos; 
 			yield return null;
 		}
-		float __alpha = 0;
-		Color __color = shipSprite.color;
-		__color.a = __alpha;
-		shipSprite.color = __color;
+		Color hiddenColor = shipSprite.color;
+		hiddenColor.a = 0;
+		shipSprite.color = hiddenColor;
 
 		Camera.main.BroadcastMessage("ShowEvacResultsScreen");
 	}

@@ -22,8 +22,6 @@ public class Flames : MonoBehaviour
 	 
 	public virtual IEnumerator Play()		
 	{
-		float startTime = Time.time;
-
 		particle.enableEmission = true;
 		
 		yield return new WaitForSeconds(life);

@@ -79,8 +79,8 @@ public class LaserTurret : Turret3D
             Vector3 vel = targetPos - flatMuzzlePos;
             angle = Vector3.Angle(vel, forward);
 			
-            float dot = Vector3.Dot(vel, right) <= 0 ? -1 : 1;
-            float hAngle = dot * angle;
+            float side = Vector3.Dot(vel, right) <= 0 ? -1 : 1;
+            float hAngle = side * angle;
             turretPivot.Rotate(Vector3.forward * Mathf.Clamp(hAngle * 10, -turnSpeed, turnSpeed) * Time.deltaTime);
         }
 		
@@ -233,10 +233,10 @@ public class LaserTurret : Turret3D
         else
         {
             // Do general collider check for destroyable objects (like doors)
-            DestructableObject causeOfDestruction = (DestructableObject)hit.collider.GetComponent(typeof(DestructableObject));
-            if(causeOfDestruction)
+            DestructableObject destructable = (DestructableObject)hit.collider.GetComponent(typeof(DestructableObject));
+            if(destructable)
             {
-                causeOfDestruction.Kill();
+                destructable.Kill();
             }
             lineRend2.enabled = false;
         }

@@ -40,7 +40,7 @@ public class LatteGoat : BossZilla
 	
 				if(Time.time - idleTimer > 0) // every few seconds it switches states
 				{
-					idleTimer = Time.time + Random.Range(2f, 3f);;
+					idleTimer = Time.time + Random.Range(2f, 3f);
 					isEating = !isEating;
 				}
 			}

@@ -123,10 +123,10 @@ public class MegaLaserBeam : Bullet
         }
         else
         {
-            DestructableObject causeOfDestruction = (DestructableObject)col.GetComponent(typeof(DestructableObject));
-            if(causeOfDestruction)
+            DestructableObject destructable = (DestructableObject)col.GetComponent(typeof(DestructableObject));
+            if(destructable)
             {
-                causeOfDestruction.Kill();
+                destructable.Kill();
             }
         }
     }

@@ -117,8 +117,8 @@ public class MoveCamera : MonoBehaviour
 				mouseDelta = Vector2.zero;
 			}
 			if (Input.mousePosition.y >= Screen.height - 1) {
-				float yPos = Mathf.Clamp(transform.position.z + scrollSpeed, bottomBound - 10, topBound + 10);
-				transform.position = new Vector3(transform.position.x, 0f, yPos);
+				float zPos = Mathf.Clamp(transform.position.z + scrollSpeed, bottomBound - 10, topBound + 10);
+				transform.position = new Vector3(transform.position.x, 0f, zPos);
 				if (lastSetFocus != Time.frameCount) {
 					focusTarget = new Vector3(0f, 0f, 0f);
 				}
@@ -126,8 +126,8 @@ public class MoveCamera : MonoBehaviour
 				mouseDelta = Vector2.zero;
 			}
 			if (Input.mousePosition.y <= 1) {
-				float yPos = Mathf.Clamp(transform.position.z - scrollSpeed, bottomBound - 10, topBound + 10);
-				transform.position = new Vector3(transform.position.x, 0f, yPos);
+				float zPos = Mathf.Clamp(transform.position.z - scrollSpeed, bottomBound - 10, topBound + 10);
+				transform.position = new Vector3(transform.position.x, 0f, zPos);
 				if (lastSetFocus != Time.frameCount) {
 					focusTarget = new Vector3(0f, 0f, 0f);
 				}
@@ -161,8 +161,8 @@ public class MoveCamera : MonoBehaviour
 				trackPlayer = false;
 			}
 			if (inputDevice.RightStickY.IsPressed) {
-				float yPos = Mathf.Clamp(transform.position.z + scrollSpeed * inputDevice.RightStickY.Value, bottomBound - 10, topBound + 10);
-				transform.position = new Vector3(transform.position.x, 0f, yPos);
+				float zPos = Mathf.Clamp(transform.position.z + scrollSpeed * inputDevice.RightStickY.Value, bottomBound - 10, topBound + 10);
+				transform.position = new Vector3(transform.position.x, 0f, zPos);
 				if (lastSetFocus != Time.frameCount) {
 					focusTarget = new Vector3(0f, 0f, 0f);
 				}
@@ -189,21 +189,21 @@ public class MoveCamera : MonoBehaviour
 		if (lowerRight.position.z < bottomBound)
 		changeZ += lowerRight.position.z - bottomBound;
 
-		float xSign = changeX*changeX;
+		float xPush = changeX*changeX;
 		if (changeX < 0)
-		xSign *= -1;
+		xPush *= -1;
 		
-		float zSign = changeZ*changeZ;
+		float zPush = changeZ*changeZ;
 		if (changeZ < 0)
-		zSign *= -1;
+		zPush *= -1;
 		
-		transform.position = transform.position - new Vector3(xSign, 0f, zSign) * 0.02f;
+		transform.position = transform.position - new Vector3(xPush, 0f, zPush) * 0.02f;
 
 		float xPos = Mathf.Clamp(transform.position.x, leftBound - 10, rightBound + 10);
 		transform.position = new Vector3(xPos, 0f, transform.position.z);
 
-		float yPos = Mathf.Clamp(transform.position.z, bottomBound - 10, topBound + 10);
-		transform.position = new Vector3(transform.position.x, 0f, yPos);
+		float zPos = Mathf.Clamp(transform.position.z, bottomBound - 10, topBound + 10);
+		transform.position = new Vector3(transform.position.x, 0f, zPos);
 	}
 
 	public virtual void FocusOnTarget(Transform t)
@@ -219,8 +219,8 @@ public class MoveCamera : MonoBehaviour
 	{
 		while (amount > 0)
 		{
-			float amass = transform.position.x + Mathf.Sin(Time.time * 100) * amount * 0.5f;
-			transform.position = new Vector3(amass, transform.position.y, transform.position.z);
+			float shakeX = transform.position.x + Mathf.Sin(Time.time * 100) * amount * 0.5f;
+			transform.position = new Vector3(shakeX, transform.position.y, transform.position.z);
 			amount -= Time.deltaTime;
 			yield return null;
 		}

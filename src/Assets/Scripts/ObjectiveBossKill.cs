@@ -17,7 +17,7 @@ public class ObjectiveBossKill : Objective
 		{
 			yield return null;
 			for (int i = 0; i < MonsterController.liveMonsters.Count; i++) {
-				if ((BossZilla) MonsterController.liveMonsters[i].GetComponent(typeof(BossZilla)) != null)
+				if (MonsterController.liveMonsters[i].GetComponent(typeof(BossZilla)) != null)
 				liveBoss = MonsterController.liveMonsters[i];
 			}
 		}

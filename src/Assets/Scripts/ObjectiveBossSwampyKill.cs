@@ -17,7 +17,7 @@ public class ObjectiveBossSwampyKill : ObjectiveBossKill
 		{
 			yield return null;
 			for (int i = 0; i < MonsterController.liveMonsters.Count; i++) {
-				if ((BossSwampy) MonsterController.liveMonsters[i].GetComponent(typeof(BossSwampy)) != null)
+				if (MonsterController.liveMonsters[i].GetComponent(typeof(BossSwampy)) != null)
 				liveBoss = MonsterController.liveMonsters[i];
 			}
 		}

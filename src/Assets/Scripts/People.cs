@@ -231,13 +231,13 @@ public class People : MonoBehaviour
 			gameObject.SetActive(false);
 	}
 	
-	// comes back out beside the turret: b, back into the Commander's group (every caller)
-	public virtual void Eject(bool b)
+	// comes back out beside the turret: rejoinGroup, back into the Commander's group (every caller)
+	public virtual void Eject(bool rejoinGroup)
 	{
 		insideTurret = null;
 		myTransform.position += new Vector3(Random.Range(-1.5f, 1.5f), 0, -2);
 		walkTarget = myTransform.position;
-		if(b)
+		if(rejoinGroup)
 			CommanderRally();
 	}
 	

@@ -1,6 +1,3 @@
-#pragma warning disable 414
-#pragma warning disable 219
-
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
@@ -94,10 +91,9 @@ public class Turret : PlayerMadeBuilding
 		if (healthBar) 
 		{
 			// Increase scale one point for every 3 max health
-			float x;
 			Vector3 scale;
 			scale = healthBar.transform.localScale;
-			x = scale.x = maxHealth/3;
+			scale.x = maxHealth/3;
 			healthBar.transform.localScale = scale;
 		}
 		spriteStart = spriteTransform.localPosition;
@@ -105,7 +101,7 @@ public class Turret : PlayerMadeBuilding
 		// Load repair effect
 		if (!repairEffect) 
 		{
-			GameObject repairObj = (GameObject)Object.Instantiate((GameObject)Resources.Load("Particles/RepairSmoke", typeof(GameObject)), transform.position, Quaternion.identity);
+			GameObject repairObj = (GameObject)Object.Instantiate(Resources.Load("Particles/RepairSmoke", typeof(GameObject)), transform.position, Quaternion.identity);
 			repairObj.transform.parent = this.transform;
 			repairEffect = (ParticleSystem)repairObj.GetComponent(typeof(ParticleSystem));
 		}
@@ -119,8 +115,7 @@ public class Turret : PlayerMadeBuilding
 			peopleIndicatorRootOffset = peopleIndicatorRoot.localPosition.z;
 			Vector3 position;
 			position = peopleIndicatorRoot.localPosition;
-			float z;
-			z = position.z = peopleIndicatorRoot.localPosition.z-0.5f;
+			position.z = peopleIndicatorRoot.localPosition.z-0.5f;
 			peopleIndicatorRoot.localPosition = position;
 		}
 		SetPeopleIndicators(0);
@@ -236,10 +231,9 @@ public class Turret : PlayerMadeBuilding
 		{ 
 			yield return null;
 			// Increase scale one point for every 3 max health
-			float x;
 			Vector3 scale;
 			scale = healthBar.transform.localScale;
-			x = scale.x = maxHealth/3;
+			scale.x = maxHealth/3;
 			healthBar.transform.localScale = scale;
 			
 			float target = health/maxHealth;
@@ -252,11 +246,9 @@ public class Turret : PlayerMadeBuilding
 					// hide healthbar
 					healthBar.gameObject.SetActive(false);
 					if (!peopleIndicatorRoot) continue;
-					float z;
-					z = peopleIndicatorRootOffset-0.5f;
 					Vector3 localPosition;
 					localPosition = peopleIndicatorRoot.localPosition;
-					localPosition.z = z;
+					localPosition.z = peopleIndicatorRootOffset-0.5f;
 					peopleIndicatorRoot.localPosition = localPosition;
 				}
 			}
@@ -267,11 +259,9 @@ public class Turret : PlayerMadeBuilding
 					// show healthbar
 					healthBar.gameObject.SetActive(true);
 					if (!peopleIndicatorRoot) continue;
-					float z2;
-					z2 = peopleIndicatorRootOffset;
 					Vector3 localPosition2;
 					localPosition2 = peopleIndicatorRoot.localPosition;
-					localPosition2.z = z2;
+					localPosition2.z = peopleIndicatorRootOffset;
 					peopleIndicatorRoot.localPosition = localPosition2;
 				}
 			}
@@ -328,13 +318,13 @@ public class Turret : PlayerMadeBuilding
 	}
 	virtual public void ShowRangeIndicator() 
 	{ 
-		float range = this.range*2;
+		float size = range*2;
 		Renderer renderer;
 		renderer = rangeIndicator.GetComponent<Renderer>();
 		if (renderer) 
 			renderer.enabled = true;
 		rangeIndicator.SetActive(true);
-		rangeIndicator.transform.localScale = new Vector3(range, range, range);
+		rangeIndicator.transform.localScale = new Vector3(size, size, size);
 	}
 	virtual public void HideRangeIndicator() 
 	{ 
@@ -407,7 +397,7 @@ public class Turret : PlayerMadeBuilding
 		}
 		
 		float angle = 180;
-		int closestBarrel = new int();
+		int closestBarrel = 0;
 		for (int i=0; i<muzzlePoints.Length; ++i)
 		{
 			Vector3 dir = closestKaiju.transform.position-myTransform.position;

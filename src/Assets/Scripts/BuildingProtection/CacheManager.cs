@@ -21,7 +21,7 @@ public class CacheManager : MonoBehaviour {
         if (!main)
             NewManager();
 
-		GameObject o =	null;
+		GameObject instance =	null;
 
     	int index = -1;
 		
@@ -30,21 +30,21 @@ public class CacheManager : MonoBehaviour {
         
         if (index >= 0){
             if(main.cachedObjectArray[index].Count > 0){
-                o = main.cachedObjectArray[index][0];
-                o.transform.position = position;
-                o.transform.rotation = rotation;
-                o.SetActive(true);
+                instance = main.cachedObjectArray[index][0];
+                instance.transform.position = position;
+                instance.transform.rotation = rotation;
+                instance.SetActive(true);
                 main.cachedObjectArray[index].RemoveAt(0);
             } else {
-                o = (GameObject)UnityEngine.Object.Instantiate((UnityEngine.Object)prefab, position, rotation);
-                o.name = o.name.Replace("(Clone)", string.Empty);
+                instance = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation);
+                instance.name = instance.name.Replace("(Clone)", string.Empty);
             }
         } else {
-            o = (GameObject)UnityEngine.Object.Instantiate((UnityEngine.Object)prefab, position, rotation);
-            o.name = o.name.Replace("(Clone)", string.Empty);
+            instance = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation);
+            instance.name = instance.name.Replace("(Clone)", string.Empty);
         }
 
-        return o;
+        return instance;
     }
 
     public static void Cache(GameObject obj) {

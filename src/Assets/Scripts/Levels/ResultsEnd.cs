@@ -234,28 +234,28 @@ public class ResultsEnd : MonoBehaviour
         }
     }
 	
-	public virtual IEnumerator ShowRanking (int i)
+	public virtual IEnumerator ShowRanking (int rank)
 	{
 		//save progress
-		if (MyPlayerPrefs.GetInt(Application.loadedLevelName) < i + 1)
-			MyPlayerPrefs.SetInt(Application.loadedLevelName, i + 1);
+		if (MyPlayerPrefs.GetInt(Application.loadedLevelName) < rank + 1)
+			MyPlayerPrefs.SetInt(Application.loadedLevelName, rank + 1);
 		
 		int  per = (int)(UnityBuiltins.parseFloat(resultsScreen.peopleSaved) / UnityBuiltins.parseFloat(resultsScreen.totalPeople) * 100);
 		
 		if (MyPlayerPrefs.GetInt(Application.loadedLevelName + "People") <  per)
-			MyPlayerPrefs.SetInt(Application.loadedLevelName + "People", (int)per);
+			MyPlayerPrefs.SetInt(Application.loadedLevelName + "People", per);
 		
 		
 		per = (int)(UnityBuiltins.parseFloat(resultsScreen.buildingsSaved) / UnityBuiltins.parseFloat(resultsScreen.totalBuildings) * 100);
 		
 		if (MyPlayerPrefs.GetInt(Application.loadedLevelName + "Buildings") <  per)
-			MyPlayerPrefs.SetInt(Application.loadedLevelName + "Buildings", (int)per);
+			MyPlayerPrefs.SetInt(Application.loadedLevelName + "Buildings", per);
 		
 		
 		per = (int)(UnityBuiltins.parseFloat(resultsScreen.missionsComplete) / UnityBuiltins.parseFloat(resultsScreen.totalMissions) * 100);
 		
 		if (MyPlayerPrefs.GetInt(Application.loadedLevelName + "Objectives") <  per)
-			MyPlayerPrefs.SetInt(Application.loadedLevelName + "Objectives", (int)per);
+			MyPlayerPrefs.SetInt(Application.loadedLevelName + "Objectives", per);
 
         switch (Application.loadedLevelName)
         {
@@ -362,7 +362,7 @@ public class ResultsEnd : MonoBehaviour
         eventKeyValue.Add("levelTime", Time.timeSinceLevelLoad);
         eventKeyValue.Add("sciencePoints",MyPlayerPrefs.GetInt("sciencePoints"));
         eventKeyValue.Add("progress",(count / total) * 100);
-        eventKeyValue.Add("rank",i);
+        eventKeyValue.Add("rank",rank);
         Debug.Log(UnityAnalytics.CustomEvent("OnLevelComplete",eventKeyValue));
 
 
@@ -379,7 +379,7 @@ public class ResultsEnd : MonoBehaviour
 		}
 		
 		shieldAnim.transform.localPosition = end;
-		if(i >= 0)
+		if(rank >= 0)
 		{
 			shieldAnim.Play("Ranking0");
 			AudioManager.Play(wooshSound);
@@ -388,7 +388,7 @@ public class ResultsEnd : MonoBehaviour
 		while(shieldAnim.IsPlaying("Ranking0"))
 			yield return null;
 		
-		if(i >= 1)
+		if(rank >= 1)
 		{
 			shieldAnim.Play("Ranking1");
 			AudioManager.Play(swordSound);
@@ -399,7 +399,7 @@ public class ResultsEnd : MonoBehaviour
 		while(shieldAnim.IsPlaying("Ranking1"))
 			yield return null;
 		
-		if(i >= 2)
+		if(rank >= 2)
 		{
 			shieldAnim.Play("Ranking2");
 			AudioManager.Play(swordSound);
@@ -410,7 +410,7 @@ public class ResultsEnd : MonoBehaviour
 		while(shieldAnim.IsPlaying("Ranking2"))
 			yield return null;
 		
-		if(i >= 3)
+		if(rank >= 3)
 		{
 			shieldAnim.Play("Ranking3");
 			AudioManager.Play(swordSound);

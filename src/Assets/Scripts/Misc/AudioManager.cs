@@ -24,9 +24,9 @@ public class AudioManager : MonoBehaviour {
     [System.NonSerialized]
     public static float sfxVolume = 1;
 
-    public static void Mute(bool b)
+    public static void Mute(bool mute)
     {
-        AudioListener.volume = (b) ? 0 : 1;
+        AudioListener.volume = (mute) ? 0 : 1;
     }
 		
 	public virtual void Awake () {
@@ -83,12 +83,12 @@ public class AudioManager : MonoBehaviour {
         SetVolume(masterVolume, musicVolume, sfx);
     }
 
-    public static void SetPausedAudioMix(bool b)
+    public static void SetPausedAudioMix(bool pause)
     {
         if (!main)
             return;
 
-        if(b)
+        if(pause)
             main.paused.TransitionTo(0);
         else
             main.unpaused.TransitionTo(0);

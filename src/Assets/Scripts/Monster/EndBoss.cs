@@ -61,7 +61,7 @@ public class EndBoss : MonoBehaviour
 			
 			float 			startTime 	= Time.time;
 			EnemyBullet 	bul 		= null;
-			GameObject 		player 		= GameObject.FindGameObjectWithTag("Commander");
+			GameObject 		commander 	= GameObject.FindGameObjectWithTag("Commander");
 			
 			if (pattern == 1)
 			{
@@ -88,11 +88,11 @@ public class EndBoss : MonoBehaviour
 				// 20 seconds of aimed shotgun spreads at the commander
 				while (Time.time - startTime < 20)
 				{
-					if (!player) player = GameObject.FindGameObjectWithTag("Commander");
-					if (player)
+					if (!commander) commander = GameObject.FindGameObjectWithTag("Commander");
+					if (commander)
 					{
-						shootPoint1.LookAt(player.transform);
-						shootPoint2.LookAt(player.transform);
+						shootPoint1.LookAt(commander.transform);
+						shootPoint2.LookAt(commander.transform);
 					}
 					
 					for (int i = 0; i < 5; i++)

@@ -242,16 +242,16 @@ public class Commander : People
    }
   }
 
-  GameObject[] commanders = GameObject.FindGameObjectsWithTag("Player");
+  GameObject[] playerBuildings = GameObject.FindGameObjectsWithTag("Player");
   GameObject[] decoys = GameObject.FindGameObjectsWithTag("Decoy");
   
   List<GameObject> targets = new List<GameObject>();
-  foreach(GameObject g in commanders)
+  foreach(GameObject g in playerBuildings)
   targets.Add(g);
   foreach(GameObject g in decoys)
   targets.Add(g);
   
-  float lastDistance = 5;
+  float closestDistance = 5;
   int closestIndex = -1;
   
   for(int i = 0; i < targets.Count; i++)
@@ -259,9 +259,9 @@ public class Commander : People
    float distance;
    distance = Vector3.Distance(transform.position, targets[i].transform.position);
 
-   if(distance < lastDistance)
+   if(distance < closestDistance)
    {
-    lastDistance = distance;
+    closestDistance = distance;
     closestIndex = i;
    }
   }
@@ -350,13 +350,13 @@ public class Commander : People
   return;
   
   GameObject[] buildings = GameObject.FindGameObjectsWithTag("Building");
-  GameObject[] commanders = GameObject.FindGameObjectsWithTag("Player");
+  GameObject[] playerBuildings = GameObject.FindGameObjectsWithTag("Player");
   
-  GameObject[] targets = new GameObject[buildings.Length + commanders.Length];
+  GameObject[] targets = new GameObject[buildings.Length + playerBuildings.Length];
   buildings.CopyTo(targets, 0);
-  commanders.CopyTo(targets, buildings.Length);
+  playerBuildings.CopyTo(targets, buildings.Length);
   
-  float lastDistance = 5;
+  float closestDistance = 5;
   int closestIndex = -1;
   
   for(int i = 0; i < targets.Length; i++)
@@ -369,9 +369,9 @@ public class Commander : People
    float distance;
    distance = Vector3.Distance(transform.position, targets[i].transform.position);
 
-   if(distance < lastDistance)
+   if(distance < closestDistance)
    {
-    lastDistance = distance;
+    closestDistance = distance;
     closestIndex = i;
    }
   }
@@ -644,7 +644,7 @@ public class Commander : People
      {
      previousCivIndex = (previousCivIndex + 1) % PeopleController.livePeopleInGroup.Count;
    
-     nextCiv = PeopleController.livePeopleInGroup[Mathf.Clamp(previousCivIndex,0,PeopleController.livePeopleInGroup.Count)] as GameObject;
+     nextCiv = PeopleController.livePeopleInGroup[Mathf.Clamp(previousCivIndex,0,PeopleController.livePeopleInGroup.Count)];
      }
      else
      {
@@ -652,7 +652,7 @@ public class Commander : People
       if(previousCivIndex < 0)
       previousCivIndex = PeopleController.livePeopleInGroup.Count-1;
   
-      nextCiv = PeopleController.livePeopleInGroup[Mathf.Clamp(previousCivIndex,0,PeopleController.livePeopleInGroup.Count-1)] as GameObject;
+      nextCiv = PeopleController.livePeopleInGroup[Mathf.Clamp(previousCivIndex,0,PeopleController.livePeopleInGroup.Count-1)];
      }
     }
    }
@@ -759,7 +759,7 @@ public static GameObject GetAcid()
    }
   }
   
-  nextCiv = PeopleController.livePeopleInGroup[bestIndex] as GameObject;
+  nextCiv = PeopleController.livePeopleInGroup[bestIndex];
  }
 
  // called by mouse controls
@@ -779,7 +779,7 @@ public static GameObject GetAcid()
    }
   }
   
-  nextCiv = PeopleController.livePeopleInGroup[bestIndex] as GameObject;
+  nextCiv = PeopleController.livePeopleInGroup[bestIndex];
  }
 
  
@@ -800,7 +800,7 @@ public static GameObject GetAcid()
    }
   }
   
-  nextCiv = PeopleController.livePeopleInGroup[bestIndex] as GameObject;
+  nextCiv = PeopleController.livePeopleInGroup[bestIndex];
  }
  
 // ======================================================================

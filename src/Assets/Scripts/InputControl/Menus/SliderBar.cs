@@ -48,8 +48,7 @@ public class SliderBar : MonoBehaviour {
 		    if (Input.GetMouseButton(0) && clicked)
 			{
 				Ray ray = Camera.main.ScreenPointToRay (Input.mousePosition);
-				Vector3 temp = ray.origin;
-				progressBar.Value = (temp.x - col.bounds.min.x) / (col.bounds.max.x - col.bounds.min.x);
+				progressBar.Value = (ray.origin.x - col.bounds.min.x) / (col.bounds.max.x - col.bounds.min.x);
 			} 
 		}
 
