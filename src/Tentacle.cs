@@ -113,7 +113,7 @@ public class Tentacle : BossZilla
 		GameObject p;
 		foreach(GameObject pAdd in PeopleController.livePeopleNotInGroup)
 		{
-			p = (GameObject)pAdd;
+			p = pAdd;
 			if((p.transform.position - attackPos).sqrMagnitude < panicRange)
 			{
 				panickedGuys.Add((People)p.GetComponent(typeof(People)));
@@ -121,7 +121,7 @@ public class Tentacle : BossZilla
 		}
 		foreach(GameObject gAdd in PeopleController.livePeopleInGroup)
 		{
-			p = (GameObject)gAdd;
+			p = gAdd;
 			if((p.transform.position - attackPos).sqrMagnitude < panicRange)panickedGuys.Add((People)p.GetComponent(typeof(People)));
 		}
 		

@@ -76,7 +76,7 @@ public class WaterMonster : Monster{
 		GameObject p;
 		foreach(GameObject pAdd in PeopleController.livePeopleNotInGroup)
 		{
-			p = (GameObject)pAdd;
+			p = pAdd;
 			if((p.transform.position - transform.position).sqrMagnitude < panicRange)
 			{
 				panickedGuys.Add((People)p.GetComponent(typeof(People)));
@@ -84,7 +84,7 @@ public class WaterMonster : Monster{
 		}
 		foreach(GameObject gAdd in PeopleController.livePeopleInGroup)
 		{
-			p = (GameObject)gAdd;
+			p = gAdd;
 			if((p.transform.position - transform.position).sqrMagnitude < panicRange)panickedGuys.Add((People)p.GetComponent(typeof(People)));
 		}
 		
@@ -123,7 +123,7 @@ public class WaterMonster : Monster{
 				GameObject p2;
 				foreach(GameObject pAdd in PeopleController.livePeopleNotInGroup)
 				{
-					p2 = (GameObject)pAdd;
+					p2 = pAdd;
 					if((p2.transform.position - transform.position).sqrMagnitude < panicRange)
 					{
 						panickedGuys2.Add((People)p2.GetComponent(typeof(People)));
@@ -131,7 +131,7 @@ public class WaterMonster : Monster{
 				}
 				foreach(GameObject gAdd in PeopleController.livePeopleInGroup)
 				{
-					p2 = (GameObject)gAdd;
+					p2 = gAdd;
 					if((p2.transform.position - transform.position).sqrMagnitude < panicRange)panickedGuys2.Add((People)p2.GetComponent(typeof(People)));
 				}
 				

@@ -68,18 +68,16 @@ public class ZigzagFlyingMonster : FlyingMonster{
 			moveDirection = target.transform.position - myTransform.position;
 			if(moveDirection.x > 0){
 				if(sprite.scale.x != spriteXScale){
-					float tempscale = spriteXScale;
-					Vector3 tempVector = sprite.scale;
-					tempVector.x = tempscale;
-					sprite.scale = tempVector;
+					Vector3 scale = sprite.scale;
+					scale.x = spriteXScale;
+					sprite.scale = scale;
 				}
 			}
 			else if(moveDirection.x < 0){
 				if(sprite.scale.x != -spriteXScale){
-					float tempscale2 = -(spriteXScale);
-					Vector3 tempVector2 = sprite.scale;
-					tempVector2.x = tempscale2;
-					sprite.scale = tempVector2;
+					Vector3 scale = sprite.scale;
+					scale.x = -spriteXScale;
+					sprite.scale = scale;
 				}
 			}
 			
@@ -112,8 +110,8 @@ public class ZigzagFlyingMonster : FlyingMonster{
 				{
 					lastHit = Time.time;
 				
-					Building t = (Building)attackTarget.GetComponent(typeof(Building));
-					t.Damage(this);
+					Building building = (Building)attackTarget.GetComponent(typeof(Building));
+					building.Damage(this);
 				}
 			}
 		}

@@ -256,16 +256,16 @@ public class GameController : UnityEngine.MonoBehaviour
 
     public static DamageNumber ShowDamageNumbers(float damage, UnityEngine.Color colour, UnityEngine.Vector3 position)
     {
-        DamageNumber num = (DamageNumber)CacheManager.Instantiate(main.damageNumbers, position, UnityEngine.Quaternion.identity).GetComponent(typeof(DamageNumber));
-        num.SetDamage(damage, colour);
-        return num;
+        DamageNumber damageNumber = (DamageNumber)CacheManager.Instantiate(main.damageNumbers, position, UnityEngine.Quaternion.identity).GetComponent(typeof(DamageNumber));
+        damageNumber.SetDamage(damage, colour);
+        return damageNumber;
     }
 
     public static DamageNumber ShowSpendingNumbers(float damage, UnityEngine.Color colour, UnityEngine.Vector3 position)
     {
-        DamageNumber num = (DamageNumber)CacheManager.Instantiate(main.damageNumbers, position, UnityEngine.Quaternion.identity).GetComponent(typeof(DamageNumber));
-        num.SetSpending(damage, colour);
-        return num;
+        DamageNumber damageNumber = (DamageNumber)CacheManager.Instantiate(main.damageNumbers, position, UnityEngine.Quaternion.identity).GetComponent(typeof(DamageNumber));
+        damageNumber.SetSpending(damage, colour);
+        return damageNumber;
     }
 
     public virtual void Main()

@@ -33,29 +33,28 @@ public class Language
         }
         
         UnityEngine.TextAsset asset = null;
-        Language.TextLanguage lang_ = language;
         
-        if (lang_ == Language.TextLanguage.English)
+        if (language == Language.TextLanguage.English)
         {
             asset = (UnityEngine.TextAsset)UnityEngine.Resources.Load("Language/English", typeof(UnityEngine.TextAsset));
             fontData = (tk2dFontData)UnityEngine.Resources.Load("Language/EnglishFont", typeof(tk2dFontData));
         }
-        else if (lang_ == Language.TextLanguage.Francais)
+        else if (language == Language.TextLanguage.Francais)
         {
             asset = (UnityEngine.TextAsset)UnityEngine.Resources.Load("Language/French", typeof(UnityEngine.TextAsset));
             fontData = (tk2dFontData)UnityEngine.Resources.Load("Language/FrenchFont", typeof(tk2dFontData));
         }
-        else if (lang_ == Language.TextLanguage.Italiano)
+        else if (language == Language.TextLanguage.Italiano)
         {
             asset = (UnityEngine.TextAsset)UnityEngine.Resources.Load("Language/Italian", typeof(UnityEngine.TextAsset));
             fontData = (tk2dFontData)UnityEngine.Resources.Load("Language/ItalianFont", typeof(tk2dFontData));
         }
-        else if (lang_ == Language.TextLanguage.Deutsch)
+        else if (language == Language.TextLanguage.Deutsch)
         {
             asset = (UnityEngine.TextAsset)UnityEngine.Resources.Load("Language/German", typeof(UnityEngine.TextAsset));
             fontData = (tk2dFontData)UnityEngine.Resources.Load("Language/GermanFont", typeof(tk2dFontData));
         }
-        else if (lang_ == Language.TextLanguage.Espanol)
+        else if (language == Language.TextLanguage.Espanol)
         {
             asset = (UnityEngine.TextAsset)UnityEngine.Resources.Load("Language/Spanish", typeof(UnityEngine.TextAsset));
             fontData = (tk2dFontData)UnityEngine.Resources.Load("Language/SpanishFont", typeof(tk2dFontData));

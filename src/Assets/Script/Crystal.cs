@@ -20,13 +20,13 @@ public class Crystal : MonoBehaviour
 		Vector3 position = transform.position;
 		position.y = 0f;
 		transform.position = position;
-		int gridX = (int)Mathf.Round(transform.position.x / (float)GridManager.gridWidth);
-		int gridZ = (int)Mathf.Round(transform.position.z / (float)GridManager.gridHeight);
+		int gridX = (int)Mathf.Round(transform.position.x / GridManager.gridWidth);
+		int gridZ = (int)Mathf.Round(transform.position.z / GridManager.gridHeight);
 		Vector3 snapped = transform.position;
-		snapped.x = gridX * (float)GridManager.gridWidth;
+		snapped.x = gridX * GridManager.gridWidth;
 		transform.position = snapped;
 		snapped = transform.position;
-		snapped.z = gridZ * (float)GridManager.gridHeight;
+		snapped.z = gridZ * GridManager.gridHeight;
 		transform.position = snapped;
 	}
 
@@ -75,33 +75,30 @@ public class Crystal : MonoBehaviour
 
 	public virtual void SetSprite()
 	{
-		int num = default(int);
+		int spriteIndex = 0;
 		for (int i = 0; i < spriteValue.Length; i++)
 		{
 			if (spriteValue[i].crystalValue <= crystalValue)
 			{
-				num = i;
+				spriteIndex = i;
 				continue;
 			}
 			break;
 		}
-		sprite.SetSprite(spriteValue[num].sprite);
+		sprite.SetSprite(spriteValue[spriteIndex].sprite);
 	}
 
 	public virtual void CleanUp()
 	{
 		GridManager.RegenerateMap(8);
 		GetComponent<Collider>().enabled = false;
-		Vector3 position = transform.position;
-		float harvesterRange = Harvester.range;
-		LayerMask value = buildingLayer;
-		Collider[] array = Physics.OverlapSphere(position, harvesterRange, value);
-		if (array.Length > 0)
+		Collider[] nearby = Physics.OverlapSphere(transform.position, Harvester.range, buildingLayer);
+		if (nearby.Length > 0)
 		{
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < nearby.Length; i++)
 			{
-				Harvester harvester = (Harvester)array[i].GetComponent(typeof(Harvester));
-				if ((bool)harvester)
+				Harvester harvester = (Harvester)nearby[i].GetComponent(typeof(Harvester));
+				if (harvester)
 				{
 					harvester.LookForNearestCrystal();
 				}

@@ -39,9 +39,9 @@ public class Missile : Bullet
 		speed = Mathf.Clamp(speed + (accel*Time.deltaTime), 0, maxSpeed);
 		data.vel = dir*speed;
 		
-		Vector3 vec = myTransform.position + data.vel*Time.deltaTime;
-		myTransform.LookAt(vec);
-		myTransform.position=vec;
+		Vector3 nextPosition = myTransform.position + data.vel*Time.deltaTime;
+		myTransform.LookAt(nextPosition);
+		myTransform.position=nextPosition;
 	}
 	
 	public override void TestCollision()
@@ -61,20 +61,20 @@ public class Missile : Bullet
 				{
 					if (MonsterController.liveMonsters[i].layer==LayerMask.NameToLayer("FlyingMonster"))
 					{
-						var bat = new BulletData();
-						bat.damage=data.damage*2.5f;
-						bat.splashRadius=data.splashRadius;
-						bat.vel=data.vel;
-						bat.speed=data.speed;
-						bat.fireDPS=data.fireDPS;
-						bat.fireDuration=data.fireDuration;
-						bat.slowAmount=data.slowAmount;
-						bat.slowDuration=data.slowDuration;
-						bat.armourPiercing=data.armourPiercing;
-						bat.armourReduction=data.armourReduction;
-						bat.targetsPunchThrough=data.targetsPunchThrough;
-						bat.damageType=TurretData.DamageType.Explosive;
-						target.Damage(bat);
+						var airHitData = new BulletData();
+						airHitData.damage=data.damage*2.5f;
+						airHitData.splashRadius=data.splashRadius;
+						airHitData.vel=data.vel;
+						airHitData.speed=data.speed;
+						airHitData.fireDPS=data.fireDPS;
+						airHitData.fireDuration=data.fireDuration;
+						airHitData.slowAmount=data.slowAmount;
+						airHitData.slowDuration=data.slowDuration;
+						airHitData.armourPiercing=data.armourPiercing;
+						airHitData.armourReduction=data.armourReduction;
+						airHitData.targetsPunchThrough=data.targetsPunchThrough;
+						airHitData.damageType=TurretData.DamageType.Explosive;
+						target.Damage(airHitData);
 					}
 					else
 						target.Damage(data);
@@ -106,24 +106,24 @@ public class Missile : Bullet
 		rot.SetLookRotation(randDir);
 		
 		var obj = CacheManager.Instantiate(swarmMissile, transform.position, rot);
-		BulletData bd = new BulletData();
-		bd.damage=data.damage*0.8f;
-		bd.splashRadius=data.splashRadius*0.5f;
-		bd.vel=randDir*10;
-		bd.speed=1;
-		bd.fireDPS=data.fireDPS;
-		bd.fireDuration=data.fireDuration;
-		bd.slowAmount=data.slowAmount;
-		bd.slowDuration=data.slowDuration;
-		bd.armourPiercing=0;
-		bd.armourReduction=data.armourReduction;
-		bd.targetsPunchThrough=0;
-		bd.damageType=TurretData.DamageType.Explosive;
+		BulletData swarmData = new BulletData();
+		swarmData.damage=data.damage*0.8f;
+		swarmData.splashRadius=data.splashRadius*0.5f;
+		swarmData.vel=randDir*10;
+		swarmData.speed=1;
+		swarmData.fireDPS=data.fireDPS;
+		swarmData.fireDuration=data.fireDuration;
+		swarmData.slowAmount=data.slowAmount;
+		swarmData.slowDuration=data.slowDuration;
+		swarmData.armourPiercing=0;
+		swarmData.armourReduction=data.armourReduction;
+		swarmData.targetsPunchThrough=0;
+		swarmData.damageType=TurretData.DamageType.Explosive;
 		
 		Missile missile = obj.GetComponent<Missile>();
 		if (missile)
 		{
-			StartCoroutine(missile.SetData(bd));
+			StartCoroutine(missile.SetData(swarmData));
 			missile.doubleAirDamage=true;
 		}
 		else

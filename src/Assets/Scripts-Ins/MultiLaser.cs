@@ -26,31 +26,31 @@ public class MultiLaser : Turret
 		yield return null;
 	}	
 	
-	public virtual IEnumerator Fire(List<GameObject> targets)
+	public virtual IEnumerator Fire(List<GameObject> targetsInRange)
 	{
 		int targetIndex = 0;
 		float shortestDist=10000;
 		GameObject target;
 		
 		// find closest target
-		for (var i=0;i<targets.Count; i++)
+		for (var i=0;i<targetsInRange.Count; i++)
 		{
-			var dist=(targets[i].transform.position - myTransform.position).sqrMagnitude;
+			var dist=(targetsInRange[i].transform.position - myTransform.position).sqrMagnitude;
 			if (dist < shortestDist)
 			{
 				shortestDist=dist;
 				targetIndex=i;
 			}
 		}
-		target=targets[targetIndex];
+		target=targetsInRange[targetIndex];
 		
 		while (barrelAmmo >0)
 		{
 			if (upgrade4==1)
 			{
 				targetIndex++;
-				if (targetIndex>=targets.Count) targetIndex=0;
-				target=targets[targetIndex];
+				if (targetIndex>=targetsInRange.Count) targetIndex=0;
+				target=targetsInRange[targetIndex];
 			}
 			if (!target || !target.activeInHierarchy || !((Monster)target.GetComponent(typeof(Monster))).isAlive)
 				break;
@@ -80,13 +80,13 @@ public class MultiLaser : Turret
 			Vector3 vel = targetPos - flatPos;
 			vel.y=0;
 			
-			GameObject obj = CacheManager.Instantiate(bullet, flatPos, muzzlePoints[closestBarrel].rotation);
+			GameObject shot = CacheManager.Instantiate(bullet, flatPos, muzzlePoints[closestBarrel].rotation);
 			
 			if (bulletSpread>0)
 			{
-				obj.transform.forward=vel;
-				obj.transform.Rotate ( Vector3.up * Random.Range ( - bulletSpread / 2,  bulletSpread / 2 ) );
-				vel=obj.transform.forward;
+				shot.transform.forward=vel;
+				shot.transform.Rotate ( Vector3.up * Random.Range ( - bulletSpread / 2,  bulletSpread / 2 ) );
+				vel=shot.transform.forward;
 			}
 			
 			vel.Normalize();
@@ -99,7 +99,7 @@ public class MultiLaser : Turret
 			if (!homing)
 				data.target=null;
 			
-			Bullet bulletScript = obj.GetComponent<Bullet>();
+			Bullet bulletScript = shot.GetComponent<Bullet>();
 			if(bulletScript)
 			{
 				StartCoroutine(bulletScript.SetData(data));
@@ -109,7 +109,7 @@ public class MultiLaser : Turret
 					bulletScript.canBounce=false;
 			}
 			else
-				obj.SendMessage("SetData", data);
+				shot.SendMessage("SetData", data);
 			
 			barrelAmmo-=1;
 			

@@ -29,7 +29,7 @@ private Vector3 startPos;
 public void Start()
 {
     liveGroups = waves.Length;
-    if ((bool)warningIcon)
+    if (warningIcon)
     {
     switch (pos)
     {
@@ -60,13 +60,13 @@ public void Start()
         break;
     }
     startPos = warningIcon.transform.localPosition;
-    GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(indicatorPrefab, Camera.main.transform.position, Quaternion.identity);
-    gameObject.transform.parent = Camera.main.transform;
-    if ((bool)warningIcon && (bool)warningSprite)
+    GameObject indicator = (GameObject)UnityEngine.Object.Instantiate(indicatorPrefab, Camera.main.transform.position, Quaternion.identity);
+    indicator.transform.parent = Camera.main.transform;
+    if (warningIcon && warningSprite)
     {
         Renderer renderer = (Renderer)warningSprite.gameObject.GetComponent(typeof(Renderer));
-        IndicatorArrow indicatorArrow = (IndicatorArrow)gameObject.GetComponent(typeof(IndicatorArrow));
-        if ((bool)indicatorArrow && (bool)renderer)
+        IndicatorArrow indicatorArrow = (IndicatorArrow)indicator.GetComponent(typeof(IndicatorArrow));
+        if (indicatorArrow && renderer)
         {
             indicatorArrow.SetTarget(renderer);
         }
@@ -78,20 +78,20 @@ public void Start()
 
 public void Update()
 {
-    float num = 1f;
-    float num2 = 5f;
-    if ((bool)warningIcon)
+    float wobbleDistance = 1f;
+    float wobbleSpeed = 5f;
+    if (warningIcon)
     {
         switch (pos)
         {
         case WarningPos.Left:
         case WarningPos.Right:
-            warningIcon.transform.localPosition = startPos + warningIcon.transform.right * Mathf.Sin(Time.time * num2) * num;
+            warningIcon.transform.localPosition = startPos + warningIcon.transform.right * Mathf.Sin(Time.time * wobbleSpeed) * wobbleDistance;
             break;
         case WarningPos.Top:
         case WarningPos.Bottom:
         case WarningPos.Middle:
-            warningIcon.transform.localPosition = startPos + warningIcon.transform.forward * Mathf.Sin(Time.time * num2) * num;
+            warningIcon.transform.localPosition = startPos + warningIcon.transform.forward * Mathf.Sin(Time.time * wobbleSpeed) * wobbleDistance;
             break;
         }
     }
@@ -266,7 +266,7 @@ public IEnumerator SpawnGroup(MonsterWave group)
     liveGroups--;
     if (liveGroups <= 0)
     {
-        if ((bool)MonsterController.main && Sequence.isDone)
+        if (MonsterController.main && Sequence.isDone)
         {
             MonsterController.main.StuckMonsterCheck();
         }

@@ -26,12 +26,11 @@ public class MonsterController : MonoBehaviour
 
     public void Start()
     {
-        GameObject[] array = GameObject.FindGameObjectsWithTag("Monster");
-        GameObject[] array2 = array;
-        for (int i = 0; i < array2.Length; i++)
+        GameObject[] monsters = GameObject.FindGameObjectsWithTag("Monster");
+        for (int i = 0; i < monsters.Length; i++)
         {
-            GameObject item = array2[i];
-            liveMonsters.Add(item);
+            GameObject monster = monsters[i];
+            liveMonsters.Add(monster);
         }
     }
 
@@ -52,7 +51,7 @@ public class MonsterController : MonoBehaviour
         for (int i = 0; i < liveMonsters.Count; i++)
         {
             Monster monster = (Monster)liveMonsters[i].GetComponent(typeof(Monster));
-            if ((bool)monster)
+            if (monster)
             {
                 StartCoroutine_Auto(monster.StuckCheck());
             }
@@ -61,15 +60,15 @@ public class MonsterController : MonoBehaviour
 
     public static GameObject SpawnMonster(GameObject monster, Vector3 pos)
     {
-        GameObject gameObject = CacheManager.Instantiate(monster, pos, Quaternion.identity);
-        liveMonsters.Add(gameObject);
-        return gameObject;
+        GameObject spawned = CacheManager.Instantiate(monster, pos, Quaternion.identity);
+        liveMonsters.Add(spawned);
+        return spawned;
     }
 
     public static void RemoveMonster(GameObject obj, float delay)
     {
         DelayedMonsterData delayedMonsterData = new DelayedMonsterData(obj, delay);
-        if ((bool)main)
+        if (main)
         {
             main.StartCoroutine("DelayedRemoveMonster", delayedMonsterData);
         }

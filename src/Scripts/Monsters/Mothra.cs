@@ -35,24 +35,24 @@ public virtual void BulletHell()
     {
         return;
     }
-    bool flag = false;
+    bool someoneNear = false;
     for (int i = 0; i < PeopleController.livePeopleNotInGroup.Count; i++)
     {
         if (!((PeopleController.livePeopleNotInGroup[i].transform.position - transform.position).sqrMagnitude >= detectRange))
         {
-            flag = true;
+            someoneNear = true;
             break;
         }
     }
     for (int j = 0; j < PeopleController.livePeopleInGroup.Count; j++)
     {
-        if (flag)
+        if (someoneNear)
         {
             break;
         }
         if (!((PeopleController.livePeopleInGroup[j].transform.position - transform.position).sqrMagnitude >= detectRange))
         {
-            flag = true;
+            someoneNear = true;
             break;
         }
     }
@@ -60,11 +60,11 @@ public virtual void BulletHell()
     {
         commander = GameObject.FindGameObjectWithTag("Commander");
     }
-    if ((bool)commander && !flag && !((commander.transform.position - transform.position).sqrMagnitude >= detectRange))
+    if (commander && !someoneNear && !((commander.transform.position - transform.position).sqrMagnitude >= detectRange))
     {
-        flag = true;
+        someoneNear = true;
     }
-    if (flag)
+    if (someoneNear)
     {
         AudioManager.Play(shootSound, transform.position);
         lastShoot = Time.time;

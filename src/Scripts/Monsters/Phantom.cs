@@ -42,32 +42,32 @@ public class Phantom : FlyingMonster
             }
             if (target.activeInHierarchy)
             {
-                float num = Mathf.Sin(Time.time);
-                float sqrMagnitude = (target.transform.position - myTransform.position).sqrMagnitude;
-                GameObject[] array = GameObject.FindGameObjectsWithTag("Decoy");
-                for (int i = 0; i < array.Length; i = checked(i + 1))
+                float alpha = Mathf.Sin(Time.time);
+                float sqrDist = (target.transform.position - myTransform.position).sqrMagnitude;
+                GameObject[] decoys = GameObject.FindGameObjectsWithTag("Decoy");
+                for (int i = 0; i < decoys.Length; i++)
                 {
-                    if (!((array[i].transform.position - myTransform.position).sqrMagnitude < 200f))
+                    if (!((decoys[i].transform.position - myTransform.position).sqrMagnitude < 200f))
                     {
                         continue;
                     }
-                    num = 1f;
+                    alpha = 1f;
                     break;
                 }
-                if (sqrMagnitude < 10f)
+                if (sqrDist < 10f)
                 {
                     if (attackTarget != target)
                     {
                         attackTarget = target;
                         AudioManager.Play(attackSound, myTransform.position);
                     }
-                    num = 1f;
+                    alpha = 1f;
                 }
                 else
                 {
-                    if (sqrMagnitude < 20f)
+                    if (sqrDist < 20f)
                     {
-                        num = 1f;
+                        alpha = 1f;
                     }
                     else
                     {
@@ -75,9 +75,9 @@ public class Phantom : FlyingMonster
                     }
                 }
                 Color color = sprite.color;
-                color.a = num;
+                color.a = alpha;
                 sprite.color = color;
-                if (num < 0.8f)
+                if (alpha < 0.8f)
                 {
                     coll.enabled = false;
                     burrowed = true;
@@ -87,25 +87,25 @@ public class Phantom : FlyingMonster
                     coll.enabled = true;
                     burrowed = false;
                 }
-                if (num < 0f)
+                if (alpha < 0f)
                 {
                     if (!isHiding)
                     {
                         isHiding = true;
-                        float num2 = Vector3.Distance(target.transform.position, myTransform.position);
-                        Vector3 vector = UnityEngine.Random.insideUnitSphere;
-                        vector.y = 0f;
-                        vector.Normalize();
-                        myTransform.position += vector * num2 * 0.1f;
-                        Vector3 vector2 = myTransform.position;
-                        vector2.x = Mathf.Clamp(myTransform.position.x, 2f, (GridManager.mapSizeX - 2) * GridManager.gridWidth);
-                        myTransform.position = vector2;
-                        Vector3 vector4 = myTransform.position;
-                        vector4.z = Mathf.Clamp(myTransform.position.z, 2f, (GridManager.mapSizeY - 2) * GridManager.gridHeight);
-                        myTransform.position = vector4;
-                        Vector3 vector6 = myTransform.position;
-                        vector6.y = 0f;
-                        myTransform.position = vector6;
+                        float dist = Vector3.Distance(target.transform.position, myTransform.position);
+                        Vector3 offset = UnityEngine.Random.insideUnitSphere;
+                        offset.y = 0f;
+                        offset.Normalize();
+                        myTransform.position += offset * dist * 0.1f;
+                        Vector3 clampedX = myTransform.position;
+                        clampedX.x = Mathf.Clamp(myTransform.position.x, 2f, (GridManager.mapSizeX - 2) * GridManager.gridWidth);
+                        myTransform.position = clampedX;
+                        Vector3 clampedZ = myTransform.position;
+                        clampedZ.z = Mathf.Clamp(myTransform.position.z, 2f, (GridManager.mapSizeY - 2) * GridManager.gridHeight);
+                        myTransform.position = clampedZ;
+                        Vector3 grounded = myTransform.position;
+                        grounded.y = 0f;
+                        myTransform.position = grounded;
                     }
                 }
                 else if (isHiding)
@@ -113,22 +113,20 @@ public class Phantom : FlyingMonster
                     isHiding = false;
                     AudioManager.Play(fadeSound, myTransform.position);
                 }
-                float num4 = accel * Time.deltaTime;
-                transform.position = Vector3.MoveTowards(myTransform.position, target.transform.position + Vector3.forward * 2f, num4);
+                float step = accel * Time.deltaTime;
+                transform.position = Vector3.MoveTowards(myTransform.position, target.transform.position + Vector3.forward * 2f, step);
                 moveDirection = target.transform.position - myTransform.position;
                 if (moveDirection.x > 0f && sprite.scale.x != spriteXScale)
                 {
-                    float x = spriteXScale;
-                    Vector3 vector8 = sprite.scale;
-                    float num5 = (vector8.x = x);
-                    Vector3 vector9 = (sprite.scale = vector8);
+                    Vector3 scale = sprite.scale;
+                    scale.x = spriteXScale;
+                    sprite.scale = scale;
                 }
-                else if (moveDirection.x < 0f && sprite.scale.x != 0f - spriteXScale)
+                else if (moveDirection.x < 0f && sprite.scale.x != -spriteXScale)
                 {
-                    float x2 = 0f - spriteXScale;
-                    Vector3 vector10 = sprite.scale;
-                    float num6 = (vector10.x = x2);
-                    Vector3 vector11 = (sprite.scale = vector10);
+                    Vector3 scale = sprite.scale;
+                    scale.x = -spriteXScale;
+                    sprite.scale = scale;
                 }
                 if (moveDirection.z > 0f)
                 {

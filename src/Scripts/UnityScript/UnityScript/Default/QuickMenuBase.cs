@@ -61,20 +61,20 @@ public class QuickMenuBase : UnityEngine.MonoBehaviour
         if (open)
         {
             turretManager.SetTurret(-1);
-            money.text = System.Convert.ToString(((GameController)GameController.main).resources);
+            money.text = System.Convert.ToString(GameController.main.resources);
             money.Commit();
             darken.enabled = true;
-            float newAlpha = UnityEngine.Mathf.Lerp((float)((UnityEngine.Material)darken.material).color.a, (float)0.2f, (float)0.1f);
-            UnityEngine.Color newColor = ((UnityEngine.Material)darken.material).color;
+            float newAlpha = UnityEngine.Mathf.Lerp(darken.material.color.a, 0.2f, 0.1f);
+            UnityEngine.Color newColor = darken.material.color;
             newColor.a = newAlpha;
-            ((UnityEngine.Material)darken.material).color = newColor;
+            darken.material.color = newColor;
             if (selectedCategory < 0)
             {
-                mainRingSelector.transform.localPosition = UnityEngine.Vector3.Lerp((UnityEngine.Vector3)mainRingSelector.transform.localPosition, (UnityEngine.Vector3)new UnityEngine.Vector3(0, 0, -1), (float)0.2f);
+                mainRingSelector.transform.localPosition = UnityEngine.Vector3.Lerp(mainRingSelector.transform.localPosition, new UnityEngine.Vector3(0, 0, -1), 0.2f);
             }
             else
             {
-                mainRingSelector.transform.localPosition = UnityEngine.Vector3.Lerp((UnityEngine.Vector3)mainRingSelector.transform.localPosition, (UnityEngine.Vector3)((UnityEngine.GameObject)categoryIcons[selectedCategory]).transform.localPosition, (float)0.2f);
+                mainRingSelector.transform.localPosition = UnityEngine.Vector3.Lerp(mainRingSelector.transform.localPosition, categoryIcons[selectedCategory].transform.localPosition, 0.2f);
             }
             if (inLowerMenu)
             {
@@ -88,10 +88,9 @@ public class QuickMenuBase : UnityEngine.MonoBehaviour
         else
         {
             darken.enabled = false;
-            float newAlpha = 0;
-            UnityEngine.Color newColor = ((UnityEngine.Material)darken.material).color;
-            newColor.a = newAlpha;
-            ((UnityEngine.Material)darken.material).color = newColor;
+            UnityEngine.Color newColor = darken.material.color;
+            newColor.a = 0;
+            darken.material.color = newColor;
         }
     }
     
@@ -112,20 +111,20 @@ public class QuickMenuBase : UnityEngine.MonoBehaviour
                     return;
                 }
                 float minAngle = 360;
-                int i2 = selectedCategory;
-                for (int i = 0; i < ((System.Array)categoryIcons).Length; i++)
+                int nearestCategory = selectedCategory;
+                for (int i = 0; i < categoryIcons.Length; i++)
                 {
-                    UnityEngine.Vector2 iconPosition = ((UnityEngine.GameObject)categoryIcons[i]).transform.localPosition;
+                    UnityEngine.Vector2 iconPosition = categoryIcons[i].transform.localPosition;
                     float angle = UnityEngine.Vector2.Angle(dir, iconPosition);
                     if (angle < minAngle)
                     {
-                        i2 = i;
+                        nearestCategory = i;
                         minAngle = angle;
                     }
                 }
-                if (i2 != selectedCategory)
+                if (nearestCategory != selectedCategory)
                 {
-                    SelectCategory(i2);
+                    SelectCategory(nearestCategory);
                 }
             }
             if (currentXboxDevice.Action1.WasPressed)
@@ -153,7 +152,7 @@ public class QuickMenuBase : UnityEngine.MonoBehaviour
                 if (currentXboxDevice.LeftStickX.Value > 0)
                 {
                     selectedTurret++;
-                    if (selectedTurret > ((System.Array)quickMenuTurretGroup.turretGraphics).Length - 1)
+                    if (selectedTurret > quickMenuTurretGroup.turretGraphics.Length - 1)
                     {
                         selectedTurret = 0;
                     }
@@ -163,7 +162,7 @@ public class QuickMenuBase : UnityEngine.MonoBehaviour
                     selectedTurret--;
                     if (selectedTurret < 0)
                     {
-                        selectedTurret = ((System.Array)quickMenuTurretGroup.turretGraphics).Length - 1;
+                        selectedTurret = quickMenuTurretGroup.turretGraphics.Length - 1;
                     }
                 }
                 HighlightTurret(selectedTurret);
@@ -187,7 +186,7 @@ public class QuickMenuBase : UnityEngine.MonoBehaviour
             quickMenuTurretGroup = turretCategories[selectedCategory];
             inLowerMenu = true;
             {
-                for (int i = 0; i < ((System.Array)categoryIcons).Length; i++)
+                for (int i = 0; i < categoryIcons.Length; i++)
                 {
                     if (i == selectedCategory)
                     {
@@ -209,7 +208,7 @@ public class QuickMenuBase : UnityEngine.MonoBehaviour
     {
         quickMenuLowerRing.SendMessage("ClearHighlights");
         {
-            for (int i = 0; i < ((System.Array)categoryIcons).Length; i++)
+            for (int i = 0; i < categoryIcons.Length; i++)
             {
                 categoryIconsOn[i].SetActive(false);
             }
@@ -227,21 +226,21 @@ public class QuickMenuBase : UnityEngine.MonoBehaviour
         }
         else
         {
-            mainText.text = Language.GetText("CAT." + ((UnityEngine.Object)categoryIcons[selectedCategory]).name);
-            ((UnityEngine.Component)mainText).SendMessage("Resize");
+            mainText.text = Language.GetText("CAT." + categoryIcons[selectedCategory].name);
+            mainText.SendMessage("Resize");
         }
         costText.text = System.String.Empty;
         crystalIcon.enabled = false;
         quickMenuLowerRing.SendMessage("Show", index);
     }
     
-    public virtual void SetName(string n, int c)
+    public virtual void SetName(string text, int cost)
     {
-        mainText.text = n;
-        ((UnityEngine.Component)mainText).SendMessage("Resize");
-        if (c > 0)
+        mainText.text = text;
+        mainText.SendMessage("Resize");
+        if (cost > 0)
         {
-            costText.text = System.Convert.ToString(c);
+            costText.text = System.Convert.ToString(cost);
             crystalIcon.enabled = true;
         }
         else
@@ -257,15 +256,15 @@ public class QuickMenuBase : UnityEngine.MonoBehaviour
         UnityEngine.Time.timeScale = 0;
         open = true;
         quickMenuCam.SetActive(true);
-        ((UnityEngine.Component)UnityEngine.Camera.main).SendMessage("SetBlur", true);
+        UnityEngine.Camera.main.SendMessage("SetBlur", true);
         quickMenuMainRing.SetActive(true);
         quickMenuLowerRing.SetActive(true);
-        ((UnityEngine.Component)money).gameObject.SetActive(true);
+        money.gameObject.SetActive(true);
         inLowerMenu = false;
         SelectCategory(-1);
         UnityEngine.GameObject.FindGameObjectWithTag("GameController").SendMessage("SetTurret", -1);
         {
-            for (int i = 0; i < ((System.Array)categoryIcons).Length; i++)
+            for (int i = 0; i < categoryIcons.Length; i++)
             {
                 categoryIconsOn[i].SetActive(false);
             }
@@ -282,10 +281,10 @@ public class QuickMenuBase : UnityEngine.MonoBehaviour
         }
         open = false;
         quickMenuCam.SetActive(false);
-        ((UnityEngine.Component)UnityEngine.Camera.main).SendMessage("SetBlur", false);
+        UnityEngine.Camera.main.SendMessage("SetBlur", false);
         quickMenuMainRing.SetActive(false);
         quickMenuLowerRing.SendMessage("Hide");
-        ((UnityEngine.Component)money).gameObject.SetActive(false);
+        money.gameObject.SetActive(false);
     }
     
     public virtual void Main()

@@ -23,16 +23,16 @@ public class QuickMenuItem : UnityEngine.MonoBehaviour
         turretManager = (TurretManager)UnityEngine.GameObject.FindGameObjectWithTag("GameController").GetComponent(typeof(TurretManager));
         if (InputUtility.gamepadMode)
         {
-            ((UnityEngine.Component)shortcutKey).GetComponent<UnityEngine.Renderer>().enabled = false;
+            shortcutKey.GetComponent<UnityEngine.Renderer>().enabled = false;
         }
         else
         {
-            ((UnityEngine.Component)shortcutKey).GetComponent<UnityEngine.Renderer>().enabled = true;
+            shortcutKey.GetComponent<UnityEngine.Renderer>().enabled = true;
         }
         HideSelector();
-        sprite = (tk2dSprite)((UnityEngine.Component)this).GetComponent(typeof(tk2dSprite));
-        buildGroup = (QuickMenuTurretGroup)((UnityEngine.Component)((UnityEngine.Component)this).transform.parent).GetComponent(typeof(QuickMenuTurretGroup));
-        uiItem = (tk2dUIItem)((UnityEngine.Component)this).GetComponent(typeof(tk2dUIItem));
+        sprite = (tk2dSprite)GetComponent(typeof(tk2dSprite));
+        buildGroup = (QuickMenuTurretGroup)transform.parent.GetComponent(typeof(QuickMenuTurretGroup));
+        uiItem = (tk2dUIItem)GetComponent(typeof(tk2dUIItem));
         uiItem.isHoverEnabled = true;
         turretName = Language.GetText("Turret." + TurretManager.turretData[id].name);
         HideSelector();
@@ -59,7 +59,7 @@ public class QuickMenuItem : UnityEngine.MonoBehaviour
             sprite.color = UnityEngine.Color.black;
             shortcutKey.text = System.String.Empty;
             shortcutKey.Commit();
-            ((UnityEngine.Behaviour)this).enabled = false;
+            enabled = false;
         }
     }
     
@@ -71,7 +71,7 @@ public class QuickMenuItem : UnityEngine.MonoBehaviour
         }
         if (InputUtility.gamepadMode)
         {
-            ((UnityEngine.Component)shortcutKey).GetComponent<UnityEngine.Renderer>().enabled = false;
+            shortcutKey.GetComponent<UnityEngine.Renderer>().enabled = false;
             if (InControl.InputManager.ActiveDevice.Action1.WasPressed)
             {
                 SelectTurret();
@@ -79,7 +79,7 @@ public class QuickMenuItem : UnityEngine.MonoBehaviour
         }
         else
         {
-            ((UnityEngine.Component)shortcutKey).GetComponent<UnityEngine.Renderer>().enabled = true;
+            shortcutKey.GetComponent<UnityEngine.Renderer>().enabled = true;
         }
     }
     

@@ -9,10 +9,10 @@ public class QuickMenuLower : UnityEngine.MonoBehaviour
     
     public virtual void Start()
     {
-        sprite = (tk2dSprite)((UnityEngine.Component)this).GetComponent(typeof(tk2dSprite));
+        sprite = (tk2dSprite)GetComponent(typeof(tk2dSprite));
         if (!sprite)
         {
-            ((UnityEngine.Behaviour)this).enabled = false;
+            enabled = false;
         }
         Hide();
     }
@@ -30,10 +30,10 @@ public class QuickMenuLower : UnityEngine.MonoBehaviour
     public virtual void Show(int groupID)
     {
         isShown = true;
-        ((UnityEngine.Component)this).GetComponent<UnityEngine.Renderer>().enabled = true;
+        GetComponent<UnityEngine.Renderer>().enabled = true;
         groupIndex = groupID;
         {
-            for (int i = 0; i < ((System.Array)turretGroups).Length; i++)
+            for (int i = 0; i < turretGroups.Length; i++)
             {
                 turretGroups[i].SetActive(false);
             }
@@ -46,12 +46,12 @@ public class QuickMenuLower : UnityEngine.MonoBehaviour
     {
         float newAlpha;
         UnityEngine.Color newColor;
-        while (!(((tk2dBaseSprite)sprite).color.a >= 1) && isShown)
+        while (!(sprite.color.a >= 1) && isShown)
         {
-            newAlpha = ((tk2dBaseSprite)sprite).color.a + 0.1f;
-            newColor = ((tk2dBaseSprite)sprite).color;
+            newAlpha = sprite.color.a + 0.1f;
+            newColor = sprite.color;
             newColor.a = newAlpha;
-            ((tk2dBaseSprite)sprite).color = newColor;
+            sprite.color = newColor;
             yield return null;
         }
         if (groupIndex < 0)
@@ -77,17 +77,16 @@ public class QuickMenuLower : UnityEngine.MonoBehaviour
     {
         StopCoroutine("SlideInAnim");
         isShown = false;
-        ((UnityEngine.Component)this).GetComponent<UnityEngine.Renderer>().enabled = false;
+        GetComponent<UnityEngine.Renderer>().enabled = false;
         {
             int i;
             if (sprite)
             {
-                float newAlpha = 0;
-                UnityEngine.Color newColor = ((tk2dBaseSprite)sprite).color;
-                newColor.a = newAlpha;
-                ((tk2dBaseSprite)sprite).color = newColor;
+                UnityEngine.Color newColor = sprite.color;
+                newColor.a = 0;
+                sprite.color = newColor;
             }
-            for (i = 0; i < ((System.Array)turretGroups).Length; i++)
+            for (i = 0; i < turretGroups.Length; i++)
             {
                 turretGroups[i].SetActive(false);
             }

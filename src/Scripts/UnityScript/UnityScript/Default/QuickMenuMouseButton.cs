@@ -10,7 +10,7 @@ public class QuickMenuMouseButton : UnityEngine.MonoBehaviour
     
     public virtual void Awake()
     {
-        uiitem = (tk2dUIItem)((UnityEngine.Component)this).GetComponent(typeof(tk2dUIItem));
+        uiitem = (tk2dUIItem)GetComponent(typeof(tk2dUIItem));
     }
     
     public virtual void OnEnable()

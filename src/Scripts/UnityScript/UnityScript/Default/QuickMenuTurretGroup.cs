@@ -11,15 +11,15 @@ public class QuickMenuTurretGroup : UnityEngine.MonoBehaviour
     public virtual void HighlightTurret(int t)
     {
         {
-            for (int i = 0; i < ((System.Array)turretGraphics).Length; i++)
+            for (int i = 0; i < turretGraphics.Length; i++)
             {
                 if (i == t)
                 {
-                    ((UnityEngine.Component)turretGraphics[i]).SendMessage("Highlight");
+                    turretGraphics[i].SendMessage("Highlight");
                 }
                 else
                 {
-                    ((UnityEngine.Component)turretGraphics[i]).SendMessage("HideSelector");
+                    turretGraphics[i].SendMessage("HideSelector");
                 }
             }
         }
@@ -28,9 +28,9 @@ public class QuickMenuTurretGroup : UnityEngine.MonoBehaviour
     public virtual void ClearHighlights()
     {
         {
-            for (int i = 0; i < ((System.Array)turretGraphics).Length; i++)
+            for (int i = 0; i < turretGraphics.Length; i++)
             {
-                ((UnityEngine.Component)turretGraphics[i]).SendMessage("HideSelector", UnityEngine.SendMessageOptions.DontRequireReceiver);
+                turretGraphics[i].SendMessage("HideSelector", UnityEngine.SendMessageOptions.DontRequireReceiver);
             }
         }
     }
@@ -39,12 +39,11 @@ public class QuickMenuTurretGroup : UnityEngine.MonoBehaviour
     {
         ClearHighlights();
         {
-            for (int i = 0; i < ((System.Array)turretGraphics).Length; i++)
+            for (int i = 0; i < turretGraphics.Length; i++)
             {
-                UnityEngine.Color newColor = ((tk2dBaseSprite)turretGraphics[i]).color;
-                float newAlpha = 0;
-                newColor.a = newAlpha;
-                ((tk2dBaseSprite)turretGraphics[i]).color = newColor;
+                UnityEngine.Color newColor = turretGraphics[i].color;
+                newColor.a = 0;
+                turretGraphics[i].color = newColor;
             }
         }
         StopCoroutine("ColourAnim");
@@ -54,12 +53,11 @@ public class QuickMenuTurretGroup : UnityEngine.MonoBehaviour
     public virtual void Hide()
     {
         {
-            for (int i = 0; i < ((System.Array)turretGraphics).Length; i++)
+            for (int i = 0; i < turretGraphics.Length; i++)
             {
-                UnityEngine.Color newColor = ((tk2dBaseSprite)turretGraphics[i]).color;
-                float newAlpha = 0;
-                newColor.a = newAlpha;
-                ((tk2dBaseSprite)turretGraphics[i]).color = newColor;
+                UnityEngine.Color newColor = turretGraphics[i].color;
+                newColor.a = 0;
+                turretGraphics[i].color = newColor;
             }
         }
     }
@@ -68,16 +66,16 @@ public class QuickMenuTurretGroup : UnityEngine.MonoBehaviour
     {
         float newAlpha;
         UnityEngine.Color newColor;
-        while (((tk2dBaseSprite)turretGraphics[0]).color.a < 1)
+        while (turretGraphics[0].color.a < 1)
         {
             {
                 int i = 0;
-                while (i < ((System.Array)turretGraphics).Length)
+                while (i < turretGraphics.Length)
                 {
-                    newAlpha = ((tk2dBaseSprite)turretGraphics[i]).color.a + 0.1f;
-                    newColor = ((tk2dBaseSprite)turretGraphics[i]).color;
+                    newAlpha = turretGraphics[i].color.a + 0.1f;
+                    newColor = turretGraphics[i].color;
                     newColor.a = newAlpha;
-                    ((tk2dBaseSprite)turretGraphics[i]).color = newColor;
+                    turretGraphics[i].color = newColor;
                     i++;
                 }
             }

@@ -20,7 +20,7 @@ public class ResultsBuildings : UnityEngine.MonoBehaviour
         {
             buildingsSaved = 0;
             {
-                for (int i = 0; i < ((System.Array)BuildingController.buildings).Length; i++)
+                for (int i = 0; i < BuildingController.buildings.Length; i++)
                 {
                     if (BuildingController.buildings[i].activeInHierarchy)
                     {
@@ -29,27 +29,27 @@ public class ResultsBuildings : UnityEngine.MonoBehaviour
                 }
             }
         }
-        if (((System.Array)BuildingController.buildings).Length > 14)
+        if (BuildingController.buildings.Length > 14)
         {
-            xSpace = 14f / ((System.Array)BuildingController.buildings).Length * 4.4f;
+            xSpace = 14f / BuildingController.buildings.Length * 4.4f;
         }
         if (UnityEngine.GameObject.Find("HQ"))
         {
-            ((UnityEngine.Component)this).SendMessageUpwards("SetWin", true);
+            SendMessageUpwards("SetWin", true);
             MyPlayerPrefs.SetInt(UnityEngine.Application.loadedLevelName, Math.Max(1, MyPlayerPrefs.GetInt(UnityEngine.Application.loadedLevelName)));
         }
         else
         {
-            ((UnityEngine.Component)this).SendMessageUpwards("SetWin", false);
+            SendMessageUpwards("SetWin", false);
         }
-        ((UnityEngine.Component)this).SendMessageUpwards("SetBuildingsSaved", buildingsSaved / UnityScript.Lang.UnityBuiltins.parseFloat(((System.Array)BuildingController.buildings).Length));
+        SendMessageUpwards("SetBuildingsSaved", buildingsSaved / UnityScript.Lang.UnityBuiltins.parseFloat(BuildingController.buildings.Length));
         float x;
         {
             x = 0;
             float y;
             {
                 y = 0;
-                for (int i = 0; i < ((System.Array)BuildingController.buildings).Length; i++)
+                for (int i = 0; i < BuildingController.buildings.Length; i++)
                 {
                     yield return new UnityEngine.WaitForSeconds(0.1f);
                     if (!(x <= xMax))
@@ -61,8 +61,7 @@ public class ResultsBuildings : UnityEngine.MonoBehaviour
                     temp.transform.parent = spritePos;
                     temp.transform.localPosition = new UnityEngine.Vector3(x, 0, y);
                     UnityEngine.Vector3 eulerAngles = temp.transform.eulerAngles;
-                    int angleX = 90;
-                    eulerAngles.x = angleX;
+                    eulerAngles.x = 90;
                     temp.transform.eulerAngles = eulerAngles;
                     temp.layer = 11;
                     count++;
@@ -70,16 +69,16 @@ public class ResultsBuildings : UnityEngine.MonoBehaviour
                     if (BuildingController.buildings[i].activeInHierarchy)
                     {
                         Building building = (Building)BuildingController.buildings[i].GetComponent(typeof(Building));
-                        tk2dSpriteCollectionData spriteCollection = ((tk2dBaseSprite)building.buildingSprite).Collection;
-                        int spriteId = ((tk2dBaseSprite)building.buildingSprite).spriteId;
+                        tk2dSpriteCollectionData spriteCollection = building.buildingSprite.Collection;
+                        int spriteId = building.buildingSprite.spriteId;
                         sprite = tk2dSprite.AddComponent(temp, spriteCollection, spriteId);
                     }
                     else
                     {
                         sprite = tk2dSprite.AddComponent(temp, destroyedCollection, "turret_destroyed");
                     }
-                    ((tk2dBaseSprite)sprite).scale = new UnityEngine.Vector3(0.5f, 0.5f, 0.5f);
-                    ((tk2dBaseSprite)sprite).SortingOrder = 4 + count;
+                    sprite.scale = new UnityEngine.Vector3(0.5f, 0.5f, 0.5f);
+                    sprite.SortingOrder = 4 + count;
                     x += xSpace;
                 }
             }
