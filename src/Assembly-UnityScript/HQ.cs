@@ -53,7 +53,7 @@ public class HQ : Building
 		}
 		this.isAlive = false;
 		GameController.gameOver = true;
-		((UnityEngine.Component)this).GetComponent<UnityEngine.Collider>().enabled = false;
+		GetComponent<UnityEngine.Collider>().enabled = false;
 		StartCoroutine(this.PlayExplosions());
 	}
 	
@@ -62,7 +62,7 @@ public class HQ : Building
 		this.health -= points;
 		if (this.health > 0)
 		{
-			StartCoroutine(((Building)this).Shake(points));
+			StartCoroutine(Shake(points));
 			StartCoroutine(this.PlayWarningMusic());
 		}
 		else
@@ -78,7 +78,7 @@ public class HQ : Building
 		while (UnityEngine.Time.time - focusStart < 0.5f)
 		{
 			yield return null;
-			((UnityEngine.Component)UnityEngine.Camera.main).SendMessage("FocusOnTarget", ((UnityEngine.Component)this).transform);
+			UnityEngine.Camera.main.SendMessage("FocusOnTarget", transform);
 		}
 	}
 	
@@ -94,7 +94,7 @@ public class HQ : Building
 		}
 		if (!this.warningSiren)
 		{
-			this.warningSiren = AudioManager.PlayLoop(this.warningMusic, ((UnityEngine.Component)this).transform.position, 1, 1);
+			this.warningSiren = AudioManager.PlayLoop(this.warningMusic, transform.position, 1, 1);
 			this.warningSiren.volume = 0;
 			while (this.warningSiren.volume < 1)
 			{
@@ -125,14 +125,14 @@ public class HQ : Building
 			}
 			this.warningSiren.Stop();
 		}
-		CacheManager.Instantiate(this.destroyed, ((UnityEngine.Component)this).transform.position, UnityEngine.Quaternion.identity);
-		((UnityEngine.Renderer)(object)((UnityEngine.Component)this.buildingSprite).GetComponent(typeof(UnityEngine.Renderer))).enabled = false;
+		CacheManager.Instantiate(this.destroyed, transform.position, UnityEngine.Quaternion.identity);
+		((UnityEngine.Renderer)this.buildingSprite.GetComponent(typeof(UnityEngine.Renderer))).enabled = false;
 		this.StopCoroutine("PlayBigExplosions");
 		this.StopCoroutine("PlaySmallExplosions");
 		yield return new UnityEngine.WaitForSeconds(2);
-		((UnityEngine.Component)UnityEngine.Camera.main).BroadcastMessage("ShowResultsScreen", false);
+		UnityEngine.Camera.main.BroadcastMessage("ShowResultsScreen", false);
 		GameController.gameOver = true;
-		((UnityEngine.Component)this).gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 	
 	public virtual IEnumerator PlayBigExplosions()
@@ -140,8 +140,8 @@ public class HQ : Building
 		while (true)
 		{
 			yield return new UnityEngine.WaitForSeconds(UnityEngine.Random.Range(0.02f, 0.3f));
-			this.StartCoroutine(((Building)this).Shake(0.9f));
-			CacheManager.Instantiate(this.bigExplosion, ((UnityEngine.Component)this).transform.position + UnityEngine.Random.insideUnitSphere * 3, UnityEngine.Quaternion.identity);
+			this.StartCoroutine(Shake(0.9f));
+			CacheManager.Instantiate(this.bigExplosion, transform.position + UnityEngine.Random.insideUnitSphere * 3, UnityEngine.Quaternion.identity);
 		}
 	}
 	
@@ -150,7 +150,7 @@ public class HQ : Building
 		while (true)
 		{
 			yield return new UnityEngine.WaitForSeconds(UnityEngine.Random.Range(0.1f, 0.2f));
-			CacheManager.Instantiate(this.smallExplosion, ((UnityEngine.Component)this).transform.position + UnityEngine.Random.insideUnitSphere * 2, UnityEngine.Quaternion.identity);
+			CacheManager.Instantiate(this.smallExplosion, transform.position + UnityEngine.Random.insideUnitSphere * 2, UnityEngine.Quaternion.identity);
 		}
 	}
 }

@@ -54,9 +54,9 @@ public class Harvester : SellableBuilding
 		this.spriteStart = this.spriteTransform.localPosition;
 		if (!this.repairEffect)
 		{
-			UnityEngine.GameObject obj = (UnityEngine.GameObject)(object)UnityEngine.Object.Instantiate((UnityEngine.Object)(UnityEngine.GameObject)(object)UnityEngine.Resources.Load("Particles/RepairSmoke", typeof(UnityEngine.GameObject)), ((UnityEngine.Component)this).transform.position, UnityEngine.Quaternion.identity);
-			obj.transform.parent = ((UnityEngine.Component)this).transform;
-			this.repairEffect = (UnityEngine.ParticleSystem)(object)obj.GetComponent(typeof(UnityEngine.ParticleSystem));
+			UnityEngine.GameObject obj = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Particles/RepairSmoke", typeof(UnityEngine.GameObject)), transform.position, UnityEngine.Quaternion.identity);
+			obj.transform.parent = transform;
+			this.repairEffect = (UnityEngine.ParticleSystem)obj.GetComponent(typeof(UnityEngine.ParticleSystem));
 		}
 		this.StopCoroutine("RepairLoop");
 		this.StartCoroutine("RepairLoop");
@@ -66,14 +66,14 @@ public class Harvester : SellableBuilding
 	{
 		GridManager.RegenerateMap(4);
 		this.target = null;
-		((tk2dBaseSprite)this.plusIcon).color = new UnityEngine.Color(0, 0, 0, 0);
-		((tk2dBaseSprite)this.buildingSprite).color = new UnityEngine.Color(1, 1, 1, 1);
-		this.constructionEffect = (UnityEngine.ParticleSystem)(object)((UnityEngine.Component)((UnityEngine.Component)this).transform.Find("Construction Smoke")).GetComponent(typeof(UnityEngine.ParticleSystem));
+		this.plusIcon.color = new UnityEngine.Color(0, 0, 0, 0);
+		this.buildingSprite.color = new UnityEngine.Color(1, 1, 1, 1);
+		this.constructionEffect = (UnityEngine.ParticleSystem)transform.Find("Construction Smoke").GetComponent(typeof(UnityEngine.ParticleSystem));
 		this.underConstruction = true;
 		this.sellMenu.SetActive(false);
-		((PlayerMadeBuilding)this).CancelConstructionBoost();
+		CancelConstructionBoost();
 		this.StartCoroutine("RepairLoop");
-		StartCoroutine(((PlayerMadeBuilding)this).LaunchDropCrate());
+		StartCoroutine(LaunchDropCrate());
 	}
 	
 	[System.NonSerialized]
@@ -82,7 +82,7 @@ public class Harvester : SellableBuilding
 	public override void Update()
 	{
 		InControl.InputDevice device = CurrentXboxUser.GetActiveDevice();
-		if (!Sequence.allowConstruction || ((InControl.InputControlBase)device.Action2).WasPressed)
+		if (!Sequence.allowConstruction || device.Action2.WasPressed)
 		{
 			this.HideSellMenu();
 		}
@@ -98,13 +98,13 @@ public class Harvester : SellableBuilding
 		{
 			return;
 		}
-		if (((UnityEngine.GameObject)this.sellMenu).activeInHierarchy)
+		if (this.sellMenu.activeInHierarchy)
 		{
 			if (UnityEngine.Time.frameCount != this.showMenuTime)
 			{
 				if (InputUtility.gamepadMode)
 				{
-					if (((InControl.InputControlBase)device.Action4).WasPressed)
+					if (device.Action4.WasPressed)
 					{
 						this.Sell();
 					}
@@ -122,24 +122,24 @@ public class Harvester : SellableBuilding
 	
 	public virtual void LookForNearestCrystal()
 	{
-		UnityEngine.Collider[] colliders = UnityEngine.Physics.OverlapSphere(((UnityEngine.Component)this).transform.position, Harvester.range + 1, this.crystalLayer);
-		if (((System.Array)colliders).Length > 0)
+		UnityEngine.Collider[] colliders = UnityEngine.Physics.OverlapSphere(transform.position, Harvester.range + 1, this.crystalLayer);
+		if (colliders.Length > 0)
 		{
 			float dist = 20000;
-			for (int i = 0; i < ((System.Array)colliders).Length; i++)
+			for (int i = 0; i < colliders.Length; i++)
 			{
-				float magnitude = (((UnityEngine.Component)this).transform.position - ((UnityEngine.Component)colliders[i]).transform.position).sqrMagnitude;
-				if (!(dist <= magnitude))
+				float sqrDistance = (transform.position - colliders[i].transform.position).sqrMagnitude;
+				if (!(dist <= sqrDistance))
 				{
-					dist = magnitude;
-					this.target = ((UnityEngine.Component)colliders[i]).gameObject;
+					dist = sqrDistance;
+					this.target = colliders[i].gameObject;
 				}
 			}
 			this.anim.Play();
 		}
 		else
 		{
-			((tk2dBaseSprite)this.buildingSprite).color = new UnityEngine.Color(0.5f, 0.5f, 0.5f, 1);
+			this.buildingSprite.color = new UnityEngine.Color(0.5f, 0.5f, 0.5f, 1);
 			this.smoke.enableEmission = false;
 			this.smoke2.enableEmission = false;
 			this.sparks.enableEmission = false;
@@ -179,7 +179,7 @@ public class Harvester : SellableBuilding
 				if (this.target.activeInHierarchy)
 				{
 					this.target.SendMessage("Harvest", this.harvestSpeed);
-					UnityEngine.GameObject chunk = CacheManager.Instantiate(this.crystalChunk, ((UnityEngine.Component)this).transform.position, UnityEngine.Quaternion.Euler(90, 0, 0));
+					UnityEngine.GameObject chunk = CacheManager.Instantiate(this.crystalChunk, transform.position, UnityEngine.Quaternion.Euler(90, 0, 0));
 					if (this.upgrade4 == 1)
 					{
 						chunk.SendMessage("SetValue", this.harvestSpeed + 5);
@@ -262,7 +262,7 @@ public class Harvester : SellableBuilding
 	{
 		GridManager.RegenerateMap(3);
 		GridManager.RegenerateMap(4);
-		((UnityEngine.Component)UnityEngine.Camera.main).BroadcastMessage("HideAutoFillPrompt");
+		UnityEngine.Camera.main.BroadcastMessage("HideAutoFillPrompt");
 		AudioManager.Play(this.sellSound);
 		float returnedCost = default(float);
 		if (UnityEngine.Application.loadedLevelName == "Level1.1")
@@ -273,8 +273,8 @@ public class Harvester : SellableBuilding
 		{
 			returnedCost = TurretManager.turretData[this.id].baseCost * (this.health / this.maxHealth) * 0.6f;
 		}
-		PickupController.SpawnCrystals((int)(returnedCost / 25f), ((UnityEngine.Component)this).transform.position);
+		PickupController.SpawnCrystals((int)(returnedCost / 25f), transform.position);
 		TurretManager.turretTotals[this.id] = TurretManager.turretTotals[this.id] - 1;
-		CacheManager.Cache(((UnityEngine.Component)this).gameObject);
+		CacheManager.Cache(gameObject);
 	}
 }

@@ -36,9 +36,9 @@ public class LRM : DirectionalTurret
 		this.spriteStart = this.spriteTransform.localPosition;
 		if (!this.repairEffect)
 		{
-			UnityEngine.GameObject obj = (UnityEngine.GameObject)(object)UnityEngine.Object.Instantiate((UnityEngine.Object)(UnityEngine.GameObject)(object)UnityEngine.Resources.Load("Particles/RepairSmoke", typeof(UnityEngine.GameObject)), ((UnityEngine.Component)this).transform.position, UnityEngine.Quaternion.identity);
-			obj.transform.parent = ((UnityEngine.Component)this).transform;
-			this.repairEffect = (UnityEngine.ParticleSystem)(object)obj.GetComponent(typeof(UnityEngine.ParticleSystem));
+			UnityEngine.GameObject obj = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Particles/RepairSmoke", typeof(UnityEngine.GameObject)), transform.position, UnityEngine.Quaternion.identity);
+			obj.transform.parent = transform;
+			this.repairEffect = (UnityEngine.ParticleSystem)obj.GetComponent(typeof(UnityEngine.ParticleSystem));
 		}
 		this.StartCoroutine("RepairLoop");
 	}
@@ -75,7 +75,7 @@ public class LRM : DirectionalTurret
 			UnityEngine.GameObject obj = CacheManager.Instantiate(this.bullet, flatPos, this.muzzlePoints[0].rotation);
 			if (!(this.targetSpread <= 0))
 			{
-				float dist = UnityEngine.Vector3.Distance(((UnityEngine.Component)this).transform.position, targetPos);
+				float dist = UnityEngine.Vector3.Distance(transform.position, targetPos);
 				targetPos = pos + UnityEngine.Random.insideUnitSphere * UnityEngine.Mathf.Clamp(this.targetSpread, 0, dist * 0.9f);
 				targetPos.y = 0;
 			}
@@ -85,7 +85,7 @@ public class LRM : DirectionalTurret
 			vel *= this.bulletSpeed;
 			BulletData data = new BulletData(null, vel, this.damage, this.fireDPS, this.fireDuration, this.slowAmount, this.slowDuration, this.armourPiercing, this.armourReduction, this.targetsPunchThrough, this.damageType);
 			data.splashRadius = this.splashRadius;
-			ArtilleryRocket rocket = (ArtilleryRocket)(object)obj.GetComponent(typeof(ArtilleryRocket));
+			ArtilleryRocket rocket = (ArtilleryRocket)obj.GetComponent(typeof(ArtilleryRocket));
 			if (rocket)
 			{
 				rocket.targetPos = targetPos;
@@ -94,7 +94,7 @@ public class LRM : DirectionalTurret
 			this.barrelAmmo = this.barrelAmmo - 1;
 			if (this.fireSound)
 			{
-				AudioManager.Play(this.fireSound, ((UnityEngine.Component)this).transform.position);
+				AudioManager.Play(this.fireSound, transform.position);
 			}
 			if (this.barrelAmmo == 0)
 			{

@@ -9,7 +9,7 @@ public class LandingpadTrigger : UnityEngine.MonoBehaviour
 	
 	public virtual void OnTriggerEnter(UnityEngine.Collider other)
 	{
-		if (((UnityEngine.Component)other).CompareTag("Commander"))
+		if (other.CompareTag("Commander"))
 		{
 			this.triggered = true;
 		}
@@ -17,7 +17,7 @@ public class LandingpadTrigger : UnityEngine.MonoBehaviour
 	
 	public virtual void OnTriggerExit(UnityEngine.Collider other)
 	{
-		if (((UnityEngine.Component)other).CompareTag("Commander"))
+		if (other.CompareTag("Commander"))
 		{
 			this.triggered = false;
 		}

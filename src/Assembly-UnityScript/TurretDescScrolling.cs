@@ -27,8 +27,8 @@ public class TurretDescScrolling : MonoBehaviour
 		
 		desOffset -= Time.deltaTime;
 		
-		var clampedYPosition = Mathf.Clamp(desOffset, -(2000), 0);
-		descriptionText.transform.localPosition = new Vector3(clampedYPosition, descriptionText.transform.localPosition.y, descriptionText.transform.localPosition.z);
+		var clampedXPosition = Mathf.Clamp(desOffset, -(2000), 0);
+		descriptionText.transform.localPosition = new Vector3(clampedXPosition, descriptionText.transform.localPosition.y, descriptionText.transform.localPosition.z);
 		
 		if (desOffset < -bounds.x)
         {

@@ -9,7 +9,7 @@ public class UnityAnalyticsIntegration : MonoBehaviour
     
     [NonSerialized]
     public static  UnityAnalyticsIntegration main;
-    public new virtual void Awake()
+    public virtual void Awake()
     {
 
         if (Application.platform != RuntimePlatform.XboxOne)
@@ -32,7 +32,7 @@ public class UnityAnalyticsIntegration : MonoBehaviour
     }
 
 
-    public new virtual void OnApplicationQuit()
+    public virtual void OnApplicationQuit()
     {
         var eventData = new System.Collections.Generic.Dictionary<string, object>();
 
@@ -44,7 +44,7 @@ public class UnityAnalyticsIntegration : MonoBehaviour
         Debug.Log(UnityAnalytics.CustomEvent("OnQuit", eventData));
     }
 
-    public new virtual void Main()
+    public virtual void Main()
     {
     }
 }

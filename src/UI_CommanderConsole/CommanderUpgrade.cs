@@ -32,34 +32,34 @@ public class CommanderUpgrade : MonoBehaviour
         int currentSP = MyPlayerPrefs.GetInt("sciencePoints", 0);
         descriptionString = Language.GetText("Lab." + upgradeCode);
 
-        int state = MyPlayerPrefs.GetInt(upgradeCode, 0);
+        int savedState = MyPlayerPrefs.GetInt(upgradeCode, 0);
 
-        if(state == 0)
+        if(savedState == 0)
         {
-            this.state = UpgradeState.New;
+            state = UpgradeState.New;
             greyIcon.SetActive(true);
             goldIcon.SetActive(false);
             newIcon.SetActive(currentSP >= cost);
             costText.text = cost + "sp";
         }
-        else if(state == 1)
+        else if(savedState == 1)
         {
-            this.state = UpgradeState.Seen;
+            state = UpgradeState.Seen;
             greyIcon.SetActive(true);
             goldIcon.SetActive(false);
             newIcon.SetActive(currentSP >= cost);
             costText.text = cost + "sp";
         }
-        else if(state == 2)
+        else if(savedState == 2)
         {
-            this.state = UpgradeState.Bought;
+            state = UpgradeState.Bought;
             greyIcon.SetActive(false);
             goldIcon.SetActive(true);
             newIcon.SetActive(false);
             costText.text = string.Empty;
         }
 
-        if (this.state != UpgradeState.Bought && currentSP >= cost && catNewIcon)
+        if (state != UpgradeState.Bought && currentSP >= cost && catNewIcon)
         {
             catNewIcon.ShowNew();
         }

@@ -147,12 +147,12 @@ public class ResearchScreen : MonoBehaviour
             return;
         }
 		
-		var xDevice = CurrentXboxUser.GetActiveDevice();
-		if (xDevice.Action2.WasPressed)
+		var device = CurrentXboxUser.GetActiveDevice();
+		if (device.Action2.WasPressed)
         {
 			BackBtnDown();
         }
-        if (xDevice.Action4.WasPressed)
+        if (device.Action4.WasPressed)
         {
             ContinueBtn();
         }
@@ -162,11 +162,11 @@ public class ResearchScreen : MonoBehaviour
     {
 		turretData = new List<TurretData>();
 		
-		string[] array = this.turretStats.text.Split(new char[]{"\n"[0]});
+		string[] lines = this.turretStats.text.Split(new char[]{"\n"[0]});
 		
-		for (int i=1; i < array.Length; ++i)
+		for (int i=1; i < lines.Length; ++i)
         {
-			turretData.Add(new TurretData(array[i].Trim()));
+			turretData.Add(new TurretData(lines[i].Trim()));
 		}
 		
 		for (int i=0; i < turretData.Count; ++i)

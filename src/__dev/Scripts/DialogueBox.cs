@@ -18,7 +18,7 @@ public partial class DialogueBox : MonoBehaviour
 
 	public  virtual void Awake ()
 	{
-		audioSource = ( ( AudioSource )( ( Component )this ).GetComponent < AudioSource > () );
+		audioSource = GetComponent < AudioSource > ();
 		text.font = Language.GetFont ();
 		text.inlineStyling = true;
 		text.color = Color.white;
@@ -34,19 +34,19 @@ public partial class DialogueBox : MonoBehaviour
 		StartCoroutine ( "TypeText" , CheckImage ( t ) );
 	}
 
-	public  virtual void SetImage ( string i )
+	public  virtual void SetImage ( string imageName )
 	{
-		image.SetSprite ( i );
-		if ( i == "Brian" ) nameBox.text = Language.GetText ( "Menu.Brian" );
-		else if ( i == "Volker" ) nameBox.text = Language.GetText ( "Menu.Volker" );
-		else if ( i == "Soldier" ) nameBox.text = Language.GetText ( "Menu.Soldier" );
+		image.SetSprite ( imageName );
+		if ( imageName == "Brian" ) nameBox.text = Language.GetText ( "Menu.Brian" );
+		else if ( imageName == "Volker" ) nameBox.text = Language.GetText ( "Menu.Volker" );
+		else if ( imageName == "Soldier" ) nameBox.text = Language.GetText ( "Menu.Soldier" );
 	}
 
-	public  virtual void SetText ( string i , string t )
+	public  virtual void SetText ( string imageName , string dialogue )
 	{
-		SetImage ( i );
+		SetImage ( imageName );
 		StopCoroutine ( "TypeText" );
-		StartCoroutine ( "TypeText" , t );
+		StartCoroutine ( "TypeText" , dialogue );
 	}
 
 	public  virtual IEnumerator TypeText ( string t )

@@ -19,29 +19,26 @@ public class EvacTimer : MonoBehaviour
 	public  virtual void Awake ()
 	{
 		main = this;
-		endPos = ( ( Component )this ).transform.localPosition;
-		float _0 = 2.3f;
-		Vector3 _1 = ( ( Component )this ).transform.localPosition;
-		float _2;
-		_1.y = _2 = _0;
-		Vector3 _3;
-		( ( Component )this ).transform.localPosition = _3 = _1;
+		endPos = transform.localPosition;
+		Vector3 position = transform.localPosition;
+		position.y = 2.3f;
+		transform.localPosition = position;
 	}
 
 	public static  void SetTimer ( float seconds )
 	{
-		if ( ( bool ) ( ( UnityEngine.Object ) main ) ) main.StartCoroutine ( "TimerLoop" , seconds );
+		if ( main ) main.StartCoroutine ( "TimerLoop" , seconds );
 	}
 
 	public  virtual IEnumerator TimerLoop ( float seconds )
 	{
-		while ( seconds > ( int ) 0 )
+		while ( seconds > 0 )
 		{
-			( ( Component )this ).transform.localPosition = Vector3.Lerp ( ( ( Component )this ).transform.localPosition , endPos , Time.deltaTime * 5 );
+			transform.localPosition = Vector3.Lerp ( transform.localPosition , endPos , Time.deltaTime * 5 );
 			seconds -= Time.deltaTime;
-			string formattedString = TimeSpan.FromSeconds ( ( double ) seconds ).ToString ();
-			if ( ( ( int ) formattedString.Length ) >= ( ( int ) 11 ) ) formattedString = formattedString.Substring ( ( int ) 3 , ( int ) 8 );
-			else formattedString = RuntimeServices.op_Addition ( formattedString.Substring ( ( int ) 3 ) , ".00" );
+			string formattedString = TimeSpan.FromSeconds ( seconds ).ToString ();
+			if ( formattedString.Length >= 11 ) formattedString = formattedString.Substring ( 3 , 8 );
+			else formattedString = RuntimeServices.op_Addition ( formattedString.Substring ( 3 ) , ".00" );
 			text.text = formattedString;
 			text2.text = formattedString;
 			yield return null;

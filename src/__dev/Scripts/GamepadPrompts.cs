@@ -10,7 +10,7 @@ public class GamepadPrompts : MonoBehaviour
 
 	public  virtual void Awake ()
 	{
-		rend = ( ( Renderer )( ( Component )this ).GetComponent ( typeof ( Renderer ) ) );
+		rend = ( Renderer )GetComponent ( typeof ( Renderer ) );
 		rend.enabled = InputUtility.gamepadMode;
 	}
 

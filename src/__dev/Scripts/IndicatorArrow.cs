@@ -7,7 +7,7 @@ public class IndicatorArrow : MonoBehaviour
 {
 
 	public Renderer target;
-	private Transform targetTran;
+	private Transform targetTransform;
 	private Transform myTransform;
 	public GameObject model;
 	public bool pointAtCommander;
@@ -15,8 +15,8 @@ public class IndicatorArrow : MonoBehaviour
 	public  virtual void Awake ()
 	{
 		model.SetActive ( false );
-		( ( Component )this ).transform.parent = ( ( Component )Camera.main ).transform;
-		( ( Component )this ).transform.localPosition = new Vector3 ( ( float ) ( ( int ) 0 ) , ( float ) ( ( int ) 0 ) , UnityEngine.Random.Range ( -9f , -9.99f ) );
+		transform.parent = Camera.main.transform;
+		transform.localPosition = new Vector3 ( 0 , 0 , UnityEngine.Random.Range ( -9f , -9.99f ) );
 	}
 
 	public  virtual void Start ()
@@ -24,34 +24,31 @@ public class IndicatorArrow : MonoBehaviour
 		if ( pointAtCommander )
 		{
 			GameObject commander = GameObject.FindGameObjectWithTag ( "Commander" );
-			if ( ( bool ) ( ( UnityEngine.Object ) commander ) ) 
+			if ( commander ) 
 				this.target = ( ( Renderer )commander.GetComponentInChildren ( typeof ( Renderer ) ) );
 		}
 
-		if ( ( bool ) ( ( UnityEngine.Object ) target ) ) SetTarget ( target );
+		if ( target ) SetTarget ( target );
 	}
 
 	public  virtual void SetTarget ( GameObject go )
 	{
 		Renderer rend = ( ( Renderer )go.GetComponent ( typeof ( Renderer ) ) );
-		if ( ( bool ) ( ( UnityEngine.Object ) rend ) ) SetTarget ( rend );
+		if ( rend ) SetTarget ( rend );
 	}
 
-	public  virtual void SetTarget ( Renderer tar )
+	public  virtual void SetTarget ( Renderer targetRenderer )
 	{
-		this.target = tar;
+		this.target = targetRenderer;
 
-		if ( !( ( bool ) ( ( UnityEngine.Object ) this.target ) ) ) return;
+		if ( !( this.target ) ) return;
 
-		this.myTransform = ( ( Component )this ).transform;
-		this.targetTran = ( ( Component )this.target ).transform;
+		this.myTransform = transform;
+		this.targetTransform = this.target.transform;
 
-		float _0 = this.myTransform.position.y + UnityEngine.Random.Range ( -0.02f , 0f );
-		Vector3 _1 = this.myTransform.position;
-		float _2;
-		_1.y = _2 = _0;
-		Vector3 _3;
-		this.myTransform.position = _3 = _1;
+		Vector3 position = this.myTransform.position;
+		position.y += UnityEngine.Random.Range ( -0.02f , 0f );
+		this.myTransform.position = position;
 	}
 
 	public  virtual void SetTarget ()
@@ -61,11 +58,11 @@ public class IndicatorArrow : MonoBehaviour
 
 	public  virtual void Update ()
 	{
-		if ( !( ( bool ) ( ( UnityEngine.Object ) this.target ) ) ) model.SetActive ( false );
-		else if ( !( this.target.isVisible ) && ( ( Component )this.target ).gameObject.activeInHierarchy )
+		if ( !( this.target ) ) model.SetActive ( false );
+		else if ( !( this.target.isVisible ) && this.target.gameObject.activeInHierarchy )
 		{
 			if ( !( model.activeInHierarchy ) ) model.SetActive ( true );
-			Vector3 lookAtPos = this.targetTran.position;
+			Vector3 lookAtPos = this.targetTransform.position;
 			lookAtPos.y = this.myTransform.position.y;
 			this.myTransform.LookAt ( lookAtPos );
 		}
@@ -74,7 +71,7 @@ public class IndicatorArrow : MonoBehaviour
 
 	public  virtual void FocusOnTarget ()
 	{
-		( ( Component )Camera.main ).SendMessage ( "FocusOnTarget" , this.targetTran );
+		Camera.main.SendMessage ( "FocusOnTarget" , this.targetTransform );
 	}
 
 }

@@ -36,7 +36,7 @@ public class LoadingScreen : MonoBehaviour
 		}
 		else
 		{
-			AsyncOperation asyncOp = Application.LoadLevelAsync(levelToLoad);
+			Application.LoadLevelAsync(levelToLoad);
 		}
 	}
 

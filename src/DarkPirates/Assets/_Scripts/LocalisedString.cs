@@ -13,8 +13,8 @@ public class LocalisedString : MonoBehaviour
 	
 	public void UpdateText()
 	{
-		tk2dTextMesh textMeshes = GetComponent<tk2dTextMesh>();
-		if(textMeshes)
+		tk2dTextMesh textMesh = GetComponent<tk2dTextMesh>();
+		if(textMesh)
 		{
 			if(append.Length > 0)	GetComponent<tk2dTextMesh>().text = Language.GetText(stringKey).Replace("  ", "\n") + append;
 			else	GetComponent<tk2dTextMesh>().text = Language.GetText(stringKey).Replace("  ", "\n");

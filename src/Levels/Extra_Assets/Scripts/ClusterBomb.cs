@@ -32,12 +32,12 @@ public class ClusterBomb : MonoBehaviour
 
 	public virtual IEnumerator ClusterArc ( int i )
 	{
-		float timer = Time.time + UnityEngine.Random.Range(0.5f,1f);
+		float endTime = Time.time + UnityEngine.Random.Range(0.5f,1f);
 		var vel = new Vector3(UnityEngine.Random.Range(-5f,5f),0,UnityEngine.Random.Range(7f,5f));
 		clusters[i].localPosition = Vector3.zero;
 		clusters[i].gameObject.SetActive(true);
 		
-		while (Time.time - timer < 0) {
+		while (Time.time - endTime < 0) {
 			yield return null;
 			clusters[i].position += vel * Time.deltaTime;
 			vel.z -= Time.deltaTime * 20;

@@ -66,12 +66,12 @@ public class OrbitalStrike : MonoBehaviour
 			if(dist < range)
 			{
 				
-				float dam = Mathf.Clamp(damage/dist, 0, damage); 
+				float damageDealt = Mathf.Clamp(damage/dist, 0, damage); 
 				//check achievements	killed a boss with orbital strike
 				BossZilla boss = MonsterController.liveMonsters[i].GetComponent<BossZilla>();
-				if(boss && boss.health <= dam) Achievements.ReportAchievement(10);
+				if(boss && boss.health <= damageDealt) Achievements.ReportAchievement(10);
 				
-				MonsterController.liveMonsters[i].GetComponent<Monster>().Damage(dam, true);
+				MonsterController.liveMonsters[i].GetComponent<Monster>().Damage(damageDealt, true);
 			} 
 			
 			

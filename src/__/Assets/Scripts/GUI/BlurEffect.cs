@@ -34,8 +34,8 @@ public class BlurEffect : MonoBehaviour
 		}
 	}
 	
-	public virtual void  SetBlur ( bool b  )
+	public virtual void  SetBlur ( bool on  )
 	{
-		isBlur = b;
+		isBlur = on;
 	}
 }
