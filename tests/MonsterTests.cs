@@ -72,7 +72,7 @@ public class MonsterTests
         Assert.False(m.gameObject.activeInHierarchy);
         Assert.Equal(1, MyPlayerPrefs.GetInt("RedBall"));
         Assert.Equal(1, PlayerPrefs.GetInt("Kills"));
-        Assert.Equal(1, GridManager.aiPaths[6].deathsMap[m.lastNodeX, m.lastNodeY]);
+        Assert.Equal(1, GridManager.aiPaths[(int)AIPathType.AvoidDeaths].deathsMap[m.lastNodeX, m.lastNodeY]);
         Assert.True(GameObject.Find("Kaiju Heart"));
     }
 

@@ -86,7 +86,7 @@ public class SpecialBuildingTests
         Assert.Equal("Player", b.gameObject.tag);
         Host.Run(5.6f);
         Assert.Equal("Decoy", b.gameObject.tag);
-        for (int i = 0; i < 5000 && GridManager.aiPaths[0].pathGrid[8, 3].distance != 0; i++)
+        for (int i = 0; i < 5000 && GridManager.aiPaths[(int)AIPathType.QuickestPath].pathGrid[8, 3].distance != 0; i++)
         {
             Thread.Sleep(1); // the path maps, worked out again on threads, now lead to it
         }

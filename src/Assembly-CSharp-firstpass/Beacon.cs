@@ -116,17 +116,17 @@ public class Beacon : SellableBuilding
 		gameObject.tag = "Decoy";
 			
 		//Regen the map
-		GridManager.RegenerateMap(0);
-		GridManager.RegenerateMap(1);
-		GridManager.RegenerateMap(2);
-		GridManager.RegenerateMap(3);
+		GridManager.RegenerateMap((int)AIPathType.QuickestPath);
+		GridManager.RegenerateMap((int)AIPathType.ShortestPath);
+		GridManager.RegenerateMap((int)AIPathType.NearestTurret);
+		GridManager.RegenerateMap((int)AIPathType.NearestBuilding);
 		
-		GridManager.RegenerateMap(4);
-		GridManager.RegenerateMap(5);
-		GridManager.RegenerateMap(6);
-		GridManager.RegenerateMap(7);
+		GridManager.RegenerateMap((int)AIPathType.NearestHarvester);
+		GridManager.RegenerateMap((int)AIPathType.AvoidTurrets);
+		GridManager.RegenerateMap((int)AIPathType.AvoidDeaths);
+		GridManager.RegenerateMap((int)AIPathType.WaterPath);
 		
-		GridManager.RegenerateMap(8);
+		GridManager.RegenerateMap((int)AIPathType.NearestCrystal);
 	}
 	
 	/// <summary>
@@ -353,17 +353,17 @@ public class Beacon : SellableBuilding
 	public override void Sell()
 	{
 		//Regen the map
-		GridManager.RegenerateMap(0);
-		GridManager.RegenerateMap(1);
-		GridManager.RegenerateMap(2);
-		GridManager.RegenerateMap(3);
+		GridManager.RegenerateMap((int)AIPathType.QuickestPath);
+		GridManager.RegenerateMap((int)AIPathType.ShortestPath);
+		GridManager.RegenerateMap((int)AIPathType.NearestTurret);
+		GridManager.RegenerateMap((int)AIPathType.NearestBuilding);
 		
-		GridManager.RegenerateMap(4);
-		GridManager.RegenerateMap(5);
-		GridManager.RegenerateMap(6);
-		GridManager.RegenerateMap(7);
+		GridManager.RegenerateMap((int)AIPathType.NearestHarvester);
+		GridManager.RegenerateMap((int)AIPathType.AvoidTurrets);
+		GridManager.RegenerateMap((int)AIPathType.AvoidDeaths);
+		GridManager.RegenerateMap((int)AIPathType.WaterPath);
 		
-		GridManager.RegenerateMap(8);
+		GridManager.RegenerateMap((int)AIPathType.NearestCrystal);
 
 		Camera.main.BroadcastMessage("HideAutoFillPrompt");
 
@@ -395,17 +395,17 @@ public class Beacon : SellableBuilding
 	public override void Kill()
 	{
 		//Regen the map
-		GridManager.RegenerateMap(0);
-		GridManager.RegenerateMap(1);
-		GridManager.RegenerateMap(2);
-		GridManager.RegenerateMap(3);
+		GridManager.RegenerateMap((int)AIPathType.QuickestPath);
+		GridManager.RegenerateMap((int)AIPathType.ShortestPath);
+		GridManager.RegenerateMap((int)AIPathType.NearestTurret);
+		GridManager.RegenerateMap((int)AIPathType.NearestBuilding);
 		
-		GridManager.RegenerateMap(4);
-		GridManager.RegenerateMap(5);
-		GridManager.RegenerateMap(6);
-		GridManager.RegenerateMap(7);
+		GridManager.RegenerateMap((int)AIPathType.NearestHarvester);
+		GridManager.RegenerateMap((int)AIPathType.AvoidTurrets);
+		GridManager.RegenerateMap((int)AIPathType.AvoidDeaths);
+		GridManager.RegenerateMap((int)AIPathType.WaterPath);
 		
-		GridManager.RegenerateMap(8);
+		GridManager.RegenerateMap((int)AIPathType.NearestCrystal);
 		
 		StopCoroutine("RepairLoop");
 

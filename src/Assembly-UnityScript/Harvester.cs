@@ -64,7 +64,7 @@ public class Harvester : SellableBuilding
 	
 	public override void Init()
 	{
-		GridManager.RegenerateMap(4);
+		GridManager.RegenerateMap((int)AIPathType.NearestHarvester);
 		this.target = null;
 		this.plusIcon.color = new UnityEngine.Color(0, 0, 0, 0);
 		this.buildingSprite.color = new UnityEngine.Color(1, 1, 1, 1);
@@ -260,8 +260,8 @@ public class Harvester : SellableBuilding
 	
 	public override void Sell()
 	{
-		GridManager.RegenerateMap(3);
-		GridManager.RegenerateMap(4);
+		GridManager.RegenerateMap((int)AIPathType.NearestBuilding);
+		GridManager.RegenerateMap((int)AIPathType.NearestHarvester);
 		UnityEngine.Camera.main.BroadcastMessage("HideAutoFillPrompt");
 		AudioManager.Play(this.sellSound);
 		float returnedCost = default(float);

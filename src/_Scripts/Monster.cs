@@ -1007,8 +1007,8 @@ public class Monster : MonoBehaviour
 
         isAlive = false;
 
-        GridManager.aiPaths[6].deathsMap[lastNodeX, lastNodeY] += 1;
-        GridManager.RegenerateMap(6);
+        GridManager.aiPaths[(int)AIPathType.AvoidDeaths].deathsMap[lastNodeX, lastNodeY] += 1;
+        GridManager.RegenerateMap((int)AIPathType.AvoidDeaths);
         attackTarget = null;
 
         Achievements.ReportEnemyDefeated();

@@ -90,7 +90,7 @@ public class Crystal : MonoBehaviour
 
 	public virtual void CleanUp()
 	{
-		GridManager.RegenerateMap(8);
+		GridManager.RegenerateMap((int)AIPathType.NearestCrystal);
 		GetComponent<Collider>().enabled = false;
 		Collider[] nearby = Physics.OverlapSphere(transform.position, Harvester.range, buildingLayer);
 		if (nearby.Length > 0)

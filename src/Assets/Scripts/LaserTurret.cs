@@ -261,10 +261,10 @@ public class LaserTurret : Turret3D
     
     public override void Sell ()
     {
-        GridManager.RegenerateMap(5);
-        GridManager.RegenerateMap(2);
-        GridManager.RegenerateMap(3);
-        GridManager.RegenerateMap(4);
+        GridManager.RegenerateMap((int)AIPathType.AvoidTurrets);
+        GridManager.RegenerateMap((int)AIPathType.NearestTurret);
+        GridManager.RegenerateMap((int)AIPathType.NearestBuilding);
+        GridManager.RegenerateMap((int)AIPathType.NearestHarvester);
         Camera.main.BroadcastMessage("HideAutoFillPrompt");
 
         AudioManager.Play(sellSound);
@@ -292,10 +292,10 @@ public class LaserTurret : Turret3D
         if(destroyed)
             CacheManager.Instantiate(destroyed, transform.position, Quaternion.identity);
         
-        GridManager.RegenerateMap(5);
-        GridManager.RegenerateMap(2);
-        GridManager.RegenerateMap(3);
-        GridManager.RegenerateMap(4);
+        GridManager.RegenerateMap((int)AIPathType.AvoidTurrets);
+        GridManager.RegenerateMap((int)AIPathType.NearestTurret);
+        GridManager.RegenerateMap((int)AIPathType.NearestBuilding);
+        GridManager.RegenerateMap((int)AIPathType.NearestHarvester);
         
         slottingMenu.Destroyed();
         

@@ -196,8 +196,8 @@ public class Louse : Monster
 		if(anim)
 			anim.Stop();
 		
-		GridManager.aiPaths[6].deathsMap[lastNodeX, lastNodeY]++;
-		GridManager.RegenerateMap(6);
+		GridManager.aiPaths[(int)AIPathType.AvoidDeaths].deathsMap[lastNodeX, lastNodeY]++;
+		GridManager.RegenerateMap((int)AIPathType.AvoidDeaths);
 		
 		Achievements.ReportEnemyDefeated();
 		

@@ -194,10 +194,10 @@ public class Turret : PlayerMadeBuilding
 		barrelAmmo = clipSize;
 		
 		// Regenerate maps
-		GridManager.RegenerateMap(3);
-		GridManager.RegenerateMap(4);
-		GridManager.RegenerateMap(5);
-		GridManager.RegenerateMap(2); // AI map
+		GridManager.RegenerateMap((int)AIPathType.NearestBuilding);
+		GridManager.RegenerateMap((int)AIPathType.NearestHarvester);
+		GridManager.RegenerateMap((int)AIPathType.AvoidTurrets);
+		GridManager.RegenerateMap((int)AIPathType.NearestTurret); // AI map
 	}
 
 	// Firing loop
@@ -547,10 +547,10 @@ public class Turret : PlayerMadeBuilding
 	{	
 		if (destroyed) CacheManager.Instantiate(destroyed, transform.position, Quaternion.identity);
 		
-		GridManager.RegenerateMap(5);
-		GridManager.RegenerateMap(2); // AI
-		GridManager.RegenerateMap(3);
-		GridManager.RegenerateMap(4);
+		GridManager.RegenerateMap((int)AIPathType.AvoidTurrets);
+		GridManager.RegenerateMap((int)AIPathType.NearestTurret); // AI
+		GridManager.RegenerateMap((int)AIPathType.NearestBuilding);
+		GridManager.RegenerateMap((int)AIPathType.NearestHarvester);
 		
 		slottingMenu.HideSlottingMenu();
 		slottingMenu.Destroyed();
@@ -561,10 +561,10 @@ public class Turret : PlayerMadeBuilding
 	}
 	override public void Sell()
 	{
-		GridManager.RegenerateMap(5);
-		GridManager.RegenerateMap(2); // AI
-		GridManager.RegenerateMap(3);
-		GridManager.RegenerateMap(4);
+		GridManager.RegenerateMap((int)AIPathType.AvoidTurrets);
+		GridManager.RegenerateMap((int)AIPathType.NearestTurret); // AI
+		GridManager.RegenerateMap((int)AIPathType.NearestBuilding);
+		GridManager.RegenerateMap((int)AIPathType.NearestHarvester);
 		
 		Camera.main.BroadcastMessage("HideAutoFillPrompt");
 		AudioManager.Play(sellSound);

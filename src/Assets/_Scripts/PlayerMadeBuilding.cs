@@ -69,7 +69,7 @@ public class PlayerMadeBuilding : Building
 	{
 		this.id = id;
 		SetTurretData();
-		GridManager.RegenerateMap(3);
+		GridManager.RegenerateMap((int)AIPathType.NearestBuilding);
 	}
 	
 	public virtual void SetTurretData ()
@@ -156,8 +156,8 @@ public class PlayerMadeBuilding : Building
 	
 	public virtual void Sell()
 	{
-		GridManager.RegenerateMap(3);
-		GridManager.RegenerateMap(4);
+		GridManager.RegenerateMap((int)AIPathType.NearestBuilding);
+		GridManager.RegenerateMap((int)AIPathType.NearestHarvester);
 		Camera.main.BroadcastMessage("HideAutoFillPrompt");
 		AudioManager.Play(sellSound);
 		float totalCost = TurretManager.turretData[id].baseCost * (health/maxHealth) * 0.6f;
@@ -168,10 +168,10 @@ public class PlayerMadeBuilding : Building
 	
 	public override void Kill()
 	{
-		GridManager.RegenerateMap(5);
-		GridManager.RegenerateMap(2);
-		GridManager.RegenerateMap(3);
-		GridManager.RegenerateMap(4);
+		GridManager.RegenerateMap((int)AIPathType.AvoidTurrets);
+		GridManager.RegenerateMap((int)AIPathType.NearestTurret);
+		GridManager.RegenerateMap((int)AIPathType.NearestBuilding);
+		GridManager.RegenerateMap((int)AIPathType.NearestHarvester);
 		
 		StopCoroutine("RepairLoop");
 		

@@ -256,8 +256,8 @@ public class Digger : BossZilla
 		if (!isAlive) return;
 		isAlive = false;
 		
-		GridManager.aiPaths[6].deathsMap[lastNodeX, lastNodeY] = GridManager.aiPaths[6].deathsMap[lastNodeX, lastNodeY] + 1;
-		GridManager.RegenerateMap(6);
+		GridManager.aiPaths[(int)AIPathType.AvoidDeaths].deathsMap[lastNodeX, lastNodeY] = GridManager.aiPaths[(int)AIPathType.AvoidDeaths].deathsMap[lastNodeX, lastNodeY] + 1;
+		GridManager.RegenerateMap((int)AIPathType.AvoidDeaths);
 		
 		// report enemy for zilla
 		Achievements.ReportEnemyDefeated();

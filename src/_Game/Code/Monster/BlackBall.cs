@@ -23,8 +23,8 @@ public class BlackBall : Monster {
 		}
 		
 		//Update deaths map in the node pathNumber 6
-		GridManager.aiPaths[6].deathsMap[lastNodeX,lastNodeY]++;
-		GridManager.RegenerateMap(6);
+		GridManager.aiPaths[(int)AIPathType.AvoidDeaths].deathsMap[lastNodeX,lastNodeY]++;
+		GridManager.RegenerateMap((int)AIPathType.AvoidDeaths);
 		
 		Achievements.ReportEnemyDefeated();
 		if(MyPlayerPrefs.GetInt(monsterID) < 1) MyPlayerPrefs.SetInt(monsterID, 1);
